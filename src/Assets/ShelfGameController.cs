@@ -96,7 +96,7 @@ public class ShelfGameController : MiniGame {
         }
     }
 
-    public override TextMesh Add3DText(Vector3 pos) {
+    public virtual TextMesh Add3DText(Vector3 pos) {
         GameObject go = new GameObject();
         go.transform.position = pos;
         TextMesh text = go.AddComponent<TextMesh>() as TextMesh;
@@ -123,7 +123,7 @@ public class ShelfGameController : MiniGame {
         return text;
     }
 
-    public override IEnumerator ZoomText() {
+    public virtual IEnumerator ZoomText() {
         float time = 1f;
         float elapsedTime = 0;
         Vector3 startPos = spawnText.transform.position;
@@ -164,7 +164,7 @@ public class ShelfGameController : MiniGame {
         if (StaticController.iPhoneCheck) Invoke("ZoomToPhone", 1.5f);
     }
 
-    public override void CreatePattern(int amountToSpawn) {
+    public virtual void CreatePattern(int amountToSpawn) {
         AudioController.instance.PlaySoundEffect("RemoveItems");
         int i = 0;
         ShelfGamePattern currentPattern = null;
@@ -345,7 +345,7 @@ public class ShelfGameController : MiniGame {
         StaticController.ShuffleItemList(availableList);
     }
 
-    public override IEnumerator SpawnToShelf(int amount, int randomMat) {
+    public virtual IEnumerator SpawnToShelf(int amount, int randomMat) {
         ShopCreator shopCreatorScript = null;
         ShopItem shopItemScript = null;
 
@@ -373,7 +373,7 @@ public class ShelfGameController : MiniGame {
     }
 
     ///<summary>Spawns items above an object, and sorts them based on their height</summary>
-    public override IEnumerator SpawnAboveObject(Transform givenObject, int randomMat) {
+    public virtual IEnumerator SpawnAboveObject(Transform givenObject, int randomMat) {
         ShopCreator shopCreatorScript = null;
         ShopItem shopItemScript = null;
 
@@ -410,7 +410,7 @@ public class ShelfGameController : MiniGame {
     }
 
 
-    public override IEnumerator NewRound() {
+    public virtual IEnumerator NewRound() {
         int randomMat;
 
         if (StaticController.instance.GetRewardByOriginalPosition(12).m_activated == true)
@@ -488,7 +488,7 @@ public class ShelfGameController : MiniGame {
     }
 
 
-    public override void DestroyItems() {
+    public virtual void DestroyItems() {
         GameObject[] allItems = null;
         allItems = GameObject.FindGameObjectsWithTag("ShopItem");
 
@@ -515,13 +515,13 @@ public class ShelfGameController : MiniGame {
     }
 
 
-    public override void SetItemPlane() {
+    public virtual void SetItemPlane() {
         if (tray)
             plane = new Plane(new Vector3(0.85f, 1, 0).normalized, new Vector3(tray.position.x, baseShelf.position.y, baseShelf.position.z));
     }
 
 
-    public override IEnumerator ShelfZoom(int level) {
+    public virtual IEnumerator ShelfZoom(int level) {
         zoomLevel = level;
 
         switch (level) {
@@ -543,13 +543,13 @@ public class ShelfGameController : MiniGame {
         }
     }
 
-    public override void ZoomToPhone() {
+    public virtual void ZoomToPhone() {
         cameraScript.SetTargetOffset(iphoneCameraOffsetDefault);
         cameraScript.SetStaticRotation(cameraRotation + iphoneCameraRotationDefault);
     }
 
 
-    public override void ZoomPan() {
+    public virtual void ZoomPan() {
         Vector3 offset = new Vector3();
         if (StaticController.InputMousePosition().y < StaticController.ScreenHeight() / 10) {
             if (cameraScript.GetTargetOffset().x < 5.5f) {
@@ -565,7 +565,7 @@ public class ShelfGameController : MiniGame {
         }
     }
 
-    public override void RegisterAttempt(bool ignoreCorrectionCheck) {
+    public virtual void RegisterAttempt(bool ignoreCorrectionCheck) {
         if (buttonScript.activated || ignoreCorrectionCheck) {
             if (!showResults && mistakes < 3) {
                 StartCoroutine(buttonScript.PressButton());
@@ -686,7 +686,7 @@ public class ShelfGameController : MiniGame {
         DebugInput();
     }
 
-    public override void DebugInput() {
+    public virtual void DebugInput() {
         if (StaticController.instance) {
             if (StaticController.instance.debug && Input.GetKeyDown("k") && roundStarted == true) {
                 RegisterAttempt(true);
@@ -694,7 +694,7 @@ public class ShelfGameController : MiniGame {
         }
     }
 
-    public override void CorrectAnswer() {
+    public virtual void CorrectAnswer() {
         missionCorrects++;
         correctAnswers++;
         AudioController.instance.PlaySoundEffect("GetStar");
@@ -704,7 +704,7 @@ public class ShelfGameController : MiniGame {
         StartCoroutine(NewRound());
     }
 
-    public override void WrongAnswer() {
+    public virtual void WrongAnswer() {
         AudioController.instance.PlaySoundEffect("Fail");
         if (StaticController.instance.gameType == GameType.Adventure || StaticController.instance.gameType == GameType.Practice) {
             mistakes++;
@@ -746,7 +746,7 @@ public class ShelfGameController : MiniGame {
         DestroyItems();
     }
 
-    public override void UpdateButtonState() {
+    public virtual void UpdateButtonState() {
         foreach (bool state in shelfCompartmentBusy) {
             if (state == false) {
                 buttonScript.ToggleActive(false);
@@ -757,7 +757,7 @@ public class ShelfGameController : MiniGame {
         buttonScript.ToggleActive(true);
     }
 
-    public override bool ComparePattern() {
+    public virtual bool ComparePattern() {
         ShopItem itemScript = null;
         ShopCreator creatorScript = null;
         List<string> objectToCompare = null;
@@ -809,7 +809,7 @@ public class ShelfGameController : MiniGame {
         return false;
     }
 
-    public override int SortBySize(ShopItemContainer x, ShopItemContainer y) {
+    public virtual int SortBySize(ShopItemContainer x, ShopItemContainer y) {
         Transform childItem = null;
 
         BoxCollider xCollider = (BoxCollider) x.m_item.transform.GetComponent(typeof(BoxCollider));
@@ -839,7 +839,7 @@ public class ShelfGameController : MiniGame {
     }
 
     //If item exists on shelfcompartment ('spot'), return it.
-    public override ShopItem GetShelfItem(int spot) {
+    public virtual ShopItem GetShelfItem(int spot) {
         GameObject[] items = null;
         ShopItem thisItem = null;
 

@@ -2,8 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Prime31;
-using FarmGameValues;
 
 public partial class FarmGameController : MonoBehaviour
 {

@@ -246,7 +246,7 @@ public partial class FarmGameController : MonoBehaviour {
 		progTier = FindCorrectTier();
 	}
 	
-	public virtual System.Collections.IEnumerator SetDaytime(bool day, bool transitions) {
+	public virtual System.Collections.IEnumerator SetDaytime(bool day, bool transitions = false) {
 		daytime = day;
 		outsideTime = day;
 		dayTransition = true;
@@ -494,7 +494,7 @@ public partial class FarmGameController : MonoBehaviour {
 		return (message[0] + message[1].ToLower());
 	}
 	
-	public virtual System.Collections.IEnumerator AudioClockString(int hrs, int mins, bool mission) {
+	public virtual System.Collections.IEnumerator AudioClockString(int hrs, int mins, bool mission = true) {
 	
 		List<string> audioList = new List<string>();
 		

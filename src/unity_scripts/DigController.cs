@@ -816,4 +816,180 @@ public partial class DigController : MonoBehaviour {
 		Debug.Log("Checked through "+meshArray.Length+" Meshes");
 	}
 
+	public IEnumerator NextLevel()
+	{
+		startLevel = startLevel + 1;
+
+		if ( MissionManager.IsMissionMode() ) {
+			missionRoundsDone = missionRoundsDone + 1;
+		}
+
+		instructionText.text = string.Empty;
+		animationManager.DumpAnimationByName( "StarRotate" );
+
+		Vector3 worldPos = Vector3.zero;
+		if ( comboStreak > 0 ) //bonus star
+		{
+			worldPos = Camera.main.ScreenToWorldPoint( new Vector3( ( StaticController.ScreenWidth() / 2 + 100 ), 50, Camera.main.nearClipPlane + 1.1f ) );
+			Transform coin = ( Transform )Object.Instantiate( coinPrefab[ 4 ], worldPos, Quaternion.identity );
+			DigCoin stateScript = (coin.GetComponent( "DigCoin" ) as DigCoin);
+			coinList.Add( coin.gameObject );
+
+			stateScript.type = 1;
+			stateScript.onTimer = true;
+			stateScript.digControllerScript = this;
+			stateScript.StartCoroutine( "Init", 1.5f );
+
+			Transform star = ( Transform )Object.Instantiate( stateScript.starEffect, worldPos, transform.rotation );
+			star.parent = coin;
+
+			PlayRegularAudio( "BonusStar" + Random.Range( 1, 4 ), false );
+		}
+
+		float delay = 0;
+		if ( startLevel > 1 ) {
+			delay = 2;
+		}
+		yield return StartCoroutine( PrepareNewBatch( delay ) );
+		StartCoroutine( ResetGuiHamsters( 1f ) );
+
+		if ( StaticController.tutorialStage == TutorialStage.MoveTo ) {
+			NextTutorialStage( TutorialStage.Quest2, true );
+		}
+
+		if ( missionRoundsDone > missionLevelsPerNode && MissionManager.IsMissionMode() ) {
+			StartCoroutine( musicScript.FadeOut( true ) );
+			PlayRegularAudio( "FinishLevel" + Random.Range( 1, 6 ), false );
+			showingResults = true;
+			StaticController.instance.SetWindowJiggle( 750, 500, 9 );
+			MissionManager.MissionWasCompleted();
+			//Store segment result
+			GameDataManager.AddSegmentResult( currentMission.segmentTag, missionCorrects, missionAttempts, currentMission.id );
+			missionAttempts = 0;
+			missionCorrects = 0;
+			while ( showingResults ) {
+				yield return null;
+			}
+			yield break;
+		} else if ( startLevel > levelsPerNode && previousGUIState != DigGUIState.Practice ) {
+
+			if ( GetSegmentNameFromId( currentProgItem.m_id ) != "hamster_N/A" ) {
+				if ( !currentProgItem.m_cleared && GetSegmentNameFromId( currentProgItem.m_id ) != "hamster_N/A" && StaticController.instance.useTracking ) {
+					TrackingOnLevelCompleted( currentProgItem.m_id, ( missionCorrects * 1f / ( missionAttempts * 1f ) ) );
+				}
+				GameDataManager.AddSegmentResult( GetSegmentNameFromId( currentProgItem.m_id ), missionCorrects, missionAttempts, APIStrings.noMission.ToString() );
+				missionAttempts = 0;
+				missionCorrects = 0;
+			}
+
+			StartCoroutine( musicScript.FadeOut( true ) );
+			PlayRegularAudio( "FinishLevel" + Random.Range( 1, 6 ), false );
+			yield return StartCoroutine( ReturnToProgression( true ) );
+			yield break;
+		} else {
+			bool flag = true;
+			bool flag2 = false;
+			bool[] array = new bool[] { flag, flag2 };
+			clearingBlocks = true;
+			InvokeRepeating( "ClearBlockReminder", 10, 10 );
+			yield return StartCoroutine( "ClearBlocks", array );
+			CancelInvoke( "ClearBlockReminder" );
+		}
+
+		depth = level;
+		if ( previousGUIState == DigGUIState.Practice && level % 15 == 0 && level > 0 ) {
+			digMaterial++;
+		}
+		if ( level % 5 == 0 ) {
+			CreateDoodads();
+		}
+		animationManager.DumpAnimationByName( "SuperstarBreak" );
+		animationManager.DumpAnimationByName( "SuperstarFall" );
+		comboStreak = 1;
+
+		//Setup new Level	
+		InitPlayField( 5, 5 );
+		StartCoroutine( ModLights( level ) );
+		StartCoroutine( SpinDepthMeter() );
+		float pos;
+
+		pos = instructionText.transform.position.y - 1;
+
+		Vector3 vector = instructionText.transform.position;
+		vector.y = pos;
+		instructionText.transform.position = vector;
+
+		plane.SetNormalAndPosition( new Vector3( 0, 1, 0.25f ).normalized, worldPos - new Vector3( 0, level, 0 ) );
+
+		if ( currentProgItem.m_style == "ProgressionChest" && !MissionManager.IsMissionMode() && gameMode != DigGameMode.Practice ) {
+			//Skip spawning hamsters	
+		} else {
+			StartCoroutine( "NewBatch" );
+		}
+	}
+
+	public IEnumerator AttachAccessory( Transform trans, HamsterItem item, string type, float xRot )
+	{
+		Transform head = trans.Find( "Hamster/pelvis/neck/head" );
+		Object.Instantiate( smokeEffect, trans.position + new Vector3( 0, 0.7f, 0 ), Quaternion.identity );
+		Animation anim = ( Animation )trans.GetComponentInChildren( typeof( Animation ) );
+		anim.Stop();
+		yield return new WaitForEndOfFrame();
+
+		if ( head ) {
+			Transform accessory = ( Transform )Object.Instantiate( item.m_model.transform, head.position, Quaternion.identity );
+			accessory.parent = head;
+			accessory.rotation = accessory.rotation * Quaternion.Euler( xRot, 0, 0 );
+			accessory.tag = type;
+			accessory.localScale = new Vector3( 1, 1, 1 );
+			if ( type == "AccessoryHead" ) {
+				ChangeTex( accessory, item.m_texture );
+			}
+		}
+	}
+
+	public IEnumerator ExitConfirm()
+	{
+		PlayRegularAudio( "PressButtonMenu", false, 1f );
+		yield return StartCoroutine( StaticController.instance.DisplayQuestion( textManager.GetText( "MENU_EXIT" ), 2 ) );
+		if ( StaticController.instance.returnMsg == 1 ) {
+			StartCoroutine( musicScript.FadeOut( true ) );
+
+			ServerZenUpload();
+			if ( MissionManager.IsMissionMode() ) {
+				SwitchMenu( DigGUIState.Menu );				
+			}
+			else if ( previousGUIState == DigGUIState.Practice ) {
+				//Log only when 3 rounds are played and we're inside the 10 levels.
+				if ( missionAttempts >= 3 && digPracticeLevel < 11 ) {
+					GameDataManager.AddSegmentResult( GetSegmentNameFromPracticeLevel( digCountMode, digPracticeLevel ), missionCorrects, missionAttempts, APIStrings.noMission.ToString() );
+					missionAttempts = 0;
+					missionCorrects = 0;
+				}
+				SwitchMenu( previousGUIState );
+			}
+			else {
+				StartCoroutine( ReturnToProgression( false ) );
+			}
+		}
+	}
+
+	public IEnumerator MissionFinished()
+	{
+		showingResults = false;
+		ServerZenUpload();
+		gameInProgress = false;
+		guiAlphaStart = true;
+
+		yield return StartCoroutine( cameraScript.FadeOut() );
+		guiAlphaStart = false;
+		StartCoroutine( cameraScript.FadeIn( 1 ) );
+		EndGame();
+		startLevel = 0;
+		// when mission mode run dry, return to mission selection
+		if ( !MissionManager.HaveMoreMissions() ) {
+			SwitchMenu( DigGUIState.Menu );
+		}
+		MissionManager.NextMission();
+	}
 }

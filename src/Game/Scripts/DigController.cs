@@ -6,7 +6,7 @@ using System.Collections.Generic;
 public partial class DigController : MonoBehaviour
 {
 	// Overriding
-	public override void DoMissionResults (int windowID)
+	public virtual void DoMissionResults (int windowID)
 	{
 		StaticController.windows[windowID].SetActive();
 	
@@ -75,7 +75,7 @@ public partial class DigController : MonoBehaviour
 		GUI.EndGroup();
 	}
 	
-	public override string GetSegmentNameFromId(int id)
+	public virtual string GetSegmentNameFromId(int id)
 	{
 		String res = "hamster_";
 		
@@ -265,7 +265,7 @@ public partial class DigController : MonoBehaviour
 		return res;
 	}
 	
-	public override DigNodeContent GetProgressionContentFromSegmentName(string name)
+	public virtual DigNodeContent GetProgressionContentFromSegmentName(string name)
 	{
 		DigNodeContent id = null;
 		int tmp = 0;
@@ -382,7 +382,7 @@ public partial class DigController : MonoBehaviour
 		return id;
 	}
 	
-	public override string GetSegmentNameFromPracticeLevel(DigCountMode mode, int lvl)
+	public virtual string GetSegmentNameFromPracticeLevel(DigCountMode mode, int lvl)
 	{
 		string name = "hamster_";
 		object temp = null;
@@ -709,22 +709,6 @@ public partial class DigController : MonoBehaviour
 
             while (this.controller.coinList.Count > 0)
                 yield return null;
-        }
-    }
-
-    [Serializable]
-    internal sealed partial class il : Boo.Lang.GenericGenerator<UnityEngine.WaitForSeconds>
-    {
-        internal DigController controller;
-
-        public il(DigController owner)
-        {
-            this.controller = owner;
-        }
-
-        public override IEnumerator<WaitForSeconds> GetEnumerator()
-        {
-            return new im(this.controller);
         }
     }
 }

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System;
 using System.Net.Sockets;
-using SimpleJSON;
 using System.Text.RegularExpressions;
 
 public class LoginManager : MonoBehaviour

@@ -81,6 +81,15 @@ public partial class HakeCinematic : MonoBehaviour
 	public GameObject[] partyDrapes;
 	public PartydrapesScript partyDrapesScript;
 	public Color defaultColor;
+	public GameObject hakeIntroPlatform;
+	public GameObject hakeIntroPlatformSecond;
+	public GameObject hakeIntroPlatformThird;
+	public GameObject hakeCleanerIntroPlatform;
+	
+	void Awake() {
+		GameObject control = GameObject.Find("SceneController");
+		partyDrapes = GameObject.FindGameObjectsWithTag("PartyDrapes");
+	}
 	
 	public virtual void Start ()
 	{

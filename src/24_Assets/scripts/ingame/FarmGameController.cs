@@ -3,7 +3,7 @@ using System;
 
 public partial class FarmGameController : MonoBehaviour
 {
-	public override void  DrawGUI (){
+	public virtual void  DrawGUI (){
 		
 		SetGuiRects();
 
@@ -83,7 +83,7 @@ public partial class FarmGameController : MonoBehaviour
 		
 	}
 	
-	public override void  DrawSmallClock (){
+	public virtual void  DrawSmallClock (){
 		GUI.DrawTexture(guiBarRectLeft, guiBarLeft, ScaleMode.StretchToFill);
 		switch(bigClockMode[currentActivity])
 		{
@@ -152,7 +152,7 @@ public partial class FarmGameController : MonoBehaviour
 		GUI.color = Color.white;
 	}
 	
-	public override void  Inputs (){
+	public virtual void  Inputs (){
 		if (myInput.GetPressed())
 		{
 				if (zoomLevel == 1 && showGUI)
@@ -220,7 +220,7 @@ public partial class FarmGameController : MonoBehaviour
 		}
 	}
 	
-	public override void  SetupGUI (){
+	public virtual void  SetupGUI (){
 		
 		if (progressionChart)
 		{
@@ -254,7 +254,7 @@ public partial class FarmGameController : MonoBehaviour
 		}
 	}
 	
-	public override void  DoTransitionGUI (int windowID){
+	public virtual void  DoTransitionGUI (int windowID){
 		StaticController.windows[windowID].SetActive();
 		
 		GUI.DrawTextureWithTexCoords(GUITransitionTopRect, shopBkg[0], 
@@ -276,14 +276,14 @@ public partial class FarmGameController : MonoBehaviour
 		}
 	}
 	
-	public override void  ResetTutorialStage (){
+	public virtual void  ResetTutorialStage (){
 		NextTutorialStage(TutorialStage.Inactive, false);
 		PlayerPrefsHandle.SaveFarmData("Tutorial", (int)StaticController.tutorialStage);
 		GameDataManager.FarmTutorialUpdate((int)StaticController.tutorialStage);
 		StartCoroutine(musicScript.FadeIn());
 	}
 	
-	public override void  DoProgressionChart (int windowID){
+	public virtual void  DoProgressionChart (int windowID){
 		int x;
 		Rect myRect;
 		
@@ -481,7 +481,7 @@ public partial class FarmGameController : MonoBehaviour
 		}
 	}
 	
-	public override void  SwitchProgTier (int amount){
+	public virtual void  SwitchProgTier (int amount){
 		StartCoroutine(PlayRegularAudio("buttonPress", false));
 		progTier += amount;
 		Renderer re = GameObject.Find("messageboard").GetComponent(typeof(Renderer)) as Renderer;

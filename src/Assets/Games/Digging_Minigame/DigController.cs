@@ -2,20 +2,19 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using UnityScript.Lang;
-using CBS;
 
 public partial class DigController : MonoBehaviour 
 {
 	#region END_GAME
 
-	    public override void StopCinematicExternal() {
+	    public virtual void StopCinematicExternal() {
 	        if (GUIState == DigGUIState.Cinematic) {
 	            StopCoroutine(cinematicPlaying);
 	            introObjectsParent.SetActive(false);
 	        }
 	    }
 
-		public override IEnumerator ExitGameButton() {
+		public virtual IEnumerator ExitGameButton() {
 			this.PlayRegularAudio ("PressButtonMenu", false, 1f);
 			yield return StartCoroutine(StaticController.instance.DisplayQuestion(textManager.GetText("MENU_EXIT"), 2));
 			if (StaticController.instance.returnMsg == 1)
@@ -50,7 +49,7 @@ public partial class DigController : MonoBehaviour
 			}
 		}
 
-		public override IEnumerator EndMission()	{
+		public virtual IEnumerator EndMission()	{
 
 			showingResults=false;
 
@@ -80,15 +79,15 @@ public partial class DigController : MonoBehaviour
 	#endregion
 
 	#region SOUNDS//SOUND MANAGEMENT
-	    public override List<string> GetSoundStringList() {
+	    public virtual List<string> GetSoundStringList() {
 	        return soundStringList;
 	    }
 
-	    public override List<AudioClip> GetSoundClipList() {
+	    public virtual List<AudioClip> GetSoundClipList() {
 	        return soundClipList;
 	    }
 
-	    public override void GetKeys(Dictionary<string, AudioClip> inDict) {
+	    public virtual void GetKeys(Dictionary<string, AudioClip> inDict) {
 			int count = 0;
 	        foreach (KeyValuePair<string, AudioClip> entry in inDict)
 	        {
@@ -101,7 +100,7 @@ public partial class DigController : MonoBehaviour
 
 	#region SHOP SCROLL + SHOP PURCHASING
 
-	    public override void DoShopScroll(int windowID){
+	    public virtual void DoShopScroll(int windowID){
 	        StaticController.windows [windowID].SetActive (); //Compatible with our OnGui
 
 	        float width = StaticController.Unscale(StaticController.ScreenWidth())/2;
@@ -326,7 +325,7 @@ public partial class DigController : MonoBehaviour
 			GUI.DrawTexture (buttonRect, SymbolAssets.SymbolBack(), ScaleMode.StretchToFill);
 
 	    }
-	    public override void DrawZenIndicator() {
+	    public virtual void DrawZenIndicator() {
 	        Rect zenCoinRect = new Rect(96, 12, 64, 64);
 	        if (StaticController.iPhoneCheck)
 	        {
@@ -351,7 +350,7 @@ public partial class DigController : MonoBehaviour
 	            GUI.Label(coinTextRect, "x"+coinsToPrint.ToString(), obranorGuiSkin.GetStyle("largeZenTextLabel"));
 	    }
 
-	    public override void DisableRimlight() {
+	    public virtual void DisableRimlight() {
 	        Shader rimlightShader = Shader.Find ("Custom/RimLight");
 	        Shader diffuseShader = Shader.Find ("Diffuse");
 	        Material[] loadedMaterials = (Material[])Resources.FindObjectsOfTypeAll(typeof(Material));
@@ -368,7 +367,7 @@ public partial class DigController : MonoBehaviour
 	        }
 	    }
 
-	    public override int SortByPriceAndPurchase(HamsterItem x, HamsterItem y) {
+	    public virtual int SortByPriceAndPurchase(HamsterItem x, HamsterItem y) {
 	        int leftPrice = x.m_price;
 	        int rightPrice = y.m_price;
 	        if (!x.m_purchased)
@@ -392,13 +391,13 @@ public partial class DigController : MonoBehaviour
 
 	#region PROGRESSION SCREEN
 
-	    public override int SortProgressionByY(DigProgressionItem x, DigProgressionItem y) {
+	    public virtual int SortProgressionByY(DigProgressionItem x, DigProgressionItem y) {
 	        int leftY = (int) x.m_pos.y;
 	        int rightY = (int) y.m_pos.y;
 	        return rightY.CompareTo(leftY);
 	    }
 
-	    public override int SortProgressionByID(DigProgressionItem x, DigProgressionItem y) {
+	    public virtual int SortProgressionByID(DigProgressionItem x, DigProgressionItem y) {
 	        return y.m_id.CompareTo(x.m_id);
 	    }
 
@@ -424,7 +423,7 @@ public partial class DigController : MonoBehaviour
 	#endregion
 
 	#region TUTORIAL
-	public override void DoTutorialStage(TutorialStage stage) {
+	public virtual void DoTutorialStage(TutorialStage stage) {
         int index;
         index = default(int);
 	    int width = 1;
@@ -545,7 +544,7 @@ public partial class DigController : MonoBehaviour
 
 	    GUI.color = prevColor; //The most important thing in the world when you're manually managing alpha in Unity.
 	}
-	public override void NextTutorialStage(TutorialStage newStage, bool visible) {
+	public virtual void NextTutorialStage(TutorialStage newStage, bool visible) {
 	    StaticController.tutorialStage = newStage;
 	    displayGameTutorial = visible;
 	    tutorialUserCanceled = false;
@@ -556,10 +555,10 @@ public partial class DigController : MonoBehaviour
 
 	    PlayerPrefsHandle.SaveDigTutorialStage(StaticController.instance.GetPlayerID(), (int)StaticController.tutorialStage);
 	}
-	public override void ToggleTutorialDisplay(bool visible) {
+	public virtual void ToggleTutorialDisplay(bool visible) {
 	    displayGameTutorial = visible;
 	}
-	public override void ShowTutorialMessage(TutorialStage tutStage) {
+	public virtual void ShowTutorialMessage(TutorialStage tutStage) {
 	    int tutProgressionNumber = ((int)tutStage)+1;
 	    displayGameTutorial = true;
 	    transitionColor = 0;
@@ -634,14 +633,14 @@ public partial class DigController : MonoBehaviour
 
 		StaticController.instance.SetWindowJiggle (TUT_WIDTH, TUT_HEIGHT, 1);
 	}
-	public override IEnumerator WaitForCloseButton() {
+	public virtual IEnumerator WaitForCloseButton() {
 	    yield return new WaitForSeconds(2);
 	    displayCloseButton = true;
 	}
 	#endregion
 
 	#region PROGRESSION
-	   public override DigProgressionItem GetProgressionItemByID(int id) {
+	   public virtual DigProgressionItem GetProgressionItemByID(int id) {
 	        DigProgressionItem progItem = null;
 
 	        for (int i = 0; i < progressionItems.Count; i++) {
@@ -652,17 +651,17 @@ public partial class DigController : MonoBehaviour
 
 	        return progItem;
 	    }
-	    public override void UpdateProgressionItems(bool save, int id) {
+	    public virtual void UpdateProgressionItems(bool save, int id) {
 	        for (int i = 0; i < progressionItems.Count; i++) {
 	            progressionItems[i].UpdateStatus();
 	        }
 
 	        if (save) SaveProgressionItems(true, id);
 	    }
-	    public override void SaveProgressionItems() {
+	    public virtual void SaveProgressionItems() {
 	        SaveProgressionItems(false, -1);
 	    }
-	    public override void SaveProgressionItems(bool dbUpload, int progressionItemID) {
+	    public virtual void SaveProgressionItems(bool dbUpload, int progressionItemID) {
 	        string s = string.Empty;
 	        for (int i = 0; i < progressionItems.Count; i++) {
 	            if (progressionItems[i].m_cleared)
@@ -680,7 +679,7 @@ public partial class DigController : MonoBehaviour
 	        }
 
 	    }
-	    public override IEnumerator FadeToGame(float delay, DigProgressionItem progItem) {
+	    public virtual IEnumerator FadeToGame(float delay, DigProgressionItem progItem) {
 	        Debug.Log("fade to game. GUIState = "+GUIState+", Stage =  "+StaticController.instance);
 	        progressionHamsterMoving = delay*0.75f;
 
@@ -706,7 +705,7 @@ public partial class DigController : MonoBehaviour
 
 	#region GUI_EXTRA
 
-	    public override void AddGuiObject(int type, Vector3 pos, Transform target, int index) {
+	    public virtual void AddGuiObject(int type, Vector3 pos, Transform target, int index) {
 	        Texture2D icon = null;
 
 	        switch (type) {
@@ -722,13 +721,13 @@ public partial class DigController : MonoBehaviour
 
 	#region MISC_IMPORTANT
 
-	    public override void DoPlayRegularAudio(string type, bool tut) {
+	    public virtual void DoPlayRegularAudio(string type, bool tut) {
 	        PlayRegularAudio(type, tut);
 	    }
-	    public override void PlayRegularAudio(string type, bool tut) {
+	    public virtual void PlayRegularAudio(string type, bool tut) {
 	        PlayRegularAudio( type, tut, 0.5f);
 	    }
-	    public override void PlayRegularAudio(string type, bool tut, float volume) {
+	    public virtual void PlayRegularAudio(string type, bool tut, float volume) {
 	        AudioClip temp = null;
 	        soundDictionary.TryGetValue(type, out temp);
 
@@ -741,21 +740,21 @@ public partial class DigController : MonoBehaviour
 	        mpPlayer.GetComponent<AudioSource>().volume = volume;
 	    }
 
-	    public override void AddZen(int val) {
+	    public virtual void AddZen(int val) {
 	        GameDataManager.ModZen(val);
 	    }
-	    public override void ServerZenUpload() {
+	    public virtual void ServerZenUpload() {
 	        if (tempZen>0) {
 	            GameDataManager.ModZen(tempZen);
 	            tempZen = 0;
 	        }
 	    }
 
-	    public override int GetScoreLength(int scr) {
+	    public virtual int GetScoreLength(int scr) {
 	        string scoreString = scr.ToString();
 	        return scoreString.Length;
 	    }
-	    public override int GetScoreNumber(int scr, int pos) {
+	    public virtual int GetScoreNumber(int scr, int pos) {
 	        string scoreString = scr.ToString();
 	        int output;
 	        output = default(int);
@@ -766,11 +765,11 @@ public partial class DigController : MonoBehaviour
 	            return output; 
 	    }
 
-	    public override void AddPrintedCoins(int val) {
+	    public virtual void AddPrintedCoins(int val) {
 	        coinCounter+=val;
 	    }
 
-	    public override void StartMission(Mission mission) {
+	    public virtual void StartMission(Mission mission) {
 
 	        missionAttempts = 0;
 	        missionCorrects = 0;

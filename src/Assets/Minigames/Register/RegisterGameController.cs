@@ -120,11 +120,11 @@ public class RegisterGameController : MiniGame {
 		}
 	}
 	
-	public override void CashInCheck(int val) {
+	public virtual void CashInCheck(int val) {
 		checkValue = val;
 	}
 	
-	public override void ToggleParticles(int partSys, bool on) {
+	public virtual void ToggleParticles(int partSys, bool on) {
 		int switchValue = partSys;
 		if(switchValue == 1) {
 			Component[]cmpnts = null;
@@ -173,7 +173,7 @@ public class RegisterGameController : MiniGame {
 		NewCustomerCheck();
 	}
 	
-	public override void NewCustomerCheck() {
+	public virtual void NewCustomerCheck() {
 		if(!roundStarted) {
 			if(maxRounds < 0 || correctAnswers < maxRounds) {
 				Transform CustomerSpawn = GameObject.FindWithTag("Respawn").transform;
@@ -197,7 +197,7 @@ public class RegisterGameController : MiniGame {
 		
 	}
 	
-	public override int SortBySize(ShopItemContainer a, ShopItemContainer b) {
+	public virtual int SortBySize(ShopItemContainer a, ShopItemContainer b) {
 		Transform t1 = null;
 		BoxCollider box1 = a.m_item.transform.GetComponent(typeof(BoxCollider)) as BoxCollider;
 		if(box1 == null) {
@@ -248,7 +248,7 @@ public class RegisterGameController : MiniGame {
 		}
 	}
 	
-	public override void NewRound(Transform customer) {
+	public virtual void NewRound(Transform customer) {
 		roundStarted = true;
 		AudioController.instance.PlaySoundEffect("RemoveItems");
 		GameObject coinParent = GameObject.FindGameObjectWithTag("ShopItemStart");
@@ -384,7 +384,7 @@ public class RegisterGameController : MiniGame {
 		}
 	}
 	
-	public override void UpdateCounter() {
+	public virtual void UpdateCounter() {
 		int val = 0;
 		GameObject[] deskCoins = null; 
 		deskCoins = GameObject.FindGameObjectsWithTag("ShopCoin");
@@ -416,7 +416,7 @@ public class RegisterGameController : MiniGame {
 		}
 	}
 	
-	public override void SetDialogueText(ShopNPC customerScript) {
+	public virtual void SetDialogueText(ShopNPC customerScript) {
 		dialogueText = string.Empty;
 		List<ShopItemContainer> wants = customerScript.wants;
 		if(miniGameMode == MiniGameMode.TenFriends && StaticController.instance.language == "eng") {
@@ -487,7 +487,7 @@ public class RegisterGameController : MiniGame {
 		}
 	}
 	
-	public override void DestroyItems() {
+	public virtual void DestroyItems() {
 		checkValue = 0;
 		GameObject[] Desk = null; 
 		Desk = GameObject.FindGameObjectsWithTag("ShopItem");
@@ -530,7 +530,7 @@ public class RegisterGameController : MiniGame {
 			Destroy(scanEffect.gameObject);
 	}
 	
-	public override void DestroyCoins() {
+	public virtual void DestroyCoins() {
 		if(currentItem && currentItem.tag == "ShopCoin") {
 			currentItem = null;
 			gotItem = false;
@@ -543,7 +543,7 @@ public class RegisterGameController : MiniGame {
 		}
 	}
 	
-	public override void WrongAnswer() {
+	public virtual void WrongAnswer() {
 		if(StaticController.instance.gameType == GameType.Adventure || StaticController.instance.gameType == GameType.Practice) {
 			mistakes++;
 			CreateErrorX();
@@ -569,7 +569,7 @@ public class RegisterGameController : MiniGame {
 		yield return null;
 	}
 	
-	public override IEnumerator EndRoundSuccess(bool cleared, bool invokeNew) {
+	public virtual IEnumerator EndRoundSuccess(bool cleared, bool invokeNew) {
 		if(customerScript == null) {
 			if(invokeNew)
 				StartCoroutine("NewCustomerCheck");
@@ -627,7 +627,7 @@ public class RegisterGameController : MiniGame {
 		return gotItem;
 	}
 
-	public override void UpdateLeverGlow() {
+	public virtual void UpdateLeverGlow() {
 		ShopItem script = null;
 		int neededItems = 0;
 		GameObject[] Desk = null; 
@@ -683,7 +683,7 @@ public class RegisterGameController : MiniGame {
 		Destroy(gameObject);
 	}
 	
-	public override void PullLever(bool ignoreCorrectionCheck) {
+	public virtual void PullLever(bool ignoreCorrectionCheck) {
 		AudioController.instance.PlaySoundEffect("Register");
 		missionAttempts++;
 		if(customerScript != null) {
@@ -741,7 +741,7 @@ public class RegisterGameController : MiniGame {
 		}
 	}
 
-	public override void ZoomPan() {
+	public virtual void ZoomPan() {
 		Vector3 offs = cameraScript.GetTargetOffset();
 		
 		if(StaticController.InputMousePosition().x < StaticController.ScreenWidth()/10 && offs.x > -2.3f && gotItem)
@@ -766,14 +766,14 @@ public class RegisterGameController : MiniGame {
 			Zoom(0);
 	}
 
-	public override void ClickCustomer() {
+	public virtual void ClickCustomer() {
 		if(customerScript.dialogueBoxScript != null && !customerScript.talking)
 			StartCoroutine(customerScript.dialogueBoxScript.Jiggle());
 		customerScript.animator.CrossFade("shoptalk", 0.2f);
 		customerScript.StartCoroutine("PlayCombinedPhrase");
 	}
 	
-	public override void ClickItem(RaycastHit thisHit) {
+	public virtual void ClickItem(RaycastHit thisHit) {
 		ShopItem item = thisHit.transform.GetComponent("ShopItem") as ShopItem;
 		item.pickedUp = true;
 		item.falling = false;
@@ -793,7 +793,7 @@ public class RegisterGameController : MiniGame {
 		itemCenterOffset = thisHit.transform.position - item.itemCollider.bounds.center;
 	}
 	
-	public override void ClickCreator(RaycastHit thisHit) {
+	public virtual void ClickCreator(RaycastHit thisHit) {
 		Material[] temp = null;
 		ShopCreator script = thisHit.transform.GetComponent("ShopCreator") as ShopCreator;
 		if(script.item.transform.CompareTag("ShopCoin") && script.GetQuantity() > 0) {
@@ -828,7 +828,7 @@ public class RegisterGameController : MiniGame {
 		}
 	}
 	
-	public override void DropItem() {
+	public virtual void DropItem() {
 		Material[] temp = null;
 		ShopItem script = currentItem.transform.GetComponent("ShopItem") as ShopItem;
 		script.Dropped();
@@ -848,7 +848,7 @@ public class RegisterGameController : MiniGame {
 		currentItem = null;
 	}
 	
-	public override void HoldingItem() {
+	public virtual void HoldingItem() {
 		Ray rayA = Camera.main.ScreenPointToRay(StaticController.InputMousePosition ());
 		Vector3 planeHit = Vector3.zero;
 		float point2;
@@ -930,13 +930,13 @@ public class RegisterGameController : MiniGame {
 		DebugInput();
 	}
 	
-	public override void DebugInput() {
+	public virtual void DebugInput() {
 		if(StaticController.instance && StaticController.instance.debug && Input.GetKeyDown("k") && roundStarted)
 			PullLever(true);	
 	}
 	
 	
-	public override IEnumerator JiggleLever() {
+	public virtual IEnumerator JiggleLever() {
 		bool loop = true;
 		float myDeltaTime = Time.deltaTime;
 		jiggleLeverRect = new Rect(StaticController.Unscale(StaticController.ScreenWidth())-136,104,128,128);
@@ -1026,7 +1026,7 @@ public class RegisterGameController : MiniGame {
 		}
 	}
 	
-	public override bool CompareWithWantedItems() {
+	public virtual bool CompareWithWantedItems() {
 		ShopItem script = null;
 		ShopCreator script2 = null;
 		List<string> wantsList = null;
@@ -1077,7 +1077,7 @@ public class RegisterGameController : MiniGame {
 		}
 	}
 	
-	public override bool CompareValue() {
+	public virtual bool CompareValue() {
 		int needed = 0;
 		int gotten = 0;
 		ShopItem sItem = null;
@@ -1127,7 +1127,7 @@ public class RegisterGameController : MiniGame {
 		return false;
 	}
 	
-	public override void PlaySound(AudioClip sound) {
+	public virtual void PlaySound(AudioClip sound) {
 		if(GetComponent<AudioSource>().isPlaying)
 			return;
 		GetComponent<AudioSource>().clip = sound;

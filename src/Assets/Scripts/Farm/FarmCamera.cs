@@ -362,6 +362,12 @@ public class FarmCamera : MonoBehaviour
 		fading = 0;
 	}
 	
+	// The shop uses the left half of the screen, the camera then shows the right half
+	public virtual void SetHalfScreen(bool half)
+	{
+		GetComponent<Camera>().rect = half ? new Rect(0.5f, 0, 0.5f, 1) : new Rect(0, 0, 1, 1);
+	}
+	
 	public virtual void Main()
 	{
 	}

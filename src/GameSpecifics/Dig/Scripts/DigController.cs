@@ -43,7 +43,7 @@ public partial class DigController : MonoBehaviour
 				if(GUI.Button(new Rect(StaticController.Unscale(StaticController.ScreenWidth())/4-64, screenHeight/2-256, 128, 128), currentBody.m_icon, GUI.skin.GetStyle("Empty")) && !StaticController.WindowOverlap())
 				{
 					showShopSelection = !showShopSelection;
-					bodyList.Sort(delegate(InventoryItem p1, InventoryItem p2) {return SortByPriceAndPurchase(p1,p2);});
+					bodyList.Sort(delegate(HamsterItem p1, HamsterItem p2) {return SortByPriceAndPurchase(p1,p2);});
 					bodyList.Reverse();
 					currentShopSelection = "body";
 				}
@@ -51,7 +51,7 @@ public partial class DigController : MonoBehaviour
 				if(GUI.Button(new Rect(StaticController.Unscale(StaticController.ScreenWidth())/4-64, screenHeight/2-64, 128, 128), currentHead.m_icon, GUI.skin.GetStyle("Empty")) && !StaticController.WindowOverlap())
 				{
 					showShopSelection = !showShopSelection;
-					headList.Sort(delegate(InventoryItem p1, InventoryItem p2) {return SortByPriceAndPurchase(p1,p2);});
+					headList.Sort(delegate(HamsterItem p1, HamsterItem p2) {return SortByPriceAndPurchase(p1,p2);});
 					headList.Reverse();
 					currentShopSelection = "head";
 				}
@@ -59,7 +59,7 @@ public partial class DigController : MonoBehaviour
 				if(GUI.Button(new Rect(StaticController.Unscale(StaticController.ScreenWidth())/4-64, screenHeight/2+128, 128, 128), currentFace.m_icon, GUI.skin.GetStyle("Empty")) && !StaticController.WindowOverlap())
 				{
 					showShopSelection = !showShopSelection;
-					faceList.Sort(delegate(InventoryItem p1, InventoryItem p2) {return SortByPriceAndPurchase(p1,p2);});
+					faceList.Sort(delegate(HamsterItem p1, HamsterItem p2) {return SortByPriceAndPurchase(p1,p2);});
 					faceList.Reverse();
 					currentShopSelection = "face";
 				}
@@ -148,7 +148,7 @@ public partial class DigController : MonoBehaviour
 							
 									currentBody = bodyList[currentItemClicked];
 									BuyItem(bodyList, currentItemClicked);
-									bodyList.Sort(delegate(InventoryItem p1, InventoryItem p2) {return SortByPriceAndPurchase(p1,p2);});
+									bodyList.Sort(delegate(HamsterItem p1, HamsterItem p2) {return SortByPriceAndPurchase(p1,p2);});
 									bodyList.Reverse();
 									PlayRegularAudio("ShopDress"+Random.Range(1,8).ToString(), false);
 								}
@@ -182,7 +182,7 @@ public partial class DigController : MonoBehaviour
 							
 									currentHead = headList[currentItemClicked];
 									BuyItem(headList, currentItemClicked);
-									headList.Sort(delegate(InventoryItem p1, InventoryItem p2) {return SortByPriceAndPurchase(p1,p2);});
+									headList.Sort(delegate(HamsterItem p1, HamsterItem p2) {return SortByPriceAndPurchase(p1,p2);});
 									headList.Reverse();
 									PlayRegularAudio("ShopDress"+Random.Range(1,8).ToString(), false);
 								}
@@ -216,7 +216,7 @@ public partial class DigController : MonoBehaviour
 					
 									currentFace = faceList[currentItemClicked];
 									BuyItem(faceList, currentItemClicked);
-									faceList.Sort(delegate(InventoryItem p1, InventoryItem p2) {return SortByPriceAndPurchase(p1,p2);});
+									faceList.Sort(delegate(HamsterItem p1, HamsterItem p2) {return SortByPriceAndPurchase(p1,p2);});
 									faceList.Reverse();
 									PlayRegularAudio("ShopDress"+Random.Range(1,8).ToString(), false);
 								}

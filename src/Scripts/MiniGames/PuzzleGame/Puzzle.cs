@@ -99,7 +99,7 @@ public class PuzzleGameController : MiniGame {
     }
   }
 
-  public override TextMesh Add3DText (Vector3 pos) {
+  public virtual TextMesh Add3DText (Vector3 pos) {
     GameObject go = new GameObject();
     go.transform.position = pos;
     TextMesh t = go.AddComponent<TextMesh>() as TextMesh;
@@ -123,7 +123,7 @@ public class PuzzleGameController : MiniGame {
     return t;
   }
 
-  public override IEnumerator ZoomText() {
+  public virtual IEnumerator ZoomText() {
     float time = 1.0f;
     float elapsedTime = 0;
     Vector3 startPos = spawnText.transform.position;
@@ -164,11 +164,11 @@ public class PuzzleGameController : MiniGame {
     StartCoroutine(NewRound());
   }
 
-  public override void DestroyText() { 
+  public virtual void DestroyText() { 
     Destroy(spawnText);
   }
 
-  public override void SetupStartPosArray() {
+  public virtual void SetupStartPosArray() {
     
     for (int i = 0; i < puzzleSpawnPoints; i++) {
       if (i % 2 == 0) //Even
@@ -179,7 +179,7 @@ public class PuzzleGameController : MiniGame {
     
   }
 
-  public override void CreatePuzzlePiece(int type, Vector3 spawn, int val) {
+  public virtual void CreatePuzzlePiece(int type, Vector3 spawn, int val) {
     int pos = UnityEngine.Random.Range(0, puzzleSpawnPoints);
     
     
@@ -228,7 +228,7 @@ public class PuzzleGameController : MiniGame {
     }
   }
 
-  public override void CreateRandomPuzzlePiece(int min, int max, Vector3 spawn, int offset) {
+  public virtual void CreateRandomPuzzlePiece(int min, int max, Vector3 spawn, int offset) {
     int pos = UnityEngine.Random.Range(0, puzzleSpawnPoints);
 
     while (puzzleSpawnBusy[pos] == true) 
@@ -336,11 +336,11 @@ public class PuzzleGameController : MiniGame {
   }
   
   
-  public override void ResetPuzzling() {
+  public virtual void ResetPuzzling() {
     alreadyPuzzling = false;
   }
 
-  public override IEnumerator NewRound() {
+  public virtual IEnumerator NewRound() {
     if ((maxRounds < 0) || (correctAnswers < maxRounds)) {
       for (int i = 0; i < 20; i++) {
         Transform smoke = Instantiate (SceneController.instance.bigSmoke, new Vector3(UnityEngine.Random.Range(tray.GetComponent<Collider>().bounds.min.x, tray.GetComponent<Collider>().bounds.max.x), tray.GetComponent<Collider>().bounds.max.y + UnityEngine.Random.Range(0.1f, 0.3f), UnityEngine.Random.Range(tray.GetComponent<Collider>().bounds.min.z, tray.GetComponent<Collider>().bounds.max.z)), Quaternion.identity);
@@ -499,7 +499,7 @@ public class PuzzleGameController : MiniGame {
     }
   }
   
-  public override bool IsPuzzleFilled() {
+  public virtual bool IsPuzzleFilled() {
     for (int i = 0; i < 3; i++) {
       if (puzzleSpotScript[i].myValue == -1)
         return false;
@@ -523,7 +523,7 @@ public class PuzzleGameController : MiniGame {
       Destroy(tray.gameObject);
   }
 
-  public override bool CheckPuzzleState() {
+  public virtual bool CheckPuzzleState() {
     for (int i = 0; i < 2; i++) {
       PuzzleSpotScript pScript = null;
       pScript = puzzleSpots[i].gameObject.GetComponent("PuzzleSpotScript") as PuzzleSpotScript;
@@ -540,7 +540,7 @@ public class PuzzleGameController : MiniGame {
     return true;
   }
 
-  public override IEnumerator CorrectPuzzle() {
+  public virtual IEnumerator CorrectPuzzle() {
     missionCorrects++;
     correctAnswers += 1;
     roundStarted = false;
@@ -563,7 +563,7 @@ public class PuzzleGameController : MiniGame {
     StartCoroutine(NewRound());
   }
   
-  public override void WrongPuzzle() {
+  public virtual void WrongPuzzle() {
     GameObject[] pieces = GameObject.FindGameObjectsWithTag("PuzzleItem");
     foreach (GameObject item in pieces) {
       PuzzleItem pieceScript = item.gameObject.GetComponent("PuzzleItem") as PuzzleItem;
@@ -604,7 +604,7 @@ public class PuzzleGameController : MiniGame {
     StartCoroutine(NewRound());
   }
 
-  public override void DestroyItems() {
+  public virtual void DestroyItems() {
     GameObject[] puzzlePieces = null;
     puzzlePieces = GameObject.FindGameObjectsWithTag("PuzzleItem");
     foreach (GameObject item in puzzlePieces) {
@@ -624,7 +624,7 @@ public class PuzzleGameController : MiniGame {
 
   }
   
-  public override void SetItemPlane() {
+  public virtual void SetItemPlane() {
     if (tray)
       plane = new Plane (new Vector3 (0, 0.5f, 1).normalized, new Vector3(tray.GetComponent<Collider>().bounds.center.x, tray.GetComponent<Collider>().bounds.max.y, tray.GetComponent<Collider>().bounds.center.z));
   }
@@ -633,7 +633,7 @@ public class PuzzleGameController : MiniGame {
     return gotItem;
   }
   
-  public override bool VictoryCondition() {
+  public virtual bool VictoryCondition() {
     bool victoryFlag = true;
     GameObject[] spots = GameObject.FindGameObjectsWithTag("PuzzleSpot");
     foreach (GameObject item in spots) {
@@ -742,7 +742,7 @@ public class PuzzleGameController : MiniGame {
     DebugInput();
   }
   
-  public override void RegisterAttempt (bool ignoreCorrectionCheck) {
+  public virtual void RegisterAttempt (bool ignoreCorrectionCheck) {
     if (roundStarted && (buttonActive || ignoreCorrectionCheck)) {
       missionAttempts++;
       if ((CheckPuzzleState() && VictoryCondition()) || ignoreCorrectionCheck)
@@ -753,7 +753,7 @@ public class PuzzleGameController : MiniGame {
     }
   }
     
-  public override void DebugInput () {
+  public virtual void DebugInput () {
     //DEBUGGING
     if (StaticController.instance && StaticController.instance.debug && Input.GetKeyDown("k")) {
       RegisterAttempt(true);

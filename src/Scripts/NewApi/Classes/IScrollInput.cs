@@ -93,7 +93,7 @@ public class ScrollInput
 		}
 	}
 
-	public virtual void DoUpdate ( bool takingInput )
+	public virtual void DoUpdate ( bool takingInput = true )
 	{
 		m_held = false;
 		m_position.y = m_position.y + m_scrollDelta;

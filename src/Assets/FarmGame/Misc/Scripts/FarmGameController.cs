@@ -348,7 +348,7 @@ public partial class FarmGameController : MonoBehaviour {
 	}
 	// Function to set the current time to be verified
 	// Will also check the result for clock doneness
-	public virtual void SetTimeAttempt(ClockType clockMode, Vector2 controlSize, float targetTime, float setTime) {
+	public virtual void SetTimeAttempt(ClockType clockMode, Vector2 controlSize, float targetTime = 0, float setTime = 0) {
 		missionAttempts++;
 
 		// Compare time to target time

@@ -45,6 +45,9 @@ public enum TutorialStage
     Hamster = 14,
     Hamster2 = 15,
     End = 16,
+    None = 0,
+    Intro = 0,
+    Init = 0,
 }
 
 
@@ -88,6 +91,52 @@ public enum AnimalAction
     sleeping,
     upset,
     special,
+}
+
+[System.Serializable]
+public enum AnchorPoint
+{
+    TopLeft,
+    TopRight,
+    CenterCenter,
+    BottomLeft,
+    BottomCenter,
+    BottomRight,
+}
+
+[System.Serializable]
+public enum APIStrings
+{
+    id,
+    missionId,
+    missionSegmentID,
+    noMission,
+    segmentTag,
+    segmentName,
+    segmentDisplayName,
+    createdTime,
+    numberOfLevels,
+    numberOfTries,
+    segmentResults,
+    gameData,
+    mergedGameDataToRemove,
+    currencies,
+    currencyTag,
+    modification,
+    tag,
+    zen,
+    value,
+    timestamp,
+    order,
+    data,
+    deviceToken,
+}
+
+[System.Serializable]
+public enum APIType
+{
+    Production,
+    Staging,
 }
 
 [System.Serializable]
@@ -168,6 +217,7 @@ public enum ClockType
     FollowupToAnalogue,
     FollowupToDigital,
     Mixed,
+    Random = 8,
 }
 
 [System.Serializable]
@@ -211,6 +261,7 @@ public enum DigGameMode
     Grid,
     Practice,
     Mission,
+    Regular = 0,
 }
 
 [System.Serializable]
@@ -236,6 +287,7 @@ public enum DigLevelContent
     Drill = 3,
     Bomb = 4,
     Key = 5,
+    Chest = 6,
 }
 
 [System.Serializable]
@@ -489,6 +541,12 @@ public enum Windowtypes
     StudentScroll
 
 }
+[System.Serializable]
+public enum TweenStyle
+{
+    BounceIn,
+}
+
 [System.Serializable]
 public enum WDataErrorType
 {

@@ -535,7 +535,7 @@ public partial class FarmGameController : MonoBehaviour
 
     }
 
-    public void NextTutorialStage(TutorialStage newStage, bool visible)
+    public void NextTutorialStage(TutorialStage newStage, bool visible = true)
     {
         StaticController.tutorialStage = newStage;
         displayGameTutorial = visible;

@@ -100,7 +100,7 @@ public class HamsterSmashController : MiniGame{
 		}
 	}
 	
-	public override TextMesh Add3DText (Vector3 pos){
+	public virtual TextMesh Add3DText (Vector3 pos){
 		GameObject newText = new GameObject();
 		newText.transform.position = pos;
 		
@@ -130,7 +130,7 @@ public class HamsterSmashController : MiniGame{
 		return textMesh;
 	}
 	
-	public override void OnDrawGizmos(){
+	public virtual void OnDrawGizmos(){
 	}
 	
 	
@@ -138,7 +138,7 @@ public class HamsterSmashController : MiniGame{
 		StartCoroutine("NewRound");
 	}
 	
-	public override System.Collections.IEnumerator HammerTime(Vector3 newPos){
+	public virtual System.Collections.IEnumerator HammerTime(Vector3 newPos){
 		hammering = true;
 		float lerpTime = 0.05f;
 		float smashTime = 0.2f;
@@ -172,7 +172,7 @@ public class HamsterSmashController : MiniGame{
 		hammering = false;
 	}
 	
-	public override System.Collections.IEnumerator CarrotTime(Vector3 newPos){
+	public virtual System.Collections.IEnumerator CarrotTime(Vector3 newPos){
 		hammering = true;
 		
 		Vector3 startPos = carrot.transform.position;
@@ -205,7 +205,7 @@ public class HamsterSmashController : MiniGame{
 		hammering = false;
 	}
 	
-	public override int ManipulateRandomNumber(int nr){
+	public virtual int ManipulateRandomNumber(int nr){
 		int manipNr = nr;
 		if(nr%2 != 0 && hittingEven || nr%2 == 0 && !hittingEven){
 			int rand2 = Random.Range(0,10);
@@ -215,7 +215,7 @@ public class HamsterSmashController : MiniGame{
 		return manipNr;
 	}
 	
-	public override void SpawnHamsterRandom(){
+	public virtual void SpawnHamsterRandom(){
 		
 		List<int> nList = StaticController.UniqueNumberList(hamsterSpawns.Length);
 		List<int> rList = StaticController.UniqueNumberListAdvanced(hamsterNumberStart,hamsterNumberEnd,hamsterSpawns.Length);
@@ -241,7 +241,7 @@ public class HamsterSmashController : MiniGame{
 	}
 	
 	
-	public override Hamster SpawnHamsterSet(int nr, int hamsterID){
+	public virtual Hamster SpawnHamsterSet(int nr, int hamsterID){
 		List<int> rList = StaticController.UniqueNumberList(hamsterSpawns.Length);
 		
 		Hamster hamsterScript 	= default(Hamster);
@@ -269,13 +269,13 @@ public class HamsterSmashController : MiniGame{
 		return hamsterScript;
 	}
 	
-	public override int SortByValue(Hamster x,Hamster y) {
+	public virtual int SortByValue(Hamster x,Hamster y) {
 		int xValue = x.numberValue;
 		int yValue = y.numberValue;
 		return xValue.CompareTo(yValue);
 	}
 	
-	public override System.Collections.IEnumerator ZoomText(){
+	public virtual System.Collections.IEnumerator ZoomText(){
 		float time = 1f;
 		float elapsedTime = 0;
 		
@@ -298,7 +298,7 @@ public class HamsterSmashController : MiniGame{
 	
 	
 	
-	public override System.Collections.IEnumerator NewRound(){
+	public virtual System.Collections.IEnumerator NewRound(){
 		//kill old hamsters
 		GameObject[] hamsterArray = GameObject.FindGameObjectsWithTag("Hamster");
 		foreach(GameObject hamsterObj in hamsterArray){
@@ -719,7 +719,7 @@ public class HamsterSmashController : MiniGame{
 		Destroy(gameObject);
 	}
 	
-	public override void DestroyItems(){
+	public virtual void DestroyItems(){
 		
 		GameObject[] hamsterPoints = null;
 		hamsterPoints = GameObject.FindGameObjectsWithTag("Hamster");
@@ -744,7 +744,7 @@ public class HamsterSmashController : MiniGame{
 	
 	
 	
-	public override void CorrectHit(){
+	public virtual void CorrectHit(){
 		missionCorrects++;
 		
 		hamstersHit++;
@@ -764,7 +764,7 @@ public class HamsterSmashController : MiniGame{
 		}
 	}
 	
-	public override void WrongHit(){
+	public virtual void WrongHit(){
 		if(StaticController.instance.gameType == GameType.Adventure || StaticController.instance.gameType == GameType.Practice) {
 			mistakes ++;
 			CreateErrorX();
@@ -803,7 +803,7 @@ public class HamsterSmashController : MiniGame{
 		yield return null;
 	}
 	
-	public override void GotHamsterHit(Hamster hamsterScript,bool ignoreCorrectionCheck){
+	public virtual void GotHamsterHit(Hamster hamsterScript,bool ignoreCorrectionCheck){
 		if(hamsterScript.moving){
 			return;
 		}
@@ -874,7 +874,7 @@ public class HamsterSmashController : MiniGame{
 		DebugInput();
 	}
 	
-	public override void DebugInput(){
+	public virtual void DebugInput(){
 		if(StaticController.instance && StaticController.instance.debug &&Input.GetKeyDown("k") && hamstersHit < 6){
 			
 			foreach(Transform t in hamsters){

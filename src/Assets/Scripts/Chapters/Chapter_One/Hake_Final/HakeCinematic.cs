@@ -3,7 +3,7 @@ using System.Collections;
 
 public partial class HakeCinematic : MonoBehaviour 
 {
-	public override IEnumerator Chapter2Start ()
+	public virtual IEnumerator Chapter2Start ()
 	{
 		// Save progress
 		cinematicCheck = StaticController.cinematicStage;
@@ -94,7 +94,7 @@ public partial class HakeCinematic : MonoBehaviour
 		StartCoroutine(Chapter2StartFinish());
 	}
 	
-	public override IEnumerator Chapter2StartFinish ()
+	public virtual IEnumerator Chapter2StartFinish ()
 	{
 		GetComponent<AudioSource>().Stop();
 		AudioController.instance.GetComponent<AudioSource>().Stop();
@@ -142,7 +142,7 @@ public partial class HakeCinematic : MonoBehaviour
 		Destroy(gameObject);
 	}
 	
-	public override IEnumerator Chapter2End ()
+	public virtual IEnumerator Chapter2End ()
 	{
 		// Disable HUD and controls
 		SceneController.instance.HUDActive = false;
@@ -318,7 +318,7 @@ public partial class HakeCinematic : MonoBehaviour
 		StartCoroutine(Chapter2EndFinish());
 	}
 	
-	public override IEnumerator Chapter2EndFinish ()
+	public virtual IEnumerator Chapter2EndFinish ()
 	{
 		GetComponent<AudioSource>().volume = 0.0f;
 		
@@ -364,7 +364,7 @@ public partial class HakeCinematic : MonoBehaviour
 		Destroy(gameObject);
 	}
 	
-	public override IEnumerator Chapter2Final ()
+	public virtual IEnumerator Chapter2Final ()
 	{
 		// Save progress
 		cinematicCheck = StaticController.cinematicStage;
@@ -462,7 +462,7 @@ public partial class HakeCinematic : MonoBehaviour
 		StartCoroutine(Chapter2FinalFinish());
 	}
 	
-	public override IEnumerator Chapter2FinalFinish ()
+	public virtual IEnumerator Chapter2FinalFinish ()
 	{
 		GetComponent<AudioSource>().volume = 0.0f;
 		

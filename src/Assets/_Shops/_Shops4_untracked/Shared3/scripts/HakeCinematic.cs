@@ -31,10 +31,6 @@ public partial class HakeCinematic : MonoBehaviour
 	private string state;
 	public GameObject indianaHat;
 	
-	public GameObject hakeIntroPlatform;
-	public GameObject hakeIntroPlatformSecond;
-	public GameObject hakeIntroPlatformThird;
-	public GameObject hakeCleanerIntroPlatform;
 	public GameObject hakeBroom;
 	
 	public GameObject[] partyDrapes;
@@ -42,11 +38,6 @@ public partial class HakeCinematic : MonoBehaviour
 	private PartydrapesScript partyDrapesScript;
 	private ShopGameController shopScript;
 	private CinematicStage oldCinematicStage;
-	
-	void Awake() {
-		GameObject control = GameObject.Find("SceneController");
-		partyDrapes = GameObject.FindGameObjectsWithTag("PartyDrapes");
-	}
 	
 	void Update() {
 		if (state == "idle") {

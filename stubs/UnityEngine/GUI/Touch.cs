@@ -1,0 +1,20 @@
+// Stand-in for UnityEngine's Touch and TouchPhase (the headless screen has no touches).
+namespace UnityEngine
+{
+	public enum TouchPhase
+	{
+		Began = 0,
+		Moved = 1,
+		Stationary = 2,
+		Ended = 3,
+		Canceled = 4
+	}
+
+	public struct Touch
+	{
+		public Vector2 position { get; set; }
+		public Vector2 deltaPosition { get; set; }
+		public float deltaTime { get; set; }
+		public TouchPhase phase { get; set; }
+	}
+}

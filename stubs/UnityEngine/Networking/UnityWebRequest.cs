@@ -1,0 +1,151 @@
+// Stand-in for UnityEngine.Networking.UnityWebRequest: real HTTP over .NET's HttpClient, completing in the frame in which it is sent.
+using System;
+using System.Collections.Generic;
+using System.Text;
+
+namespace UnityEngine.Networking
+{
+	public class UnityWebRequest : IDisposable
+	{
+		readonly Dictionary<string, string> requestHeaders = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+		WebResponse response;
+		UnityWebRequestAsyncOperation operation;
+
+		public UnityWebRequest() : this(null, "GET", null, null)
+		{
+		}
+
+		public UnityWebRequest(string url) : this(url, "GET", null, null)
+		{
+		}
+
+		public UnityWebRequest(string url, string method) : this(url, method, null, null)
+		{
+		}
+
+		public UnityWebRequest(string url, string method, DownloadHandler downloadHandler, UploadHandler uploadHandler)
+		{
+			this.url = url;
+			this.method = method;
+			this.downloadHandler = downloadHandler;
+			this.uploadHandler = uploadHandler;
+		}
+
+		public string url { get; set; }
+		public string method { get; set; }
+		public int timeout { get; set; }
+		public DownloadHandler downloadHandler { get; set; }
+		public UploadHandler uploadHandler { get; set; }
+
+		public bool isDone
+		{
+			get { return response != null; }
+		}
+
+		public long responseCode
+		{
+			get { return response == null ? -1 : response.code; }
+		}
+
+		public bool isNetworkError
+		{
+			get { return response != null && response.networkError != null; }
+		}
+
+		public bool isHttpError
+		{
+			get { return response != null && response.code >= 400; }
+		}
+
+		public bool isError
+		{
+			get { return isNetworkError; }
+		}
+
+		public string error
+		{
+			get
+			{
+				if (response == null)
+				{
+					return null;
+				}
+				if (response.networkError != null)
+				{
+					return response.networkError;
+				}
+				return response.code >= 400 ? "HTTP/1.1 " + response.code + " " + response.reason : null;
+			}
+		}
+
+		public static UnityWebRequest Get(string uri)
+		{
+			return new UnityWebRequest(uri, "GET", new DownloadHandlerBuffer(), null);
+		}
+
+		public static UnityWebRequest Post(string uri, string postData)
+		{
+			UploadHandlerRaw upload = new UploadHandlerRaw(Encoding.UTF8.GetBytes(postData ?? ""));
+			upload.contentType = "application/x-www-form-urlencoded";
+			return new UnityWebRequest(uri, "POST", new DownloadHandlerBuffer(), upload);
+		}
+
+		public static UnityWebRequest Post(string uri, WWWForm formData)
+		{
+			UploadHandlerRaw upload = new UploadHandlerRaw(formData == null ? new byte[0] : formData.data);
+			upload.contentType = "application/x-www-form-urlencoded";
+			return new UnityWebRequest(uri, "POST", new DownloadHandlerBuffer(), upload);
+		}
+
+		public void SetRequestHeader(string name, string value)
+		{
+			requestHeaders[name] = value;
+		}
+
+		public string GetRequestHeader(string name)
+		{
+			string value;
+			return requestHeaders.TryGetValue(name, out value) ? value : null;
+		}
+
+		public string GetResponseHeader(string name)
+		{
+			string value;
+			return response != null && response.headers.TryGetValue(name, out value) ? value : null;
+		}
+
+		public Dictionary<string, string> GetResponseHeaders()
+		{
+			return response == null ? null : new Dictionary<string, string>(response.headers, StringComparer.OrdinalIgnoreCase);
+		}
+
+		public AsyncOperation Send()
+		{
+			return SendWebRequest();
+		}
+
+		public UnityWebRequestAsyncOperation SendWebRequest()
+		{
+			if (operation == null)
+			{
+				byte[] body = uploadHandler == null ? null : uploadHandler.data;
+				string contentType = GetRequestHeader("Content-Type") ?? (uploadHandler == null ? null : uploadHandler.contentType);
+				response = WebTransport.Send(url, method, body, contentType, requestHeaders, timeout);
+				if (downloadHandler != null)
+				{
+					downloadHandler.Receive(response.body, response.charset);
+				}
+				operation = new UnityWebRequestAsyncOperation(this);
+			}
+			return operation;
+		}
+
+		public void Abort()
+		{
+		}
+
+		public void Dispose()
+		{
+		}
+	}
+}

@@ -1,0 +1,48 @@
+// Test helper: runs the start (play.dll) in its own process, as a player would, and keeps what it printed.
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+
+public class GamePlayer
+{
+	public static readonly string Dll = Path.Combine(AppContext.BaseDirectory, "play.dll");
+
+	public readonly string PrefsFile = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N") + ".prefs");
+
+	public string Output { get; private set; } = "";
+
+	// Runs the game with these arguments and feeds it the commands; returns all it printed.
+	public string Run(string args, params string[] commands)
+	{
+		ProcessStartInfo info = new ProcessStartInfo("dotnet", "\"" + Dll + "\" " + args + " --prefs \"" + PrefsFile + "\"")
+		{
+			RedirectStandardInput = true,
+			RedirectStandardOutput = true,
+			RedirectStandardError = true,
+			UseShellExecute = false,
+			WorkingDirectory = AppContext.BaseDirectory
+		};
+		using (Process p = Process.Start(info))
+		{
+			var stderr = p.StandardError.ReadToEndAsync();
+			var stdout = p.StandardOutput.ReadToEndAsync();
+			foreach (string c in commands.Concat(new[] { "quit" })) p.StandardInput.WriteLine(c);
+			p.StandardInput.Close();
+			if (!p.WaitForExit(120000))
+			{
+				p.Kill();
+				throw new TimeoutException("the game did not quit");
+			}
+			Output = stdout.Result + stderr.Result;
+		}
+		return Output;
+	}
+
+	// The lines printed after the last "> command" echo that starts with this text.
+	public string After(string command)
+	{
+		int i = Output.LastIndexOf("> " + command, StringComparison.Ordinal);
+		return i < 0 ? "" : Output.Substring(i);
+	}
+}
