@@ -12,6 +12,7 @@ public class MiniGame : MonoBehaviour
 	public Transform smokeEffect;
 	public int round = 0;
 	public bool showResults  = false;
+	public float showResultsDelay = 1.0f;
 	public Vector2 xDidWrong;
 	protected Vector2[] xFinalPos = new Vector2[3];
 	protected Vector2[] starFinalPos = new Vector2[3];

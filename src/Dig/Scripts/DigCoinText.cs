@@ -32,7 +32,7 @@ public class DigCoinText : MonoBehaviour
 		Vector2 zenPos = controller.GetZenTextPosition();
 		while (Vector2.Distance(position, zenPos) > 8)
 		{
-			position = Vector2.MoveTowards(position, zenPos, Time.deltaTime * 1200);
+			position = Vector2.Lerp(position, zenPos, Time.deltaTime * 6);
 			yield return null;
 		}
 

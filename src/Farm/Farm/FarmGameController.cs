@@ -804,6 +804,8 @@ public partial class FarmGameController : MonoBehaviour
         if (mistakes > 3)
             return;
 
+        StartCoroutine(PlayRegularAudio("Fail"));
+
         if (!practicing)
         {
             xFinalPos[mistakes - 1] = xSpotsOnBar[correctAnswers];

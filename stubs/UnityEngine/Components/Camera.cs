@@ -9,6 +9,8 @@ namespace UnityEngine
 		static readonly List<Camera> instances = new List<Camera>();
 		public float fieldOfView = 60f;
 		public float nearClipPlane = 0.3f;
+		// The part of the screen the camera draws to, as fractions of it.
+		public Rect rect = new Rect(0f, 0f, 1f, 1f);
 
 		internal override void OnAttached()
 		{
@@ -40,7 +42,17 @@ namespace UnityEngine
 
 		float Aspect
 		{
-			get { return Screen.height > 0 ? (float)Screen.width / Screen.height : 1f; }
+			get { return PixelH > 0f ? PixelW / PixelH : 1f; }
+		}
+
+		float PixelW
+		{
+			get { return rect.width * Screen.width; }
+		}
+
+		float PixelH
+		{
+			get { return rect.height * Screen.height; }
 		}
 
 		// z of the result is the distance in front of the camera, along its forward.
@@ -49,8 +61,8 @@ namespace UnityEngine
 			Vector3 v = Quaternion.Inverse(transform.rotation) * (position - transform.position);
 			float z = Math.Abs(v.z) < 1e-6f ? 1e-6f : v.z;
 			float t = TanHalf;
-			float x = (v.x / (z * t * Aspect) + 1f) * 0.5f * Screen.width;
-			float y = (v.y / (z * t) + 1f) * 0.5f * Screen.height;
+			float x = rect.x * Screen.width + (v.x / (z * t * Aspect) + 1f) * 0.5f * PixelW;
+			float y = rect.y * Screen.height + (v.y / (z * t) + 1f) * 0.5f * PixelH;
 			return new Vector3(x, y, v.z);
 		}
 
@@ -58,8 +70,8 @@ namespace UnityEngine
 		public Vector3 ScreenToWorldPoint(Vector3 position)
 		{
 			float t = TanHalf;
-			float x = (position.x / Screen.width * 2f - 1f) * position.z * t * Aspect;
-			float y = (position.y / Screen.height * 2f - 1f) * position.z * t;
+			float x = ((position.x - rect.x * Screen.width) / PixelW * 2f - 1f) * position.z * t * Aspect;
+			float y = ((position.y - rect.y * Screen.height) / PixelH * 2f - 1f) * position.z * t;
 			return transform.position + transform.rotation * new Vector3(x, y, position.z);
 		}
 

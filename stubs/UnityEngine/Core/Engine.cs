@@ -174,6 +174,8 @@ namespace UnityEngine
 		{
 			Input.BeginFrame();
 			RunStarts();
+			// a scene change asked for by a Start (a redirecting first scene) happens before that scene updates or draws
+			if (pendingScene != null) DoLoadScene();
 			Broadcast("FixedUpdate");
 			Physics.Simulate(Time.deltaTime);
 			Broadcast("Update");
@@ -382,9 +384,11 @@ namespace UnityEngine
 			{
 				foreach (Transform child in go.transform.children.ToArray()) DestroyNow(child.gameObject);
 				bool active = go.activeInHierarchy;
+				Transform t = go.transform;
 				foreach (Component c in go.components.ToArray()) DestroyComponent(c, active);
+				if (t.parent != null) t.parent.children.Remove(t);
 				go.components.Clear();
-				if (go.transform.parent != null) go.transform.parent.children.Remove(go.transform);
+				go.components.Add(t);
 				go.destroyed = true;
 				objects.Remove(go);
 				return;

@@ -128,7 +128,10 @@ namespace UnityEngine
 		{
 			foreach (Component c in components)
 			{
-				if (!c.destroyed && c.GetType().Name == typeName) return c;
+				for (Type t = c.GetType(); t != null && !c.destroyed; t = t.BaseType)
+				{
+					if (t.Name == typeName) return c;
+				}
 			}
 			return null;
 		}

@@ -566,20 +566,7 @@ public partial class SceneController : MonoBehaviour
 			GUI.DrawTexture(StaticController.ScaleRect(backwardsButtonRect, -8), SymbolAssets.SymbolDirLeft(), ScaleMode.StretchToFill);
 		}
 
-		if (StaticController.instance.liteVersion)
-		{
-			if (tier < ShopLastTier())
-			{
-				if (GUI.Button(forwardsButtonRect, string.Empty, GUI.skin.GetStyle("updatedGreenButtonSharpSlice")))
-					StartCoroutine(StaticController.instance.DisplayStoreQuestionLite());
-				GUI.DrawTexture(StaticController.ScaleRect(forwardsButtonRect, -8), SymbolAssets.SymbolDirRight(), ScaleMode.StretchToFill);
-
-				Rect liteRect = new Rect(screenWidth / 2 - 200, screenHeight - 120, 400, 96);
-				GUI.Label(liteRect, string.Empty, GUI.skin.GetStyle("smallBlueBoxSlice"));
-				GUI.Label(liteRect, textManager.GetText("LITE_VERSION_INFO"), GUI.skin.GetStyle("smallWhiteTextLabel"));
-			}
-		}
-		else if (tier < Mathf.Min(progressionChartTier, ShopLastTier()))
+		if (tier < Mathf.Min(progressionChartTier, ShopLastTier()))
 		{
 			if (GUI.Button(forwardsButtonRect, string.Empty, GUI.skin.GetStyle("updatedGreenButtonSharpSlice")))
 			{
@@ -605,10 +592,7 @@ public partial class SceneController : MonoBehaviour
 	// The tier the chart shows: the player's tier, or one browsed to with the arrows
 	public virtual int ChartTierShown()
 	{
-		int tier = Mathf.Clamp(progressionChartTier + progChartTierOffset, ShopFirstTier(), ShopLastTier());
-		if (StaticController.instance.liteVersion)
-			tier = ShopFirstTier();
-		return tier;
+		return Mathf.Clamp(progressionChartTier + progChartTierOffset, ShopFirstTier(), ShopLastTier());
 	}
 
 	// Icon rect around a chart position, placed as GUILine places the ends of its lines
