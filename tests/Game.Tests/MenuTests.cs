@@ -1,0 +1,26 @@
+// Each flavour starts from its menu scene, goes through loadingscene and comes back to its main menu.
+using System;
+using Xunit;
+
+public class MenuTests
+{
+	static void AssertClean(string output)
+	{
+		Assert.DoesNotContain("Exception", output);
+		Assert.DoesNotContain("keyMissing", output);
+	}
+
+	[Fact]
+	public void ShopStartsAtItsMainMenuAndCountsLaunches()
+	{
+		GamePlayer game = new GamePlayer();
+		string first = game.Run("--game shop", "wait 3", "screen", "prefs");
+		Assert.Contains("[scene] loadingscene", first);
+		Assert.Contains("\"Start\"", game.After("screen"));
+		Assert.Contains("\"Practice\"", game.After("screen"));
+		Assert.Contains("LaunchCount = 1", game.After("prefs"));
+		AssertClean(first);
+		game.Run("--game shop", "wait 1", "prefs");
+		Assert.Contains("LaunchCount = 2", game.After("prefs"));
+	}
+}
