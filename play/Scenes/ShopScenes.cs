@@ -12,6 +12,7 @@ public static partial class Scenes
 		Add<MenuController>(menu);
 		Add<LoginManager>(menu);
 		Add<NewsManager>(menu);
+		menu.AddComponent<WebLogin>();
 		GameObject cam = Make("Main Camera", new Vector3(0f, 1f, -10f), "MainCamera");
 		cam.AddComponent<Camera>();
 		Done();

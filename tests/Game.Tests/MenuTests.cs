@@ -23,4 +23,23 @@ public class MenuTests
 		game.Run("--game shop", "wait 1", "prefs");
 		Assert.Contains("LaunchCount = 2", game.After("prefs"));
 	}
+
+	[Fact]
+	public void HamsterStartsAtItsMainMenuWithTheDressedHamster()
+	{
+		GamePlayer game = new GamePlayer();
+		string output = game.Run("--game hamster", "wait 4", "screen", "objects DigHamster");
+		Assert.Contains("\"Start\"", game.After("screen"));
+		Assert.Contains("DigHamster(Clone)", game.After("objects"));
+		AssertClean(output);
+	}
+
+	[Fact]
+	public void FarmStartsAtItsMainMenu()
+	{
+		GamePlayer game = new GamePlayer();
+		string output = game.Run("--game farm", "wait 4", "screen");
+		Assert.Contains("\"Start\"", game.After("screen"));
+		AssertClean(output);
+	}
 }
