@@ -11,7 +11,7 @@ public static partial class Scenes
 		menu.AddComponent<AudioSource>();
 		Add<MenuController>(menu);
 		Add<LoginManager>(menu);
-		Add<NewsManager>(menu);
+		Add<NewsManager>(menu).languageString = "eng";
 		menu.AddComponent<WebLogin>();
 		GameObject cam = Make("Main Camera", new Vector3(0f, 1f, -10f), "MainCamera");
 		cam.AddComponent<Camera>();

@@ -35,11 +35,17 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void FarmStartsAtItsMainMenu()
+	public void FarmPlaysItsIntroOnceThenStartsAtItsMainMenu()
 	{
 		GamePlayer game = new GamePlayer();
-		string output = game.Run("--game farm", "wait 4", "screen");
+		string first = game.Run("--game farm", "wait 3", "screen", "click X", "wait 5", "screen", "prefs");
+		Assert.Contains("IUS presents", first);
 		Assert.Contains("\"Start\"", game.After("screen"));
-		AssertClean(output);
+		Assert.Contains("G10Intro = 1", game.After("prefs"));
+		AssertClean(first);
+		string second = game.Run("--game farm", "wait 4", "screen");
+		Assert.Contains("\"Start\"", game.After("screen"));
+		Assert.DoesNotContain("IUS presents", second);
+		AssertClean(second);
 	}
 }
