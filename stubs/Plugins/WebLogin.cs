@@ -7,7 +7,7 @@ using UnityEngine;
 
 public class WebLogin : MonoBehaviour
 {
-	enum Form { Closed, Pupil, Parent, Skolon }
+	enum Form { Closed, Pupil, Parent, Skolon, Child }
 
 	Form form = Form.Closed;
 	bool paused;
@@ -18,6 +18,8 @@ public class WebLogin : MonoBehaviour
 	string userName = string.Empty;
 	string password = string.Empty;
 	string message = string.Empty;
+	// a signed-in parent's children: group id, first name, PIN
+	List<string[]> children = new List<string[]>();
 
 	// Sent by LoginManager with metaName, userID, api, language and serverRegion
 	public void DoWebLogin(Dictionary<string, string> settings)
@@ -57,6 +59,18 @@ public class WebLogin : MonoBehaviour
 		float x = Screen.width / 2 - 160, y = Screen.height / 2 - 170;
 		GUI.Label(new Rect(x, y, 320, 340), string.Empty, GUI.skin.GetStyle("box"));
 		GUI.Label(new Rect(x + 20, y + 10, 280, 30), form == Form.Skolon ? "Skolon" : "Obranor");
+		if (form == Form.Child)
+		{
+			GUI.Label(new Rect(x + 20, y + 45, 280, 30), "Who is playing?");
+			for (int i = 0; i < children.Count; i++)
+			{
+				if (GUI.Button(new Rect(x + 90, y + 85 + i * 45, 140, 40), children[i][1]) && !sending)
+				{
+					StartCoroutine(SignInChild(children[i]));
+				}
+			}
+			return;
+		}
 		if (form != Form.Skolon)
 		{
 			if (GUI.Button(new Rect(x + 20, y + 45, 135, 30), "Pupil"))
@@ -105,10 +119,7 @@ public class WebLogin : MonoBehaviour
 		}
 		body["metaName"] = metaName;
 		body["deviceToken"] = SystemInfo.deviceUniqueIdentifier;
-		Dictionary<string, string> headers = new Dictionary<string, string>();
-		headers["Content-Type"] = "application/json";
-		// the api the game runs against names the server, as the game's own backend address does
-		WWW www = new WWW("https://api-" + api.ToLower() + ".example" + path, Encoding.UTF8.GetBytes(JsonSerializer.Serialize(body)), headers);
+		WWW www = Post(path, body);
 		while (!www.isDone)
 		{
 			yield return null;
@@ -121,10 +132,84 @@ public class WebLogin : MonoBehaviour
 			SendMessage("LoginFailedCallback", message);
 			yield break;
 		}
-		string callback = form == Form.Pupil ? "LoginSuccessCallbackStudent" : form == Form.Parent ? "LoginSuccessCallbackParent" : "LoginSuccessCallbackSkolon";
+		if (form == Form.Parent)
+		{
+			// a parent picks which child plays, as the game's own parent form does
+			Dictionary<string, string> parent = new Dictionary<string, string>();
+			parent["userId"] = user["user[userID]"];
+			parent["accessToken"] = user["user[accessToken]"];
+			www = Post("/parent/groups", parent);
+			while (!www.isDone)
+			{
+				yield return null;
+			}
+			children = ReadChildren(www.text);
+			form = Form.Child;
+			yield break;
+		}
+		string callback = form == Form.Pupil ? "LoginSuccessCallbackStudent" : "LoginSuccessCallbackSkolon";
 		form = Form.Closed;
 		password = string.Empty;
 		SendMessage(callback, user);
+	}
+
+	IEnumerator SignInChild(string[] child)
+	{
+		sending = true;
+		Dictionary<string, string> body = new Dictionary<string, string>();
+		body["groupId"] = child[0];
+		body["pin"] = child[2];
+		body["metaName"] = metaName;
+		body["deviceToken"] = SystemInfo.deviceUniqueIdentifier;
+		WWW www = Post("/login", body);
+		while (!www.isDone)
+		{
+			yield return null;
+		}
+		sending = false;
+		Dictionary<string, string> user = ReadUser(www.text);
+		form = Form.Closed;
+		if (user == null)
+		{
+			SendMessage("LoginFailedCallback", Refusal(www));
+			yield break;
+		}
+		SendMessage("LoginSuccessCallbackParent", user);
+	}
+
+	WWW Post(string path, Dictionary<string, string> body)
+	{
+		Dictionary<string, string> headers = new Dictionary<string, string>();
+		headers["Content-Type"] = "application/json";
+		// the api the game runs against names the server, as the game's own backend address does
+		return new WWW("https://api-" + api.ToLower() + ".example" + path, Encoding.UTF8.GetBytes(JsonSerializer.Serialize(body)), headers);
+	}
+
+	// {groups:{<id>:{students:[{id,firstName,lastName,pc}]}}}
+	static List<string[]> ReadChildren(string text)
+	{
+		List<string[]> list = new List<string[]>();
+		try
+		{
+			using (JsonDocument reply = JsonDocument.Parse(text))
+			{
+				JsonElement groups;
+				if (reply.RootElement.ValueKind == JsonValueKind.Object && reply.RootElement.TryGetProperty("groups", out groups))
+				{
+					foreach (JsonProperty g in groups.EnumerateObject())
+					{
+						foreach (JsonElement s in g.Value.GetProperty("students").EnumerateArray())
+						{
+							list.Add(new string[] { s.GetProperty("id").GetString(), s.GetProperty("firstName").GetString(), s.GetProperty("pc").GetString() });
+						}
+					}
+				}
+			}
+		}
+		catch (JsonException)
+		{
+		}
+		return list;
 	}
 
 	// The signed-in user as the web form hands it over: user[userID], user[accessToken], user[firstName], ...

@@ -714,6 +714,7 @@ public class NewsManager : MonoBehaviour
             if (keyboard.done || keyboard.wasCanceled || doCloseKeyboard || !TouchScreenKeyboard.visible)
             {
                 passFieldActive = false;
+                doCloseKeyboard = false;
                 keyboard.active = false;
                 keyboard = null;
             }

@@ -1,0 +1,182 @@
+// The school edition (--edu) against the backend stand-in, started in this process: sign-in, auto sign-in, parent sign-in,
+// log out, cloud save and teacher missions. The seed has class code 5 / PIN 1234 = pupil Alva (id 42).
+using System;
+using System.IO;
+using System.Linq;
+using Xunit;
+
+public class SchoolTests : IDisposable
+{
+	readonly BackendServer backend = BackendServer.Start(0);
+	readonly StringWriter requests = new StringWriter();
+
+	public SchoolTests()
+	{
+		backend.Log = TextWriter.Synchronized(requests);
+	}
+
+	public void Dispose()
+	{
+		backend.Stop();
+	}
+
+	string Args(string game)
+	{
+		return "--game " + game + " --edu --backend http://127.0.0.1:" + backend.Port;
+	}
+
+	// The web sign-in form: class code, then the PIN field, then the button
+	static readonly string[] SignIn = { "wait 4", "type 5", "click 512 394", "type 1234", "click Sign in", "wait 3" };
+
+	static string[] Then(string[] first, params string[] more)
+	{
+		return first.Concat(more).ToArray();
+	}
+
+	static void AssertClean(string output)
+	{
+		Assert.DoesNotContain("Exception", output);
+		Assert.DoesNotContain("keyMissing", output);
+	}
+
+	[Fact]
+	public void APupilIsRefusedAWrongPinThenSignsInWithTheRightOne()
+	{
+		GamePlayer game = new GamePlayer();
+		string output = game.Run(Args("hamster"), "wait 4", "type 5", "click 512 394", "type 9999", "click Sign in", "wait 2", "screen",
+			"click 512 394", "type 1234", "click Sign in", "wait 3", "screen", "prefs");
+		string refused = output.Substring(output.IndexOf("> screen", StringComparison.Ordinal));
+		Assert.Contains("\"Wrong class code or PIN.\"", refused.Substring(0, refused.IndexOf("> click", StringComparison.Ordinal)));
+		Assert.Contains("\"Alva\"", game.After("screen"));
+		Assert.Contains("\"Start\"", game.After("screen"));
+		Assert.DoesNotContain("\"Sign in\"", game.After("screen"));
+		Assert.Contains("PlayerID = 42", game.After("prefs"));
+		Assert.Contains("UserFirstName = Alva", game.After("prefs"));
+		Assert.Contains("POST 127.0.0.1/missions -> 200", requests.ToString());
+		AssertClean(output);
+	}
+
+	[Fact]
+	public void TheNextStartSignsInFromTheSavedLogin()
+	{
+		GamePlayer game = new GamePlayer();
+		game.Run(Args("hamster"), SignIn);
+		string output = game.Run(Args("hamster"), "wait 6", "screen");
+		Assert.Contains("\"Alva\"", game.After("screen"));
+		Assert.DoesNotContain("\"Sign in\"", game.After("screen"));
+		Assert.Contains("LoggedIn", output);
+		AssertClean(output);
+	}
+
+	[Fact]
+	public void AParentSignsInAndPicksTheChildWhoPlays()
+	{
+		GamePlayer game = new GamePlayer();
+		string output = game.Run(Args("hamster"), "wait 4", "click Parent", "click 512 334", "type maria.berg", "click 512 394", "type garden7",
+			"click Sign in", "wait 2", "screen", "click Alva", "wait 3", "screen", "prefs");
+		Assert.Contains("\"Who is playing?\"", output);
+		Assert.Contains("\"Lina\"", output);
+		Assert.Contains("\"Alva\"", game.After("screen"));
+		Assert.Contains("\"Start\"", game.After("screen"));
+		Assert.Contains("PlayerID = 42", game.After("prefs"));
+		Assert.Contains("LoggedInUserType = Child", game.After("prefs"));
+		AssertClean(output);
+	}
+
+	[Fact]
+	public void LoggingOutClearsTheSavedLoginAndOpensTheSignInForm()
+	{
+		GamePlayer game = new GamePlayer();
+		string output = game.Run(Args("hamster"), Then(SignIn, "click 982 42", "wait 1", "screen", "click Yes", "wait 2", "screen", "prefs"));
+		Assert.Contains("\"Do you want to log out?\"", output);
+		Assert.Contains("\"Class code\"", game.After("screen"));
+		Assert.Contains("PlayerID = 0", game.After("prefs"));
+		Assert.Contains("UserFirstName = \n", game.After("prefs").Replace("\r", ""));
+		game.Run(Args("hamster"), "wait 5", "screen");
+		Assert.Contains("\"Class code\"", game.After("screen"));
+		AssertClean(output);
+	}
+
+	[Fact]
+	public void AZenAndSaveFromTheCloudReachANewDeviceAndItsProgressIsUploaded()
+	{
+		// The first device skips the farm intro: its story progress is queued and uploaded
+		GamePlayer first = new GamePlayer();
+		string output = first.Run(Args("farm"), Then(SignIn, "click X", "wait 4", "prefs"));
+		Assert.Contains("G142_UploadQueue = \n", first.After("prefs").Replace("\r", ""));
+		lock (backend.Store)
+		{
+			Store.GameSave save = backend.Store.GameData.Single(s => s.UserId == "42" && s.MetaName == "farm-en");
+			Assert.Equal("{\"storyProgress\":true}", save.Data.ToJsonString());
+		}
+		AssertClean(output);
+
+		// A second device gets the seeded zen and the saved progress, so it plays no intro
+		GamePlayer second = new GamePlayer();
+		output = second.Run(Args("farm"), Then(SignIn, "screen", "prefs"));
+		Assert.Contains("Merge saves", output);
+		Assert.DoesNotContain("IUS presents", output);
+		Assert.Contains("\"Start\"", second.After("screen"));
+		Assert.Contains("G142Intro = 1", second.After("prefs"));
+		Assert.Contains("G142PlayerZen = 120", second.After("prefs"));
+		AssertClean(output);
+	}
+
+	[Fact]
+	public void TheTeachersMissionIsListedAndStartsItsGameInMissionMode()
+	{
+		GamePlayer game = new GamePlayer();
+		string output = game.Run(Args("hamster"), Then(SignIn, "wait 3", "click 50 720", "wait 1", "screen", "click 493 624", "wait 4", "screen"));
+		string list = output.Substring(output.IndexOf("> screen", StringComparison.Ordinal));
+		Assert.Contains("\"Times tables 1\"", list);
+		Assert.Contains("\"1 / 5\"", game.After("screen"));
+		Assert.Contains("StartMinigame", output);
+		AssertClean(output);
+	}
+
+	[Fact]
+	public void TheLocalSaveIsMergedWithAnotherDevicesCloudSave()
+	{
+		// This device has seen the intro; another device has got further in the quests and the tutorial
+		GamePlayer game = new GamePlayer();
+		game.Run(Args("farm"), Then(SignIn, "click X", "wait 4"));
+		lock (backend.Store)
+		{
+			backend.Store.GameData.Add(new Store.GameSave { UserId = "42", MetaName = "farm-en", DeviceToken = "tablet-2", Order = 7, Timestamp = DateTime.Now,
+				Data = System.Text.Json.Nodes.JsonNode.Parse("{\"progression\":2,\"tutorialStage\":3,\"storyProgress\":false}") });
+		}
+		string output = game.Run(Args("farm"), "wait 6", "prefs");
+		Assert.Contains("Merge saves", output);
+		Assert.Contains("G142Tutorial = 3", game.After("prefs"));
+		Assert.Contains("G142Intro = 1", game.After("prefs"));
+		Assert.Contains("42GameDataCurrent = {\"storyProgress\":true,\"progression\":2,\"tutorialStage\":3}", game.After("prefs"));
+		Assert.Contains("tablet-2", game.After("prefs"));
+		AssertClean(output);
+	}
+
+	[Fact]
+	public void ThisDevicesOwnCloudSaveIsMergedOnlyWhenNewerThanItsLastUpload()
+	{
+		GamePlayer game = new GamePlayer();
+		game.Run(Args("farm"), Then(SignIn, "click X", "wait 4"));
+		Store.GameSave own;
+		lock (backend.Store)
+		{
+			own = backend.Store.GameData.Single(s => s.UserId == "42" && s.MetaName == "farm-en");
+			Assert.Equal(1, own.Order);
+			own.Data = System.Text.Json.Nodes.JsonNode.Parse("{\"storyProgress\":true,\"tutorialStage\":4}");
+		}
+		string output = game.Run(Args("farm"), "wait 6", "prefs");
+		Assert.DoesNotContain("Merge saves", output);
+		Assert.Contains("G142Tutorial = 0", game.After("prefs"));
+		lock (backend.Store)
+		{
+			own.Order = 2;
+		}
+		output = game.Run(Args("farm"), "wait 6", "prefs");
+		Assert.Contains("Merge saves", output);
+		Assert.Contains("G142Tutorial = 4", game.After("prefs"));
+		Assert.Contains("42GameDataUploadOrder = 2", game.After("prefs"));
+		AssertClean(output);
+	}
+}
