@@ -22,14 +22,7 @@ public class DBHandle
 	public virtual IEnumerator DownloadSchools(LoginManager loginManager)
 	{
 		WData data = new WData(UnityWebRequest.Get(StaticController.URL + "/schools"));
-		data.webRequest.Send();
-		float time = 0;
-		while (!data.webRequest.isDone && time < TIMEOUT)
-		{
-			yield return null;
-			time += Time.deltaTime;
-		}
-		ReadResponse(data);
+		yield return Exchange(data);
 		if (data.mIsSuccessful && data.mResponse.ContainsKey("schools"))
 		{
 			loginManager.OnSchoolsLoaded(data.mResponse);
@@ -43,14 +36,7 @@ public class DBHandle
 	public virtual IEnumerator DownloadClasses(LoginManager loginManager, int schoolID)
 	{
 		WData data = new WData(UnityWebRequest.Get(StaticController.URL + "/groups?school=" + schoolID));
-		data.webRequest.Send();
-		float time = 0;
-		while (!data.webRequest.isDone && time < TIMEOUT)
-		{
-			yield return null;
-			time += Time.deltaTime;
-		}
-		ReadResponse(data);
+		yield return Exchange(data);
 		if (data.mIsSuccessful && data.mResponse.ContainsKey("groups"))
 		{
 			loginManager.OnClassesLoaded(data.mResponse);
@@ -70,14 +56,7 @@ public class DBHandle
 		body["metaName"] = StaticController.instance.GetGameMetaName();
 		body["deviceToken"] = SystemInfo.deviceUniqueIdentifier;
 		WData data = new WData(PostRequest("/login", body));
-		data.webRequest.Send();
-		float time = 0;
-		while (!data.webRequest.isDone && time < TIMEOUT)
-		{
-			yield return null;
-			time += Time.deltaTime;
-		}
-		ReadResponse(data);
+		yield return Exchange(data);
 		if (data.mIsSuccessful && data.mResponse.ContainsKey("user"))
 		{
 			menuController.SuccessfulLogin(data.mResponse);
@@ -96,14 +75,7 @@ public class DBHandle
 		body["metaName"] = StaticController.instance.GetGameMetaName();
 		body["deviceToken"] = SystemInfo.deviceUniqueIdentifier;
 		WData data = new WData(PostRequest("/parent/login", body));
-		data.webRequest.Send();
-		float time = 0;
-		while (!data.webRequest.isDone && time < TIMEOUT)
-		{
-			yield return null;
-			time += Time.deltaTime;
-		}
-		ReadResponse(data);
+		yield return Exchange(data);
 		if (data.mIsSuccessful && data.mResponse.ContainsKey("user"))
 		{
 			loginManager.SuccessfulParentLogin(data.mResponse);
@@ -123,14 +95,7 @@ public class DBHandle
 		body["metaName"] = StaticController.instance.GetGameMetaName();
 		body["deviceToken"] = SystemInfo.deviceUniqueIdentifier;
 		WData data = new WData(PostRequest("/international/login", body));
-		data.webRequest.Send();
-		float time = 0;
-		while (!data.webRequest.isDone && time < TIMEOUT)
-		{
-			yield return null;
-			time += Time.deltaTime;
-		}
-		ReadResponse(data);
+		yield return Exchange(data);
 		if (data.mIsSuccessful && data.mResponse.ContainsKey("token"))
 		{
 			menuController.SuccessfulLoginNewBackend(data.mResponse);
@@ -147,14 +112,7 @@ public class DBHandle
 		body["userId"] = parentID;
 		body["accessToken"] = accessToken;
 		WData data = new WData(PostRequest("/parent/groups", body));
-		data.webRequest.Send();
-		float time = 0;
-		while (!data.webRequest.isDone && time < TIMEOUT)
-		{
-			yield return null;
-			time += Time.deltaTime;
-		}
-		ReadResponse(data);
+		yield return Exchange(data);
 		if (data.mIsSuccessful && data.mResponse.ContainsKey("groups"))
 		{
 			loginManager.GotParentGroups(data.mResponse);
@@ -171,14 +129,7 @@ public class DBHandle
 		StaticController sc = StaticController.instance;
 		int playerID = sc.GetPlayerID();
 		WData data = new WData(PostRequest("/international/session", UserBody()), playerID);
-		data.webRequest.Send();
-		float time = 0;
-		while (!data.webRequest.isDone && time < TIMEOUT)
-		{
-			yield return null;
-			time += Time.deltaTime;
-		}
-		ReadResponse(data);
+		yield return Exchange(data);
 		if (!data.CorrectUser())
 		{
 			yield break;
@@ -216,14 +167,7 @@ public class DBHandle
 		Dictionary<string, object> body = UserBody();
 		body["metaName"] = StaticController.instance.GetGameMetaName();
 		WData data = new WData(PostRequest("/missions", body), StaticController.instance.GetPlayerID());
-		data.webRequest.Send();
-		float time = 0;
-		while (!data.webRequest.isDone && time < TIMEOUT)
-		{
-			yield return null;
-			time += Time.deltaTime;
-		}
-		ReadResponse(data);
+		yield return Exchange(data);
 		if (data.mIsSuccessful && data.CorrectUser() && data.mResponse.ContainsKey("missions"))
 		{
 			MissionManager.OnMissionsDownloaded(data.mResponse["missions"] as List<object>);
@@ -239,14 +183,7 @@ public class DBHandle
 		Dictionary<string, object> body = UserBody();
 		body["metaName"] = StaticController.instance.GetGameMetaName();
 		WData data = new WData(PostRequest("/gamedata", body), StaticController.instance.GetPlayerID());
-		data.webRequest.Send();
-		float time = 0;
-		while (!data.webRequest.isDone && time < TIMEOUT)
-		{
-			yield return null;
-			time += Time.deltaTime;
-		}
-		ReadResponse(data);
+		yield return Exchange(data);
 		if (data.mIsSuccessful && data.CorrectUser() && data.mResponse.ContainsKey(APIStrings.gameData.ToString()))
 		{
 			GameDataManager.OnGameDataDownloaded(data.mResponse[APIStrings.gameData.ToString()] as List<object>);
@@ -260,14 +197,7 @@ public class DBHandle
 			yield break;
 		}
 		WData data = new WData(PostRequest("/currencies", UserBody()), StaticController.instance.GetPlayerID());
-		data.webRequest.Send();
-		float time = 0;
-		while (!data.webRequest.isDone && time < TIMEOUT)
-		{
-			yield return null;
-			time += Time.deltaTime;
-		}
-		ReadResponse(data);
+		yield return Exchange(data);
 		if (data.mIsSuccessful && data.CorrectUser() && data.mResponse.ContainsKey(APIStrings.currencies.ToString()))
 		{
 			GameDataManager.OnCurrenciesDownloaded(data.mResponse[APIStrings.currencies.ToString()] as List<object>);
@@ -320,14 +250,7 @@ public class DBHandle
 
 		uploading = true;
 		WData data = new WData(PostRequest("/upload", body), playerID);
-		data.webRequest.Send();
-		float time = 0;
-		while (!data.webRequest.isDone && time < TIMEOUT)
-		{
-			yield return null;
-			time += Time.deltaTime;
-		}
-		ReadResponse(data);
+		yield return Exchange(data);
 		uploading = false;
 
 		if (!data.mIsSuccessful || !data.CorrectUser())
@@ -412,6 +335,19 @@ public class DBHandle
 		request.downloadHandler = new DownloadHandlerBuffer();
 		request.SetRequestHeader("Content-Type", "application/json");
 		return request;
+	}
+
+	// Sends the request and waits for its answer (or the time-out), then reads it into the WData
+	IEnumerator Exchange(WData data)
+	{
+		data.webRequest.Send();
+		float time = 0;
+		while (!data.webRequest.isDone && time < TIMEOUT)
+		{
+			yield return null;
+			time += Time.deltaTime;
+		}
+		ReadResponse(data);
 	}
 
 	// Fills in the WData from its finished (or timed out) request
