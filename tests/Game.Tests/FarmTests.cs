@@ -188,6 +188,10 @@ public class FarmTests
 			Assert.Contains("You have done all your missions. Well done!", game.After("screen"));
 			Assert.DoesNotContain("Exception", output);
 			Assert.DoesNotContain("\n! ", output);
+			lock (backend.Store)
+			{
+				Assert.Contains(backend.Store.SegmentResults, r => r.UserId == "42" && r.MissionId == "902" && r.SegmentTag == "farm-en_analogueToDigital02");
+			}
 		}
 		finally
 		{
