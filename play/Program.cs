@@ -173,8 +173,16 @@ public static class Commands
 			if (filter.Length > 0 && go.name.IndexOf(filter, StringComparison.OrdinalIgnoreCase) < 0) continue;
 			Vector3 p = go.transform.position;
 			string comps = string.Join(",", go.GetComponents<Component>().Where(c => !(c is Transform)).Select(c => c.GetType().Name));
+			TextMesh text = go.GetComponent<TextMesh>();
+			string screen = "";
+			if (Camera.main != null && go.activeInHierarchy)
+			{
+				Vector3 s = Camera.main.WorldToScreenPoint(p);
+				if (s.z > 0f) screen = " screen=" + s.x.ToString("0", C) + "," + (Screen.height - s.y).ToString("0", C);
+			}
 			Console.WriteLine(go.name + " tag=" + go.tag + (go.activeInHierarchy ? "" : " inactive") + " [" + comps + "] ("
-				+ p.x.ToString("0.##", C) + ", " + p.y.ToString("0.##", C) + ", " + p.z.ToString("0.##", C) + ")");
+				+ p.x.ToString("0.##", C) + ", " + p.y.ToString("0.##", C) + ", " + p.z.ToString("0.##", C) + ")" + screen
+				+ (text != null ? " text=\"" + text.text + "\"" : ""));
 		}
 	}
 }

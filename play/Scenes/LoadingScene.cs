@@ -10,6 +10,10 @@ public static partial class Scenes
 		Engine.SceneBuilders["MainMenu"] = BuildShopMenu;
 		Engine.SceneBuilders["FarmMenu"] = BuildFarmMenu;
 		Engine.SceneBuilders["HamsterMenu"] = BuildHamsterMenu;
+		Engine.SceneBuilders["shop"] = BuildShop1;
+		Engine.SceneBuilders["shop2"] = BuildShop2;
+		Engine.SceneBuilders["shop3"] = BuildShop3;
+		Engine.SceneBuilders["CharacterCreation"] = BuildCharacterCreation;
 	}
 
 	// The scene the flavour starts in; its menu sends the player on to loadingscene first.

@@ -417,6 +417,70 @@ public class ShopGameController : UnityEngine.MonoBehaviour
 	}
 	
 	//----------------------------------------------------------------------------
+	// Create the list of all the rewards of the progression chart, in chart order (a shop's rewards tier by tier, then its star reward)
+	
+	public virtual void CreateRewardList()
+	{
+		StaticController.instance.rewardList.Clear();
+		
+		StaticController.instance.rewardList.Add(new Reward(0, new int[] {0, -1, -1}, 10, false, string.Empty, string.Empty, "Groceries1", "Wares"));
+		StaticController.instance.rewardList.Add(new Reward(1, new int[] {1, -1, -1}, 10, false, string.Empty, string.Empty, "Groceries2", "Wares"));
+		StaticController.instance.rewardList.Add(new Reward(2, new int[] {2, -1, -1}, 10, false, string.Empty, string.Empty, "Struts", "Skin"));
+		StaticController.instance.rewardList.Add(new Reward(3, new int[] {6, -1, -1}, 10, true, "Hamstermachine", "Hamstermachine", "HamsterMachineDesert", "Design"));
+		StaticController.instance.rewardList.Add(new Reward(4, new int[] {7, -1, -1}, 10, true, "Hamstermachine", "Hamstermachine", "HamsterMachineNight", "Design"));
+		StaticController.instance.rewardList.Add(new Reward(5, new int[] {11, -1, -1}, 10, false, string.Empty, string.Empty, "Plagneta", "Skin"));
+		StaticController.instance.rewardList.Add(new Reward(6, new int[] {12, -1, -1}, 10, true, "ShopWall", "ShopWallSquares", "WallSquares", "Design"));
+		StaticController.instance.rewardList.Add(new Reward(7, new int[] {17, -1, -1}, 10, true, "ShopWall", "ShopWallPirate", "WallPirate", "Design"));
+		StaticController.instance.rewardList.Add(new Reward(8, new int[] {18, -1, -1}, 10, true, "Counter", "Counter", "CounterFancy", "Design"));
+		StaticController.instance.rewardList.Add(new Reward(9, new int[] {22, -1, -1}, 10, false, string.Empty, string.Empty, "HamsterTiger", "Skin"));
+		StaticController.instance.rewardList.Add(new Reward(10, new int[] {23, -1, -1}, 10, false, string.Empty, string.Empty, "HamsterPoop", "Skin"));
+		StaticController.instance.rewardList.Add(new Reward(11, new int[] {24, -1, -1}, 10, false, string.Empty, string.Empty, "HamsterRobot", "Skin"));
+		StaticController.instance.rewardList.Add(new Reward(12, new int[] {27, -1, -1}, 10, false, string.Empty, string.Empty, "PlushyPink", "Wares"));
+		StaticController.instance.rewardList.Add(new Reward(13, new int[] {28, -1, -1}, 10, false, string.Empty, string.Empty, "PlushyRobot", "Wares"));
+		StaticController.instance.rewardList.Add(new Reward(14, new int[] {-1, -1, -1}, 0, true, "Floor", "FloorMahogny", "FloorMahogny", "Design"));
+		StaticController.instance.rewardList.Add(new Reward(15, new int[] {32, -1, -1}, 10, false, string.Empty, string.Empty, "HamsterFoodBanana", "Wares"));
+		StaticController.instance.rewardList.Add(new Reward(16, new int[] {33, -1, -1}, 10, false, string.Empty, string.Empty, "HamsterFoodCheese", "Wares"));
+		StaticController.instance.rewardList.Add(new Reward(17, new int[] {34, -1, -1}, 10, false, string.Empty, string.Empty, "HamsterFoodMuffin", "Wares"));
+		StaticController.instance.rewardList.Add(new Reward(18, new int[] {38, -1, -1}, 10, false, string.Empty, "CategoryGroceries", "CategoryGroceries", "Wares"));
+		StaticController.instance.rewardList.Add(new Reward(19, new int[] {39, -1, -1}, 10, false, string.Empty, "CategoryGeometry", "CategoryGeometry", "Wares"));
+		StaticController.instance.rewardList.Add(new Reward(20, new int[] {44, -1, -1}, 10, false, string.Empty, "CategoryBody", "CategoryBody", "Wares"));
+		StaticController.instance.rewardList.Add(new Reward(21, new int[] {45, -1, -1}, 10, false, string.Empty, "CategoryMisc", "CategoryMisc", "Wares"));
+		StaticController.instance.rewardList.Add(new Reward(22, new int[] {49, -1, -1}, 10, false, string.Empty, "CategoryBling", "CategoryBling", "Wares"));
+		StaticController.instance.rewardList.Add(new Reward(23, new int[] {50, -1, -1}, 10, true, "Carpet", "CarpetFlower", "CarpetFlower", "Design"));
+		StaticController.instance.rewardList.Add(new Reward(24, new int[] {55, -1, -1}, 10, true, "Carpet", "CarpetFossiles", "CarpetFossiles", "Design"));
+		StaticController.instance.rewardList.Add(new Reward(25, new int[] {56, -1, -1}, 10, true, "Hake", "Hake", "HakeFin", "Suit"));
+		StaticController.instance.rewardList.Add(new Reward(26, new int[] {-1, -1, -1}, 0, true, string.Empty, string.Empty, "HakeHat", "Suit"));
+		StaticController.instance.rewardList.Add(new Reward(27, new int[] {59, -1, -1}, 10, true, "FloorTile", "FloorTilePink", "FloorTilePink", "Design"));
+		StaticController.instance.rewardList.Add(new Reward(28, new int[] {60, -1, -1}, 10, false, string.Empty, string.Empty, "Puzzle2", "Wares"));
+		StaticController.instance.rewardList.Add(new Reward(29, new int[] {61, -1, -1}, 10, true, "ShopWall", "ShopWallFossile", "WallFossile", "Design"));
+		StaticController.instance.rewardList.Add(new Reward(30, new int[] {63, -1, -1}, 10, true, "Floor", "FloorMetal", "FloorMetal", "Design"));
+		StaticController.instance.rewardList.Add(new Reward(31, new int[] {64, -1, -1}, 10, false, string.Empty, string.Empty, "Fossile", "Wares"));
+		StaticController.instance.rewardList.Add(new Reward(32, new int[] {65, -1, -1}, 10, false, string.Empty, string.Empty, "Gunnart", "Skin"));
+		StaticController.instance.rewardList.Add(new Reward(33, new int[] {68, -1, -1}, 10, false, string.Empty, string.Empty, "Malte", "Skin"));
+		StaticController.instance.rewardList.Add(new Reward(34, new int[] {69, -1, -1}, 10, false, string.Empty, string.Empty, "Josanna", "Skin"));
+		StaticController.instance.rewardList.Add(new Reward(35, new int[] {70, -1, -1}, 10, false, string.Empty, string.Empty, "Misc2", "Wares"));
+		StaticController.instance.rewardList.Add(new Reward(36, new int[] {73, -1, -1}, 10, true, "ShopWall", "ShopWallRoyal", "WallRoyal", "Design"));
+		StaticController.instance.rewardList.Add(new Reward(37, new int[] {74, -1, -1}, 10, true, "Floor", "FloorRoyal", "FloorRoyal", "Design"));
+		StaticController.instance.rewardList.Add(new Reward(38, new int[] {75, -1, -1}, 10, true, "FloorTile", "FloorTileRoyal", "FloorTileRoyal", "Design"));
+		StaticController.instance.rewardList.Add(new Reward(39, new int[] {79, -1, -1}, 10, true, "Carpet", "CarpetRoyal", "CarpetRoyal", "Design"));
+		StaticController.instance.rewardList.Add(new Reward(40, new int[] {80, -1, -1}, 10, true, "Counter", "CounterRoyal", "CounterRoyal", "Design"));
+		StaticController.instance.rewardList.Add(new Reward(41, new int[] {83, -1, -1}, 10, true, "Hake", string.Empty, "HakePirate", "Suit"));
+		StaticController.instance.rewardList.Add(new Reward(42, new int[] {84, -1, -1}, 10, true, string.Empty, "ShelfRoyal", "Shelf", "Design"));
+		StaticController.instance.rewardList.Add(new Reward(43, new int[] {87, -1, -1}, 10, true, string.Empty, "PictureRoyal", "Picture", "Design"));
+		StaticController.instance.rewardList.Add(new Reward(44, new int[] {88, -1, -1}, 10, true, "Hamstermachine", "Hamstermachine", "HamsterMachineRoyal", "Design"));
+		StaticController.instance.rewardList.Add(new Reward(45, new int[] {89, -1, -1}, 10, true, string.Empty, "CamelRoyal", "CamelRoyal", "Design"));
+		StaticController.instance.rewardList.Add(new Reward(46, new int[] {94, -1, -1}, 10, false, string.Empty, string.Empty, "Puzzle3", "Wares"));
+		StaticController.instance.rewardList.Add(new Reward(47, new int[] {-1, -1, -1}, 0, false, string.Empty, string.Empty, "PetHamster", "Wares"));
+		
+		for (int i = 0;i < StaticController.instance.rewardList.Count;i++)
+			StaticController.instance.rewardList[i].SetListNumber(i);
+		
+		//The hat is the star reward of shop 2, the metal floor takes its place among the rewards of shop 3
+		StaticController.instance.rewardList[26].SetListNumber(30);
+		StaticController.instance.rewardList[30].SetListNumber(26);
+	}
+	
+	//----------------------------------------------------------------------------
 	// Setup the quest list and start the game with the first quest
 	
 	public virtual void InitQuests()

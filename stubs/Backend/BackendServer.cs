@@ -239,7 +239,8 @@ public class BackendServer
 		return school != null && school.Games.Contains(metaName);
 	}
 
-	// The parent's children by group; each child's "id" is its group's id and "pc" its PIN, which the game signs in with
+	// The parent's children, all in the parent's one group (GotParentGroups keeps a single group's list); each child's "id" is its class's id
+	// and "pc" its PIN, which the game signs in with
 	Reply ParentGroups(JsonNode body)
 	{
 		string userId = User(body);
@@ -248,20 +249,16 @@ public class BackendServer
 		{
 			return Error(401, "token");
 		}
-		JsonObject groups = new JsonObject();
+		JsonArray students = new JsonArray();
 		foreach (string childId in parent.Children)
 		{
 			Store.Pupil child = Store.FindPupil(childId);
-			if (child == null)
+			if (child != null)
 			{
-				continue;
+				students.Add(new JsonObject { ["id"] = child.GroupId, ["firstName"] = child.FirstName, ["lastName"] = child.LastName, ["pc"] = child.Pin });
 			}
-			if (!groups.ContainsKey(child.GroupId))
-			{
-				groups[child.GroupId] = new JsonObject { ["students"] = new JsonArray() };
-			}
-			groups[child.GroupId]["students"].AsArray().Add(new JsonObject { ["id"] = child.GroupId, ["firstName"] = child.FirstName, ["lastName"] = child.LastName, ["pc"] = child.Pin });
 		}
+		JsonObject groups = new JsonObject { [parent.Id] = new JsonObject { ["students"] = students } };
 		return Json(new JsonObject { ["groups"] = groups });
 	}
 

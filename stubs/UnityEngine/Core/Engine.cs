@@ -31,7 +31,6 @@ namespace UnityEngine
 		static readonly List<KeyValuePair<Object, float>> destroys = new List<KeyValuePair<Object, float>>();
 		static readonly Dictionary<string, MethodInfo> methodCache = new Dictionary<string, MethodInfo>();
 		static string pendingScene;
-		static bool pendingAdditive;
 		static int suspendAwake;
 
 		class InvokeEntry
@@ -59,11 +58,8 @@ namespace UnityEngine
 			Log("log", "Exception: " + e.GetType().Name + ": " + e.Message + where);
 		}
 
-		static string buildingScene;
-
 		internal static void Register(GameObject go)
 		{
-			go.scene = buildingScene ?? ActiveScene;
 			objects.Add(go);
 		}
 
@@ -426,51 +422,28 @@ namespace UnityEngine
 
 		// ---- scenes ----
 
-		internal static void LoadScene(string name, bool additive)
+		internal static void LoadScene(string name)
 		{
 			pendingScene = name;
-			pendingAdditive = additive;
 		}
 
-		public static void LoadSceneNow(string name, bool additive = false)
+		public static void LoadSceneNow(string name)
 		{
 			pendingScene = null;
-			if (!additive)
-			{
-				foreach (GameObject go in objects.ToArray())
-				{
-					if (!go.destroyed && go.transform.parent == null && !go.persistent) DestroyNow(go);
-				}
-				ActiveScene = name;
-			}
-			Log("scene", name);
-			Action builder;
-			buildingScene = name;
-			try
-			{
-				if (SceneBuilders.TryGetValue(name, out builder)) builder();
-				else Debug.LogError("Scene '" + name + "' couldn't be loaded: no builder is registered for it.");
-			}
-			finally
-			{
-				buildingScene = null;
-			}
-		}
-
-		internal static void UnloadScene(string name)
-		{
 			foreach (GameObject go in objects.ToArray())
 			{
-				if (!go.destroyed && go.transform.parent == null && !go.persistent && go.scene == name) DestroyNow(go);
+				if (!go.destroyed && go.transform.parent == null && !go.persistent) DestroyNow(go);
 			}
-			if (ActiveScene != name) return;
-			GameObject other = objects.Find(go => !go.destroyed && !go.persistent && go.scene != name);
-			ActiveScene = other != null ? other.scene : "";
+			ActiveScene = name;
+			Log("scene", name);
+			Action builder;
+			if (SceneBuilders.TryGetValue(name, out builder)) builder();
+			else Debug.LogError("Scene '" + name + "' couldn't be loaded: no builder is registered for it.");
 		}
 
 		static void DoLoadScene()
 		{
-			LoadSceneNow(pendingScene, pendingAdditive);
+			LoadSceneNow(pendingScene);
 		}
 
 		// ---- cloning ----

@@ -15,7 +15,6 @@ namespace UnityEngine
 		internal readonly List<Component> components = new List<Component>();
 		internal bool persistent;
 		internal bool prefab;
-		internal string scene;
 		bool activeSelfValue = true;
 		public string tag = "Untagged";
 		public int layer;

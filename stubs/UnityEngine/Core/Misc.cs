@@ -157,21 +157,6 @@ namespace UnityEngine
 		{
 			Engine.Quit();
 		}
-
-		public static void LoadLevel(string name)
-		{
-			Engine.LoadScene(name, false);
-		}
-
-		public static void LoadLevelAdditive(string name)
-		{
-			Engine.LoadScene(name, true);
-		}
-
-		public static string loadedLevelName
-		{
-			get { return Engine.ActiveScene; }
-		}
 	}
 
 	public static class SystemInfo
@@ -254,28 +239,11 @@ namespace UnityEngine
 
 	namespace SceneManagement
 	{
-		public enum LoadSceneMode
-		{
-			Single,
-			Additive
-		}
-
 		public static class SceneManager
 		{
 			public static void LoadScene(string sceneName)
 			{
-				Engine.LoadScene(sceneName, false);
-			}
-
-			public static void LoadScene(string sceneName, LoadSceneMode mode)
-			{
-				Engine.LoadScene(sceneName, mode == LoadSceneMode.Additive);
-			}
-
-			public static AsyncOperation UnloadSceneAsync(string sceneName)
-			{
-				Engine.UnloadScene(sceneName);
-				return new AsyncOperation();
+				Engine.LoadScene(sceneName);
 			}
 
 			public static Scene GetActiveScene()

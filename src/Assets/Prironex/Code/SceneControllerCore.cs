@@ -41,6 +41,7 @@ public partial class SceneController : MonoBehaviour
 	private bool showInGameMenu = false;
 	private Rect exitButtonRect;
 	private Rect chartButtonRect;
+	private Rect throwButtonRect;
 	private Rect tutorialRect;
 
 	// Minigame HUD art (drawn by MiniGame)
@@ -116,6 +117,7 @@ public partial class SceneController : MonoBehaviour
 		SetCurrentNPC(npcScript);
 
 		// Saved story and rewards of this player
+		shopScript.CreateRewardList();
 		GameDataManager.LoadShopStoryProgress();
 		GameDataManager.LoadShopRewards();
 
@@ -155,7 +157,7 @@ public partial class SceneController : MonoBehaviour
 		Vector2 mouse = StaticController.GUIMousePosition();
 		mouse = new Vector2(StaticController.Unscale(mouse.x), StaticController.Unscale(mouse.y));
 
-		bool overHUD = exitButtonRect.Contains(mouse) || chartButtonRect.Contains(mouse) || tutorialRect.Contains(mouse);
+		bool overHUD = exitButtonRect.Contains(mouse) || chartButtonRect.Contains(mouse) || throwButtonRect.Contains(mouse) || tutorialRect.Contains(mouse);
 
 		ignoringRaycast = progressionChart || showInGameMenu || overHUD || StaticController.WindowOverlap();
 	}
@@ -176,6 +178,7 @@ public partial class SceneController : MonoBehaviour
 
 		exitButtonRect = new Rect();
 		chartButtonRect = new Rect();
+		throwButtonRect = new Rect();
 		tutorialRect = new Rect();
 
 		if (HUDActive && !progressionChart)
@@ -217,6 +220,23 @@ public partial class SceneController : MonoBehaviour
 				}
 
 				GUI.DrawTexture(StaticController.ScaleRect(chartButtonRect, -8), shopScript.progChartCalendarTexture, ScaleMode.ScaleToFit);
+			}
+
+			// With the pet bought, the next click on the ground throws it something to fetch
+			if (player != null && StaticController.instance.rewardList[47].m_activated && !StaticController.instance.MiniGameExists())
+			{
+				throwButtonRect = new Rect(12, screenHeight - 176, 76, 76);
+				if (StaticController.iPhoneCheck)
+					throwButtonRect = StaticController.RescaleButton(throwButtonRect, AnchorPoint.BottomLeft);
+
+				if (GUI.Button(throwButtonRect, string.Empty, GUI.skin.GetStyle("updatedYellowButtonSlice")) && !StaticController.WindowOverlap())
+				{
+					StartCoroutine(AudioController.instance.PlayRegularAudio("button_press"));
+					MainChar mainChar = player.GetComponent("MainChar") as MainChar;
+					mainChar.throwing = true;
+				}
+
+				GUI.DrawTexture(StaticController.ScaleRect(throwButtonRect, -8), shopScript.progChartUnlockPetHamsterIcon[2], ScaleMode.ScaleToFit);
 			}
 
 			if (displayGameTutorial && tutorialMessageStage != TutorialStage.Inactive)
@@ -550,7 +570,7 @@ public partial class SceneController : MonoBehaviour
 		GUI.DrawTexture(new Rect(starRewardRect.x - 40, starRewardRect.yMax - 8, 40, 40), progIconStar[1], ScaleMode.ScaleToFit);
 		GUI.Label(new Rect(starRewardRect.x, starRewardRect.yMax - 8, starRewardRect.width, 40), totalStars.ToString() + "/" + totalStarsMax.ToString(), GUI.skin.GetStyle("mediumwhiteTextLabel"));
 
-		// Earlier and later tiers; the lite version shows only the first tier of the shop
+		// Earlier and later tiers, up to the tier the player has reached
 		Rect backwardsButtonRect = new Rect(32, screenHeight / 2 - 32, 64, 64);
 		Rect forwardsButtonRect = new Rect(screenWidth - 96, screenHeight / 2 - 32, 64, 64);
 		if (StaticController.iPhoneCheck) backwardsButtonRect = StaticController.RescaleButton(backwardsButtonRect, AnchorPoint.CenterCenter);

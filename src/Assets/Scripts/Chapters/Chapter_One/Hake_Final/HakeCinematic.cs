@@ -368,7 +368,7 @@ public partial class HakeCinematic : MonoBehaviour
 	{
 		// Save progress
 		cinematicCheck = StaticController.cinematicStage;
-		StaticController.cinematicStage = CinematicStage.Chapter2End;
+		StaticController.cinematicStage = CinematicStage.Chapter2Final;
 		SaveProgress();
 		
 		// Lighting
