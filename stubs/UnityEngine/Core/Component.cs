@@ -117,11 +117,6 @@ namespace UnityEngine
 		{
 			go.SendMessageUpwards(methodName, value, options);
 		}
-
-		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			go.BroadcastMessage(methodName, value, options);
-		}
 	}
 
 	public class Behaviour : Component

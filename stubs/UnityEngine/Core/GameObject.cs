@@ -78,12 +78,6 @@ namespace UnityEngine
 			activeSelfValue = value;
 		}
 
-		public bool active
-		{
-			get { return activeInHierarchy; }
-			set { SetActive(value); }
-		}
-
 		public bool CompareTag(string t)
 		{
 			return tag == t;
@@ -235,16 +229,6 @@ namespace UnityEngine
 			bool received = false;
 			for (Transform t = transform; t != null; t = t.parent) received |= Engine.Send(t.gameObject, methodName, value);
 			if (!received && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + methodName + " has no receiver!");
-		}
-
-		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			bool received = Engine.Send(this, methodName, value);
-			foreach (Transform child in transform.children.ToArray())
-			{
-				if (child.gameObject.activeInHierarchy) child.gameObject.BroadcastMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
-			}
-			if (!received && options == SendMessageOptions.RequireReceiver && transform.childCount == 0) Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
 		}
 
 		public static GameObject Find(string name)

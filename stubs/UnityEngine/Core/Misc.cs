@@ -24,24 +24,9 @@ namespace UnityEngine
 			get { return FrameLength * scale; }
 		}
 
-		public static float unscaledDeltaTime
-		{
-			get { return FrameLength; }
-		}
-
-		public static float fixedDeltaTime
-		{
-			get { return FrameLength; }
-		}
-
 		public static float realtimeSinceStartup
 		{
 			get { return unscaledTime; }
-		}
-
-		public static float timeSinceLevelLoad
-		{
-			get { return time; }
 		}
 
 		internal static void Advance()
@@ -255,11 +240,6 @@ namespace UnityEngine
 
 	[AttributeUsage(AttributeTargets.Field)]
 	public sealed class SerializeField : Attribute
-	{
-	}
-
-	[AttributeUsage(AttributeTargets.Field)]
-	public sealed class HideInInspector : Attribute
 	{
 	}
 }

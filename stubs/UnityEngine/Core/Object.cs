@@ -166,9 +166,4 @@ namespace UnityEngine
 			return (Object[])arr;
 		}
 	}
-
-	public enum HideFlags
-	{
-		None = 0
-	}
 }

@@ -21,12 +21,6 @@ namespace UnityEngine
 			return values.TryGetValue(key, out v) && v is int ? (int)v : defaultValue;
 		}
 
-		public static float GetFloat(string key, float defaultValue = 0f)
-		{
-			object v;
-			return values.TryGetValue(key, out v) && v is float ? (float)v : defaultValue;
-		}
-
 		public static string GetString(string key, string defaultValue = "")
 		{
 			object v;
@@ -38,19 +32,9 @@ namespace UnityEngine
 			values[key] = value;
 		}
 
-		public static void SetFloat(string key, float value)
-		{
-			values[key] = value;
-		}
-
 		public static void SetString(string key, string value)
 		{
 			values[key] = value ?? "";
-		}
-
-		public static void DeleteKey(string key)
-		{
-			values.Remove(key);
 		}
 
 		public static void DeleteAll()
@@ -70,9 +54,7 @@ namespace UnityEngine
 			StringBuilder sb = new StringBuilder();
 			foreach (KeyValuePair<string, object> kv in values)
 			{
-				string kind = kv.Value is int ? "i" : kv.Value is float ? "f" : "s";
-				string value = kv.Value is float ? ((float)kv.Value).ToString("R", System.Globalization.CultureInfo.InvariantCulture) : kv.Value.ToString();
-				sb.Append(kind).Append('\t').Append(Escape(kv.Key)).Append('\t').Append(Escape(value)).Append('\n');
+				sb.Append(kv.Value is int ? "i" : "s").Append('\t').Append(Escape(kv.Key)).Append('\t').Append(Escape(kv.Value.ToString())).Append('\n');
 			}
 			File.WriteAllText(file, sb.ToString());
 		}
@@ -88,7 +70,6 @@ namespace UnityEngine
 				if (parts.Length != 3) continue;
 				string key = Unescape(parts[1]), value = Unescape(parts[2]);
 				if (parts[0] == "i") values[key] = int.Parse(value);
-				else if (parts[0] == "f") values[key] = float.Parse(value, System.Globalization.CultureInfo.InvariantCulture);
 				else values[key] = value;
 			}
 		}

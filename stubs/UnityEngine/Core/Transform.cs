@@ -88,16 +88,6 @@ namespace UnityEngine
 			return t;
 		}
 
-		public Transform FindChild(string path)
-		{
-			return Find(path);
-		}
-
-		public void DetachChildren()
-		{
-			foreach (Transform c in children.ToArray()) c.SetParent(null, true);
-		}
-
 		public bool IsChildOf(Transform p)
 		{
 			for (Transform t = this; t != null; t = t.parentValue)
@@ -167,11 +157,6 @@ namespace UnityEngine
 		public Vector3 TransformDirection(Vector3 d)
 		{
 			return rotation * d;
-		}
-
-		public Vector3 InverseTransformDirection(Vector3 d)
-		{
-			return Quaternion.Inverse(rotation) * d;
 		}
 
 		public void Translate(Vector3 translation)

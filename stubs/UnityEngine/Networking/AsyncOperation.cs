@@ -1,4 +1,4 @@
-// Stand-in for Unity's AsyncOperation and UnityWebRequestAsyncOperation: already finished when returned, so a coroutine yielding one resumes next frame.
+// Stand-in for Unity's AsyncOperation: already finished when returned, so a coroutine yielding one resumes next frame.
 namespace UnityEngine
 {
 	public class AsyncOperation
@@ -12,18 +12,5 @@ namespace UnityEngine
 		{
 			get { return 1f; }
 		}
-	}
-}
-
-namespace UnityEngine.Networking
-{
-	public class UnityWebRequestAsyncOperation : AsyncOperation
-	{
-		internal UnityWebRequestAsyncOperation(UnityWebRequest request)
-		{
-			webRequest = request;
-		}
-
-		public UnityWebRequest webRequest { get; private set; }
 	}
 }

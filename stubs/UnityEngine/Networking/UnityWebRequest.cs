@@ -9,7 +9,7 @@ namespace UnityEngine.Networking
 	{
 		readonly Dictionary<string, string> requestHeaders = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 		WebResponse response;
-		UnityWebRequestAsyncOperation operation;
+		AsyncOperation operation;
 
 		public UnityWebRequest() : this(null, "GET", null, null)
 		{
@@ -83,65 +83,26 @@ namespace UnityEngine.Networking
 			return new UnityWebRequest(uri, "GET", new DownloadHandlerBuffer(), null);
 		}
 
-		public static UnityWebRequest Post(string uri, string postData)
-		{
-			UploadHandlerRaw upload = new UploadHandlerRaw(Encoding.UTF8.GetBytes(postData ?? ""));
-			upload.contentType = "application/x-www-form-urlencoded";
-			return new UnityWebRequest(uri, "POST", new DownloadHandlerBuffer(), upload);
-		}
-
-		public static UnityWebRequest Post(string uri, WWWForm formData)
-		{
-			UploadHandlerRaw upload = new UploadHandlerRaw(formData == null ? new byte[0] : formData.data);
-			upload.contentType = "application/x-www-form-urlencoded";
-			return new UnityWebRequest(uri, "POST", new DownloadHandlerBuffer(), upload);
-		}
-
 		public void SetRequestHeader(string name, string value)
 		{
 			requestHeaders[name] = value;
 		}
 
-		public string GetRequestHeader(string name)
-		{
-			string value;
-			return requestHeaders.TryGetValue(name, out value) ? value : null;
-		}
-
-		public string GetResponseHeader(string name)
-		{
-			string value;
-			return response != null && response.headers.TryGetValue(name, out value) ? value : null;
-		}
-
-		public Dictionary<string, string> GetResponseHeaders()
-		{
-			return response == null ? null : new Dictionary<string, string>(response.headers, StringComparer.OrdinalIgnoreCase);
-		}
-
 		public AsyncOperation Send()
-		{
-			return SendWebRequest();
-		}
-
-		public UnityWebRequestAsyncOperation SendWebRequest()
 		{
 			if (operation == null)
 			{
 				byte[] body = uploadHandler == null ? null : uploadHandler.data;
-				string contentType = GetRequestHeader("Content-Type") ?? (uploadHandler == null ? null : uploadHandler.contentType);
+				string header;
+				string contentType = requestHeaders.TryGetValue("Content-Type", out header) ? header : (uploadHandler == null ? null : uploadHandler.contentType);
 				response = WebTransport.Send(url, method, body, contentType, requestHeaders, timeout);
 				if (downloadHandler != null)
 				{
 					downloadHandler.Receive(response.body, response.charset);
 				}
-				operation = new UnityWebRequestAsyncOperation(this);
+				operation = new AsyncOperation();
 			}
 			return operation;
-		}
-
-		public void Abort()
-		{
 		}
 
 		public void Dispose()

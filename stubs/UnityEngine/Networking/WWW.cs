@@ -14,10 +14,6 @@ namespace UnityEngine
 		{
 		}
 
-		public WWW(string url, WWWForm form) : this(url, form == null ? null : form.data, form == null ? null : form.headers)
-		{
-		}
-
 		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
 		{
 			address = url;
@@ -62,27 +58,9 @@ namespace UnityEngine
 			}
 		}
 
-		public byte[] bytes
-		{
-			get { return response.body; }
-		}
-
 		public string text
 		{
 			get { return response.Text(); }
-		}
-
-		public Dictionary<string, string> responseHeaders
-		{
-			get
-			{
-				Dictionary<string, string> result = new Dictionary<string, string>(response.headers, StringComparer.OrdinalIgnoreCase);
-				if (response.code > 0)
-				{
-					result["STATUS"] = "HTTP/1.1 " + response.code + " " + response.reason;
-				}
-				return result;
-			}
 		}
 
 		public Texture2D texture
