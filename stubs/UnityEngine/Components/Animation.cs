@@ -14,7 +14,6 @@ namespace UnityEngine
 
 	public enum QueueMode
 	{
-		CompleteOthers = 0,
 		PlayNow = 2
 	}
 
@@ -150,13 +149,6 @@ namespace UnityEngine
 		{
 			states.RemoveAll(s => s.name == clipName);
 			if (defaultClip != null && !states.Exists(s => s.clip == defaultClip)) defaultClip = null;
-		}
-
-		public bool Play()
-		{
-			if (defaultClip == null) return false;
-			AnimationState s = states.Find(x => x.clip == defaultClip);
-			return Play(s != null ? s.name : defaultClip.name);
 		}
 
 		// Starts the state at once (going on if it already plays) and stops the others in its layer.

@@ -94,10 +94,6 @@ namespace UnityEngine
 	{
 		Color[] pixels;
 
-		public Texture2D()
-		{
-		}
-
 		public Texture2D(int width, int height)
 		{
 			w = Math.Max(1, width);

@@ -92,8 +92,6 @@ namespace UnityEngine
 	public enum CollisionFlags
 	{
 		None = 0,
-		Sides = 1,
-		Above = 2,
 		Below = 4
 	}
 
@@ -108,11 +106,6 @@ namespace UnityEngine
 		internal override Bounds LocalBounds()
 		{
 			return new Bounds(Vector3.zero, new Vector3(2f * radius, Math.Max(height, 2f * radius), 2f * radius));
-		}
-
-		public bool isGrounded
-		{
-			get { return grounded; }
 		}
 
 		public CollisionFlags Move(Vector3 motion)

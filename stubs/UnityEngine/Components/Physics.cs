@@ -56,11 +56,6 @@ namespace UnityEngine
 			otherBody = other.Body();
 		}
 
-		public Collider collider
-		{
-			get { return other; }
-		}
-
 		public Rigidbody rigidbody
 		{
 			get { return otherBody; }

@@ -60,7 +60,6 @@ namespace UnityEngine
 		internal static bool inPass;
 		internal static readonly StringBuilder pendingEdits = new StringBuilder();
 
-		public static List<Entry> Screen { get { return s_Screen; } }
 		public static string FocusedField;
 
 		public static Entry Find(string textOrTextureName)

@@ -25,13 +25,11 @@ namespace UnityEngine
 		static Vector2 s_Position;
 		static Vector2 s_FramePosition;
 		static Vector2 s_Delta;
-		static string s_InputString = string.Empty;
 		static readonly Touch[] s_NoTouches = new Touch[0];
 
 		static Dictionary<string, KeyCode> s_KeyNames;
 
 		public static Vector3 mousePosition { get { return new Vector3(s_Position.x, s_Position.y, 0f); } }
-		public static string inputString { get { return s_InputString; } }
 		public static int touchCount { get { return 0; } }
 		public static Touch[] touches { get { return s_NoTouches; } }
 
@@ -101,12 +99,10 @@ namespace UnityEngine
 			Array.Clear(s_MouseDown, 0, 3);
 			Array.Clear(s_MouseUp, 0, 3);
 			s_KeysDown.Clear();
-			StringBuilder typed = new StringBuilder();
 			foreach (Action a in s_Pending)
 			{
 				if (a.text != null)
 				{
-					typed.Append(a.text);
 					Edit(a.text);
 				}
 				else if (a.button >= 0)
@@ -130,7 +126,6 @@ namespace UnityEngine
 					s_Keys.Remove(a.key);
 			}
 			s_Pending.Clear();
-			s_InputString = typed.ToString();
 			s_Delta = s_Position - s_FramePosition;
 			s_FramePosition = s_Position;
 		}

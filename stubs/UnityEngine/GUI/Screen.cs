@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's Screen: the size of the headless screen (1024x768 unless the start sets it).
+// Stand-in for UnityEngine's Screen: the size of the headless screen (1024x768).
 namespace UnityEngine
 {
 	public static class Screen
@@ -8,11 +8,5 @@ namespace UnityEngine
 
 		public static int width { get { return s_Width; } }
 		public static int height { get { return s_Height; } }
-
-		public static void SetResolution(int width, int height, bool fullscreen)
-		{
-			if (width > 0) s_Width = width;
-			if (height > 0) s_Height = height;
-		}
 	}
 }

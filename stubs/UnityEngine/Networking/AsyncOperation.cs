@@ -3,14 +3,5 @@ namespace UnityEngine
 {
 	public class AsyncOperation
 	{
-		public bool isDone
-		{
-			get { return true; }
-		}
-
-		public float progress
-		{
-			get { return 1f; }
-		}
 	}
 }

@@ -12,16 +12,6 @@ namespace UnityEngine.Networking
 		{
 		}
 
-		public bool isDone
-		{
-			get { return received != null; }
-		}
-
-		public byte[] data
-		{
-			get { return received; }
-		}
-
 		public string text
 		{
 			get

@@ -11,14 +11,6 @@ namespace UnityEngine.Networking
 		WebResponse response;
 		AsyncOperation operation;
 
-		public UnityWebRequest() : this(null, "GET", null, null)
-		{
-		}
-
-		public UnityWebRequest(string url) : this(url, "GET", null, null)
-		{
-		}
-
 		public UnityWebRequest(string url, string method) : this(url, method, null, null)
 		{
 		}
@@ -50,11 +42,6 @@ namespace UnityEngine.Networking
 		public bool isNetworkError
 		{
 			get { return response != null && response.networkError != null; }
-		}
-
-		public bool isHttpError
-		{
-			get { return response != null && response.code >= 400; }
 		}
 
 		public bool isError

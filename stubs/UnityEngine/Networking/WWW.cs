@@ -31,19 +31,9 @@ namespace UnityEngine
 			response = WebTransport.Send(url, postData == null ? "GET" : "POST", postData, contentType, headers, WebTransport.DefaultTimeoutSeconds);
 		}
 
-		public string url
-		{
-			get { return address; }
-		}
-
 		public bool isDone
 		{
 			get { return true; }
-		}
-
-		public float progress
-		{
-			get { return 1f; }
 		}
 
 		public string error

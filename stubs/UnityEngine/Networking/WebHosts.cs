@@ -5,25 +5,6 @@ namespace UnityEngine.Networking
 {
 	public static class WebHosts
 	{
-		public static string Map(string url)
-		{
-			string mapped, error;
-			if (!TryMap(url, out mapped, out error))
-			{
-				throw new InvalidOperationException(error);
-			}
-			return mapped;
-		}
-
-		public static bool TryMap(string url, out string mapped, out string error)
-		{
-			Uri target;
-			string placeholder;
-			bool ok = Resolve(url, out target, out placeholder, out error);
-			mapped = ok ? target.AbsoluteUri : null;
-			return ok;
-		}
-
 		internal static bool Resolve(string url, out Uri target, out string placeholderHost, out string error)
 		{
 			target = null;
