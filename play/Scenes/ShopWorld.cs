@@ -44,7 +44,7 @@ public static partial class Scenes
 
 		Machine("ShopTable", "ShopTable", new Vector3(-10f, 0f, 5f)).GetComponent<MeshRenderer>().materials = new Material[] { new Material(), new Material() };
 		Machine("BaseShelf", "Untagged", new Vector3(10f, 0f, 5f));
-		Machine("PuzzleStart", "Untagged", new Vector3(-10f, 0f, -10f));
+		PuzzleBoardParts(Machine("PuzzleStart", "Untagged", new Vector3(-10f, 0f, -10f)));
 		GameObject machine = Machine("Hamstermachine", "Untagged", new Vector3(10f, 0f, -10f));
 		machine.GetComponent<MeshRenderer>().materials = new Material[] { new Material(), new Material(), new Material(), new Material(), new Material() };
 		foreach (string picture in new[] { "TopPicture", "SidePicture" })
@@ -52,9 +52,10 @@ public static partial class Scenes
 		for (int i = 0; i < 6; i++)
 			Make("hamsterSpawn", "Untagged", machine.transform).transform.localPosition = new Vector3(i - 2.5f, 0f, 1f);
 		Add<HamsterMachine>(machine).myRewardID = new int[] { 3, 4, 44 };
+		HamsterMachineParts(machine);
 
 		// The item catalogue (its item prefabs belong with the minigames' parts)
-		Add<ShopList>(Make("ShopList"));
+		RegisterShelfParts(Add<ShopList>(Make("ShopList")), version);
 
 		GameObject radio = Make("Radio", new Vector3(15f, 0f, 15f), "Radio");
 		radio.AddComponent<AudioSource>();
@@ -305,10 +306,10 @@ public static partial class Scenes
 		return game.transform;
 	}
 
-	public static Transform RegisterGamePrefab() { return MiniGamePrefab<RegisterGameController>("RegisterGame Controller"); }
-	public static Transform ShelfGamePrefab() { return MiniGamePrefab<ShelfGameController>("ShelfGame Controller"); }
-	public static Transform PuzzleGamePrefab() { return MiniGamePrefab<PuzzleGameController>("PuzzleGame Controller"); }
-	public static Transform HamsterGamePrefab() { return MiniGamePrefab<HamsterSmashController>("HamsterSmash Controller"); }
+	public static Transform RegisterGamePrefab() { return RegisterParts(MiniGamePrefab<RegisterGameController>("RegisterGame Controller")); }
+	public static Transform ShelfGamePrefab() { return ShelfParts(MiniGamePrefab<ShelfGameController>("ShelfGame Controller")); }
+	public static Transform PuzzleGamePrefab() { return PuzzleParts(MiniGamePrefab<PuzzleGameController>("PuzzleGame Controller")); }
+	public static Transform HamsterGamePrefab() { return HamsterSmashParts(MiniGamePrefab<HamsterSmashController>("HamsterSmash Controller")); }
 
 	// CharacterCreation: the menu sends a player with no avatar here
 	static void BuildCharacterCreation()
