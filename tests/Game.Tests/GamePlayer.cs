@@ -3,6 +3,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Text;
 
 public class GamePlayer
 {
@@ -44,5 +45,59 @@ public class GamePlayer
 	{
 		int i = Output.LastIndexOf("> " + command, StringComparison.Ordinal);
 		return i < 0 ? "" : Output.Substring(i);
+	}
+
+	// The start fed as it goes: Do sends commands and returns what they printed, so that the next command can answer it.
+	public sealed class Live : IDisposable
+	{
+		readonly Process p;
+		public readonly StringBuilder Output = new StringBuilder();
+
+		public Live(GamePlayer game, string args)
+		{
+			ProcessStartInfo info = new ProcessStartInfo("dotnet", "\"" + Dll + "\" " + args + " --prefs \"" + game.PrefsFile + "\"")
+			{
+				RedirectStandardInput = true,
+				RedirectStandardOutput = true,
+				RedirectStandardError = true,
+				UseShellExecute = false,
+				WorkingDirectory = AppContext.BaseDirectory
+			};
+			p = Process.Start(info);
+			p.ErrorDataReceived += (o, e) => { lock (Output) Output.AppendLine(e.Data); };
+			p.BeginErrorReadLine();
+		}
+
+		public string Do(params string[] commands)
+		{
+			StringBuilder said = new StringBuilder();
+			foreach (string c in commands)
+			{
+				p.StandardInput.WriteLine(c);
+				p.StandardInput.WriteLine("frames 0");
+				for (string line = Line(); line != "> frames 0"; line = Line())
+				{
+					if (line == null) throw new Exception("the game ended or hangs: " + Output + said);
+					said.Append(line).Append('\n');
+				}
+			}
+			lock (Output) Output.Append(said);
+			return said.ToString();
+		}
+
+		string Line()
+		{
+			var line = p.StandardOutput.ReadLineAsync();
+			return line.Wait(60000) ? line.Result : null;
+		}
+
+		public void Dispose()
+		{
+			p.StandardInput.WriteLine("quit");
+			p.StandardInput.Close();
+			lock (Output) Output.Append(p.StandardOutput.ReadToEnd());
+			if (!p.WaitForExit(60000)) p.Kill();
+			p.WaitForExit();
+		}
 	}
 }

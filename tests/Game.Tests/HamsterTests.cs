@@ -1,56 +1,15 @@
 // The Hamster (dig) flavour: the map from the save, a level played by the answers, the round threshold, the tutorial stages,
 // the exit question, the chest node, practice (× and ÷), the shop, a teacher's mission and a cloud save.
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
 using Xunit;
+using Live = GamePlayer.Live;
 
 public class HamsterTests
 {
-	// A start played as it goes: Do sends commands and returns what they printed, so the next command can answer it.
-	sealed class Live : IDisposable
-	{
-		readonly Process p;
-		public readonly StringBuilder Output = new StringBuilder();
-
-		public Live(GamePlayer game, string args)
-		{
-			ProcessStartInfo info = new ProcessStartInfo("dotnet", "\"" + GamePlayer.Dll + "\" " + args + " --prefs \"" + game.PrefsFile + "\"")
-			{
-				RedirectStandardInput = true,
-				RedirectStandardOutput = true,
-				RedirectStandardError = true,
-				UseShellExecute = false,
-				WorkingDirectory = AppContext.BaseDirectory
-			};
-			p = Process.Start(info);
-			p.ErrorDataReceived += (o, e) => { lock (Output) Output.AppendLine(e.Data); };
-			p.BeginErrorReadLine();
-		}
-
-		public string Do(params string[] commands)
-		{
-			foreach (string c in commands.Concat(new[] { "frames 0" })) p.StandardInput.WriteLine(c);
-			StringBuilder printed = new StringBuilder();
-			string line;
-			while ((line = p.StandardOutput.ReadLine()) != null && line != "> frames 0") printed.Append(line).Append('\n');
-			lock (Output) Output.Append(printed);
-			return printed.ToString();
-		}
-
-		public void Dispose()
-		{
-			p.StandardInput.WriteLine("quit");
-			p.StandardInput.Close();
-			lock (Output) Output.Append(p.StandardOutput.ReadToEnd());
-			if (!p.WaitForExit(60000)) p.Kill();
-			p.WaitForExit();
-		}
-	}
-
 	// Waits for the hamsters to show their numbers, works out the sum on screen ("7x2=" ?, or 8 over 2 = ?) and hits a hamster
 	// whose number is (right) or is not the answer. A hamster's number is a TextMesh (with LookAt) on it, tapped where it shows.
 	// The hit is done once the row of hit stars at the bottom shows one more right (starHamster1) or wrong (starHamster2) star.

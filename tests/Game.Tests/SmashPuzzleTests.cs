@@ -2,7 +2,6 @@
 // off the objects on screen, as a player reads them, and hitting or placing by the game's rule.
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -12,50 +11,26 @@ using Xunit;
 
 public class SmashPuzzleTests
 {
-	// The start, fed one command at a time: what a command printed is read before the next one is chosen
+	// The start, fed one command at a time, from a prefs file that holds the player's state
 	class Session : IDisposable
 	{
-		readonly Process p;
-		public readonly StringBuilder Output = new StringBuilder();
+		readonly GamePlayer.Live live;
 
 		public Session(string args, params string[] prefs)
 		{
-			string prefsFile = new GamePlayer().PrefsFile;
-			File.WriteAllLines(prefsFile, new[] { "s\tGuestID\tG1", "i\tG10StoryProgress\t1" }.Concat(prefs));
-			ProcessStartInfo info = new ProcessStartInfo("dotnet", "\"" + GamePlayer.Dll + "\" " + args + " --prefs \"" + prefsFile + "\"")
-			{
-				RedirectStandardInput = true,
-				RedirectStandardOutput = true,
-				RedirectStandardError = true,
-				UseShellExecute = false,
-				WorkingDirectory = AppContext.BaseDirectory
-			};
-			p = Process.Start(info);
-			p.ErrorDataReceived += (s, e) => { };
-			p.BeginErrorReadLine();
+			GamePlayer game = new GamePlayer();
+			File.WriteAllLines(game.PrefsFile, new[] { "s\tGuestID\tG1", "i\tG10StoryProgress\t1" }.Concat(prefs));
+			live = new GamePlayer.Live(game, args);
+		}
+
+		public StringBuilder Output
+		{
+			get { return live.Output; }
 		}
 
 		public string Do(params string[] commands)
 		{
-			StringBuilder said = new StringBuilder();
-			foreach (string c in commands)
-			{
-				p.StandardInput.WriteLine(c);
-				p.StandardInput.WriteLine("frames 0");
-				for (string line = Line(); line != "> frames 0"; line = Line())
-				{
-					if (line == null) throw new Exception("the game ended or hangs: " + Output + said);
-					said.AppendLine(line);
-				}
-			}
-			Output.Append(said);
-			return said.ToString();
-		}
-
-		string Line()
-		{
-			var line = p.StandardOutput.ReadLineAsync();
-			return line.Wait(60000) ? line.Result : null;
+			return live.Do(commands);
 		}
 
 		// The active objects whose name starts so: name, position, screen point, text
@@ -75,10 +50,7 @@ public class SmashPuzzleTests
 
 		public void Dispose()
 		{
-			p.StandardInput.WriteLine("quit");
-			p.StandardInput.Close();
-			if (!p.WaitForExit(30000)) p.Kill();
-			p.Dispose();
+			live.Dispose();
 		}
 	}
 
