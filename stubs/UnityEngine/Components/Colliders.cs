@@ -100,6 +100,7 @@ namespace UnityEngine
 	{
 		internal float radius = 0.5f;
 		internal float height = 2f;
+		internal float stepOffset = 0.3f;
 		float fallSpeed;
 		bool grounded;
 
@@ -116,7 +117,9 @@ namespace UnityEngine
 				Bounds body = bounds;
 				body.center += new Vector3(motion.x, 0f, motion.z);
 				float top;
-				if (Physics.Support(body, motion.y, null, c => c.transform.IsChildOf(transform), out top))
+				// a top more than a step above its feet is not climbed while a lower one holds it up (in Unity that is a wall)
+				if (Physics.Support(body, motion.y, null, c => c.transform.IsChildOf(transform) || c.bounds.max.y > body.min.y + stepOffset, out top)
+					|| Physics.Support(body, motion.y, null, c => c.transform.IsChildOf(transform), out top))
 				{
 					motion.y = top - body.min.y;
 					grounded = true;
