@@ -60,6 +60,7 @@ public class ShopTests
 		Assert.Contains("[audio] partySong", output);
 		Assert.Contains("ending cinematic", output);
 		Assert.Contains("[zenIcon]", game.After("screen"));
+		Assert.Contains("\"Hake needs help in his shop! Walk over to Hake and talk to him.\"", game.After("screen"));
 		Assert.Contains("G10PlayerAvatar = 0;1;0;0", game.After("prefs"));
 		Assert.Contains("G10StoryProgress = 1", game.After("prefs"));
 	}
