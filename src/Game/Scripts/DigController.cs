@@ -8,71 +8,8 @@ public partial class DigController : MonoBehaviour
 	// Overriding
 	public virtual void DoMissionResults (int windowID)
 	{
-		StaticController.windows[windowID].SetActive();
-	
-		int w = 9;
-		int width = (int)StaticController.instance.GetPopupWindowWidth(w);
-		int height = (int)StaticController.instance.GetPopupWindowHeight(w);
-	
-		GUI.BeginGroup(new Rect(StaticController.Unscale(StaticController.ScreenWidth()) / 2 - width / 2, StaticController.Unscale(StaticController.ScreenHeight()) / 2 - height / 2, width, height));
-		
-		GUI.Label(new Rect(0, 0, width, height), string.Empty, GUI.skin.GetStyle("missionBoxSlice"));
-		
-		Rect r = new Rect(width / 2 - width * 0.45f, 32, width * 0.9f, 48);
-		GUI.Label(r, textManager.GetTextSchoolService("MISSION_COMPLETED_FULL"), GUI.skin.GetStyle("missionMenuTextLabelBig"));
-		
-		int addedCounter = 0;
-		
-		if (MissionManager.HaveMoreMissions())
-		{
-			r = new Rect(width / 2 - 128, 32+64, width * 0.9f, 48);
-			GUI.Label(r, textManager.GetTextSchoolService("MISSION_NEXT_MISSION"), GUI.skin.GetStyle("missionMenuTextLabel"));
-			
-			List<Mission> list = MissionManager.GetMissionList();
-			
-			string temp = null;
-			
-			for (int i = 0; i < list.Count; i++)
-			{
-				r = new Rect(width / 2 - 128, 160 + (addedCounter * 48), 400, 16);
-				
-				if (list[i].segmentDisplayName.ToString() != string.Empty)
-					temp = list[i].segmentDisplayName.ToString();
-				else if (list[i].segmentTitle.ToString() != string.Empty)
-					temp = list[i].segmentTitle.ToString();
-				else
-					temp = textManager.GetText("MISSION_TITLE_" + list[i].segmentGameName.ToString()) + " " + list[i].segmentGameLevel;
-				
-				GUI.Label(r, temp, GUI.skin.GetStyle("missionMenuTextLabel"));
-				
-				r = new Rect(width / 2 - 160, 160 + (addedCounter * 48), 16, 16);
-				GUI.Label(r, string.Empty, GUI.skin.GetStyle("missionMenuDot"));
-				
-				addedCounter++;
-				if (addedCounter >= 3)
-					break;
-			}
-			
-			if(list.Count > 3)
-			{
-				r = new Rect(width / 2 - 128, 160 + (addedCounter * 48), 400, 16);
-				GUI.Label(r, "+" + (list.Count - 3), GUI.skin.GetStyle("missionMenuTextLabel"));
-			}
-		}
-		else
-		{
-			r = new Rect(width / 2 - 200, 128, 400, 200);
-			GUI.Label(r, textManager.GetTextSchoolService("MISSIONS_NO_MISSIONS"), GUI.skin.GetStyle("mediumBlackTextLabel"));
-		}
-		
-		r = new Rect(width / 2 - 67, (height - 148), 96, 96);
-		if(GUI.Button(r, string.Empty, obranorGuiSkin.GetStyle("updatedGreenButtonSharpSlice")))
+		if(MissionManager.DoMissionResults(windowID, textManager, obranorGuiSkin))
 			StartCoroutine(EndMission());
-		
-		r = StaticController.ScaleRect(r, -4);
-		GUI.DrawTexture(r, SymbolAssets.SymbolPlay(), ScaleMode.StretchToFill);
-			
-		GUI.EndGroup();
 	}
 	
 	public virtual string GetSegmentNameFromId(int id)
