@@ -19,6 +19,7 @@ public class MenuTests
 		Assert.Contains("\"Start\"", game.After("screen"));
 		Assert.Contains("\"Practice\"", game.After("screen"));
 		Assert.Contains("LaunchCount = 1", game.After("prefs"));
+		Assert.Contains("GuestID = G1", game.After("prefs"));
 		AssertClean(first);
 		game.Run("--game shop", "wait 1", "prefs");
 		Assert.Contains("LaunchCount = 2", game.After("prefs"));
