@@ -146,6 +146,12 @@ public partial class FarmGameController : MonoBehaviour {
 		TogglePracticeClock(false, 0, 0);
 		SetPracticeMode(false);
 			
+		LeaveRound();
+	}
+	
+	// Ends the shop and the round that are open: the menu camera is back and the round's zen is banked
+	public virtual void LeaveRound() {
+		
 		if (shopping == true) {
 		
 			cameraMenu.enabled = true;

@@ -1334,30 +1334,7 @@ public partial class FarmGameController : MonoBehaviour
             TogglePracticeClock(false, 0, 0);
         SetPracticeMode(false);
 
-        if (shopping)
-        {
-            cameraMenu.enabled = true;
-
-            AddZen(collectedZenThisRound);
-            collectedZenThisRound = 0;
-
-            cameraGame.enabled = false;
-            cameraGame.SendMessage("SetHalfScreen", false);
-            shopping = false;
-
-            gui_objects.Clear();
-            pen_list[0].DeleteMe();
-            pen_list.Clear();
-            feed_times.Clear();
-
-            for (int i = 0; i < usedFoodSpawns.Length; i++) usedFoodSpawns[i] = false;
-        }
-
-        if (sceneStarted)
-        {
-            sceneStarted = false;
-            RemoveSceneStuff();
-        }
+        LeaveRound();
     }
 
     // Mission from the school: the quest's farm mode and level give the day to play
