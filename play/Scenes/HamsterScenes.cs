@@ -50,8 +50,9 @@ public static partial class Scenes
 		text.AddComponent<TextMesh>();
 		text.AddComponent<MeshRenderer>();
 		DigController dc = Add<DigController>(go);
-		Add<MenuController>(go);
+		// LoginManager starts before MenuController, as in ShopScenes
 		Add<LoginManager>(go);
+		Add<MenuController>(go);
 		NewsManager news = Add<NewsManager>(go);
 		news.languageString = "eng";
 		go.AddComponent<WebLogin>();

@@ -9,8 +9,9 @@ public static partial class Scenes
 	{
 		GameObject menu = Make("MenuController");
 		menu.AddComponent<AudioSource>();
-		Add<MenuController>(menu);
+		// LoginManager starts before MenuController, whose AutoLogin may move on from the login state that LoginManager.Start sets
 		Add<LoginManager>(menu);
+		Add<MenuController>(menu);
 		Add<NewsManager>(menu).languageString = "eng";
 		menu.AddComponent<WebLogin>();
 		GameObject cam = Make("Main Camera", new Vector3(0f, 1f, -10f), "MainCamera");

@@ -59,6 +59,12 @@ public class WebLogin : MonoBehaviour
 		float x = Screen.width / 2 - 160, y = Screen.height / 2 - 170;
 		GUI.Label(new Rect(x, y, 320, 340), string.Empty, GUI.skin.GetStyle("box"));
 		GUI.Label(new Rect(x + 20, y + 10, 280, 30), form == Form.Skolon ? "Skolon" : "Obranor");
+		// a web view can be closed, showing the game's own menu behind it
+		if (GUI.Button(new Rect(x + 240, y + 300, 60, 30), "Close"))
+		{
+			form = Form.Closed;
+			return;
+		}
 		if (form == Form.Child)
 		{
 			GUI.Label(new Rect(x + 20, y + 45, 280, 30), "Who is playing?");

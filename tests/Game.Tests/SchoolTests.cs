@@ -84,6 +84,28 @@ public class SchoolTests : IDisposable
 	}
 
 	[Fact]
+	public void ASavedParentGetsTheChildrenOnTheNextStartAndTheChosenChildSignsIn()
+	{
+		// A parent saved by an earlier sign-in: the start fetches the parent's groups and draws the game's own parent menu
+		string token;
+		lock (backend.Store)
+		{
+			token = backend.Store.IssueToken("70");
+		}
+		GamePlayer game = new GamePlayer();
+		File.WriteAllText(game.PrefsFile, "i\tParentID\t70\ns\tParentAccessToken\t" + token + "\ns\tParentUserName\tMaria\n");
+		string output = game.Run(Args("hamster"), "wait 4", "screen", "click Alva", "wait 3", "screen", "prefs");
+		string menu = output.Substring(output.IndexOf("> screen", StringComparison.Ordinal));
+		Assert.Contains("\"Förälder\"", menu);
+		Assert.Contains("\"Lina\"", menu);
+		Assert.Contains("\"Start\"", game.After("screen"));
+		Assert.Contains("PlayerID = 42", game.After("prefs"));
+		Assert.Contains("LoggedInUserType = Child", game.After("prefs"));
+		Assert.Contains("POST 127.0.0.1/parent/groups -> 200", requests.ToString());
+		AssertClean(output);
+	}
+
+	[Fact]
 	public void LoggingOutClearsTheSavedLoginAndOpensTheSignInForm()
 	{
 		GamePlayer game = new GamePlayer();

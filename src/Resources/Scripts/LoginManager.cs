@@ -246,6 +246,13 @@ public class LoginManager : MonoBehaviour
 
   public virtual void LoginMenuUI(float width, float height, float yOffset, MenuController MC)
   {
+    if (loginState == LoginState.Parent)
+    {
+      SetRects();
+      ParentLoginMenu(width, height, yOffset, MC);
+      return;
+    }
+
     // Draw background
     Rect backgroundRect = new Rect(0, 0, 
       StaticController.Unscale(StaticController.ScreenWidth()), 
