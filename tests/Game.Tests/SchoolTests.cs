@@ -1,6 +1,7 @@
 // The school edition (--edu) against the backend stand-in, started in this process: sign-in, auto sign-in, parent sign-in,
 // log out, cloud save and teacher missions. The seed has class code 5 / PIN 1234 = pupil Alva (id 42).
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Xunit;
@@ -141,6 +142,43 @@ public class SchoolTests : IDisposable
 		Assert.Contains("\"Start\"", second.After("screen"));
 		Assert.Contains("G142Intro = 1", second.After("prefs"));
 		Assert.Contains("G142PlayerZen = 120", second.After("prefs"));
+		AssertClean(output);
+	}
+
+	[Fact]
+	public void AnUploadTheServerRefusesStaysQueuedAndGoesWithTheNextOne()
+	{
+		// The skipped intro's story progress is refused (the session's tokens are gone), then sent with the next start's pen upgrade
+		GamePlayer game = new GamePlayer();
+		Dictionary<string, string> tokens;
+		using (GamePlayer.Live live = new GamePlayer.Live(game, Args("farm")))
+		{
+			live.Do(SignIn);
+			lock (backend.Store)
+			{
+				tokens = new Dictionary<string, string>(backend.Store.Tokens);
+				backend.Store.Tokens.Clear();
+			}
+			Assert.Contains("Upload failed", string.Concat(live.Do("click X", "wait 4")));
+			Assert.DoesNotContain("G142_UploadQueue = \n", live.Do("prefs").Replace("\r", ""));
+		}
+		lock (backend.Store)
+		{
+			Assert.DoesNotContain(backend.Store.GameData, s => s.UserId == "42");
+			foreach (KeyValuePair<string, string> token in tokens)
+			{
+				backend.Store.Tokens[token.Key] = token.Value;
+			}
+		}
+		string output = game.Run(Args("farm"), "wait 6", "click Start", "wait 10", "click Monday", "wait 3", "click symbolUpgradePen", "wait 2", "click Yes",
+			"wait 4", "prefs");
+		Assert.Contains("G142_UploadQueue = \n", game.After("prefs").Replace("\r", ""));
+		lock (backend.Store)
+		{
+			Store.GameSave save = backend.Store.GameData.Single(s => s.UserId == "42" && s.MetaName == "farm-en");
+			Assert.Contains("\"storyProgress\":true", save.Data.ToJsonString());
+			Assert.Contains("\"penLevels\":1", save.Data.ToJsonString());
+		}
 		AssertClean(output);
 	}
 
