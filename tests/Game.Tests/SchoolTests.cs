@@ -159,7 +159,7 @@ public class SchoolTests : IDisposable
 				tokens = new Dictionary<string, string>(backend.Store.Tokens);
 				backend.Store.Tokens.Clear();
 			}
-			Assert.Contains("Upload failed", string.Concat(live.Do("click X", "wait 4")));
+			Assert.Contains("Upload failed", live.Do("click X", "wait 4"));
 			Assert.DoesNotContain("G142_UploadQueue = \n", live.Do("prefs").Replace("\r", ""));
 		}
 		lock (backend.Store)
