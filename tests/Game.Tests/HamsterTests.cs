@@ -77,8 +77,9 @@ public class HamsterTests
 	}
 
 	// The first run plays node 2 by the answers: the intro, then five rounds of five right hits. On the way the tutorial's stage is
-	// saved: 0 on the menu and through the intro, 2 (MoveTo) after the first right hit, 7 (Quest2) while the first blocks wait to be
-	// dug, 8 (HighscoreMode) once dug, 9 (StarLevel) after the second round, 3 (ClickToHear) on the map, 4 (TasksToComplete) in the shop.
+	// saved: 0 on the menu and through the intro (its first message drawn), 2 (MoveTo) after the first right hit, 7 (Quest2) while
+	// the first blocks wait to be dug, 8 (HighscoreMode) once dug, 9 (StarLevel) after the second round, 3 (ClickToHear) on the map,
+	// 4 (TasksToComplete) in the shop.
 	[Fact]
 	public void TheFirstLevelPlayedByTheAnswersClearsTheNodeAndWalksTheTutorial()
 	{
@@ -91,7 +92,7 @@ public class HamsterTests
 		{
 			live.Do("wait 4");
 			step();
-			live.Do("click Start", "wait 3", "click 512 170", "wait 20");
+			Assert.Contains("\"Tap the hamster that has the right answer!\"", live.Do("click Start", "wait 3", "click 512 170", "wait 20", "screen"));
 			step();
 			Hit(live, true);
 			Assert.Contains("\"Right! Keep tapping the hamsters with the right answers.\"", live.Do("screen"));

@@ -434,7 +434,7 @@ public partial class DigController : MonoBehaviour
 
 	    message = textManager.GetText("DIG_TUTORIAL_TEXT_"+(UnityBuiltins.parseInt((int)stage)+1));
 
-	    if (stage == TutorialStage.Inactive) {
+	    if (stage == TutorialStage.Intro) {
 	        if (displayGameTutorial || tutorialUserCanceled) {
 				tutRect = new Rect(StaticController.Unscale(StaticController.ScreenWidth())/2 - tutWindowWidth/2, 144, 
 	                               tutWindowWidth, tutWindowHeight); //Gonna just center this for the time being.
@@ -572,7 +572,7 @@ public partial class DigController : MonoBehaviour
 
 	    //Special Cases
 	    switch(tutStage) {
-	        case (TutorialStage.Inactive) :
+	        case (TutorialStage.Intro) :
 	            TUT_HEIGHT = 140;
 				tutorialIndicator = Vector2.zero;
 	            tutorialTimer = 20;
@@ -696,7 +696,7 @@ public partial class DigController : MonoBehaviour
 	            soundDictionary.TryGetValue("BG2", out clip2);
 	            StartCoroutine(this.musicScript.Play(new AudioClip[]{clip1, clip2}, true, true));
 
-	            if (StaticController.tutorialStage == TutorialStage.Inactive) {
+	            if (StaticController.tutorialStage == TutorialStage.Intro) {
 	                ShowTutorialMessage(StaticController.tutorialStage);
 	            }
 	        }
