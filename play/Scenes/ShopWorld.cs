@@ -184,7 +184,7 @@ public static partial class Scenes
 		actor.AddComponent<Animation>();
 		actor.AddComponent<AudioSource>();
 		Chain("pelvis/neck/head", actor.transform);
-		actor.AddComponent<SkinnedMeshRenderer>();
+		actor.AddComponent<SkinnedMeshRenderer>().material = new Material();
 		Add<AnimSingle>(actor);
 		return actor;
 	}

@@ -162,6 +162,14 @@ public class ShopTests
 		Assert.Contains("[zenIcon]", game.After("screen"));
 		Assert.Contains("G10PlushyRobot = 1", game.After("prefs"));
 		Assert.Contains("G10StoryProgress = 2", game.After("prefs"));
+		// shop 3's end, the royal counter: Hake's and Gunnart's outro, their materials changed on the way, then the HUD again
+		GamePlayer royal = Saved(8, new[] { "positionsystem4" }, 5, "i\tG10PlayerZen\t100");
+		string ending = royal.Run("--game shop --shop 3", Commands("tap NPCHake", "wait 4", "click progChartUnlockCounterRoyalIcon1", "wait 1",
+			"click 512 460", "wait 1", "click Yes", "wait 30", "screen", "prefs"));
+		Assert.Contains("[audio] hakeShop3Outro2", ending);
+		Assert.Contains("[audio] gunnartShop3Outro1", ending);
+		Assert.Contains("[zenIcon]", royal.After("screen"));
+		Assert.Contains("G10StoryProgress = 9", royal.After("prefs"));
 	}
 
 	[Fact]
