@@ -57,6 +57,7 @@ public class RegisterShelfTests
 		Assert.Contains("G10PlayerZen = 5", prefs);
 		Assert.Contains("G10math_values1_MiniGameScore = 5", prefs);
 		Assert.Contains("G10math_values1_MiniGameCleared = 1", prefs);
+		Assert.Contains("\"math_values1\":{\"questCleared\":true,\"questScore\":5}", prefs);
 		// back at Hake the zen coins fly out; the chart shows the quest done
 		Assert.Contains("ZenCoin(Clone)", game.After("objects ZenCoin"));
 		Assert.Contains("[progChartRegIcon2]", game.After("screen"));
@@ -65,7 +66,7 @@ public class RegisterShelfTests
 	[Fact]
 	public void TheShelfQuestsPatternIsContinuedToItsResults()
 	{
-		// quest 2 (patterns, level 1): two wares take turns; the first try puts an apple in the last place
+		// quest 2 (patterns, level 1): two wares take turns, with no counting hint; the first try puts an apple in the last place
 		GamePlayer game = Player("values1");
 		game.Run("--game shop --seed 1", TakeQuest("progChartShelfIcon1").Concat(new[] { "wait 8", "click X", "objects Item_" })
 			.Concat(Shelf("Item_Cereal", "Item_Cheese", "Item_Apple"))
@@ -79,6 +80,7 @@ public class RegisterShelfTests
 		Assert.Matches(@"Item_Cheese\(Clone\) tag=ShopItem .*\(9\.55, 3\.2, 3\.13\)", game.After("objects Item_"));
 		Assert.Contains("[audio] shelf_one_error", screens[0]);
 		Assert.Contains("[minigameXwrong]", screens[1]);
+		Assert.Contains("\"Look at the pattern on the shelf.\\n \" style=whiteTextLabel", screens[1]);
 		Assert.Equal(5, game.Output.Split("[audio] GetStar").Length - 1);
 		Assert.Contains("\"Patterns - Level 1\"", screens[2]);
 		Assert.Contains("\"Task completed!\"", screens[2]);
@@ -168,8 +170,11 @@ public class RegisterShelfTests
 	{
 		GamePlayer game = Player();
 		File.AppendAllLines(game.PrefsFile, new[] { "s\tG10PlayerAvatar\t0;0;0;0" });
+		// level 4 (the level button three times) counts in steps, and its hint says by which number
 		game.Run("--game shop --seed 1", "wait 4", "click Practice", "wait 3", "click progChartShelfIcon2", "wait 2", "click Patterns", "wait 1",
-			"click symbolThumbUp", "wait 1", "click symbolThumbUp", "wait 8", "objects Tray", "objects Item_", "click symbolHome", "wait 2", "objects Tray", "screen");
+			"click symbolThumbUp", "wait 1", "click 716 278", "click 716 278", "click 716 278", "click symbolThumbUp", "wait 8", "objects Tray", "objects Item_",
+			"screen", "click symbolHome", "wait 2", "objects Tray", "screen");
+		Assert.Contains("\"Continue the pattern!\\n Count by the 3 times table\"", game.Output.Split("> screen")[1]);
 		string[] objects = game.Output.Split("> objects Tray");
 		Assert.Contains("Tray(Clone)", objects[1]);
 		Assert.Matches(@"_Creator\(Clone\) tag=ShopCreator", objects[1]);

@@ -143,6 +143,23 @@ public class SchoolTests : IDisposable
 		Assert.Contains("G142Intro = 1", second.After("prefs"));
 		Assert.Contains("G142PlayerZen = 120", second.After("prefs"));
 		AssertClean(output);
+
+		// The shop's save as another device uploaded it (values1 cleared, the groceries bought and switched on): a new device's
+		// chart shows the quest cleared, the next one open and the groceries on
+		lock (backend.Store)
+		{
+			backend.Store.GameData.Add(new Store.GameSave { UserId = "42", MetaName = "shop1-en", DeviceToken = "tablet-2", Order = 5, Timestamp = DateTime.Now,
+				Data = System.Text.Json.Nodes.JsonNode.Parse("{\"avatar\":\"0;0;0;0\",\"storyProgress\":1,"
+					+ "\"progression\":{\"math_values1\":{\"questCleared\":true,\"questScore\":5}},\"rewards\":{\"Groceries1\":1}}") });
+		}
+		GamePlayer shop = new GamePlayer();
+		output = shop.Run(Args("shop"), Then(SignIn, "wait 2", "click Start", "wait 3", "tap NPCHake", "wait 4", "screen",
+			"click progChartUnlockGroceries1Icon2", "wait 1", "screen"));
+		string chart = output.Split("> screen")[1];
+		Assert.Contains("[progChartRegIcon2]", chart);
+		Assert.Contains("[progChartShelfIcon1]", chart);
+		Assert.Contains("Label (384, 245, 256, 256) [rewardImageGroceries11]", shop.After("screen"));
+		AssertClean(output);
 	}
 
 	[Fact]

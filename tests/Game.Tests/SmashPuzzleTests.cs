@@ -117,6 +117,9 @@ public class SmashPuzzleTests
 	{
 		using Session game = Player(5);
 		StartQuest(game, "progChartHamsterIcon1");
+		// counting on by one is no times table: no counting hint
+		Hamsters(game, 6);
+		Assert.Contains("\"forwards\\n \" style=whiteTextLabel", game.Do("screen"));
 		HitInSteps(game);
 		string results = game.Do("screen");
 		Assert.Contains("\"Task completed!\"", results);

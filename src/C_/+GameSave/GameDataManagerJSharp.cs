@@ -210,7 +210,7 @@ public class GameDataManager : MonoBehaviour {
 					questEntry = questDict[questList[i].GetName()] as Dictionary<string, object>;
 				}
 				
-				bool isCleared = questList[i].m_unlocked >= (int)QuestState.Rewarded;
+				bool isCleared = questList[i].m_unlocked >= 2;
 				questEntry[SaveStrings.questCleared.ToString()] = isCleared;
 				questEntry[SaveStrings.questScore.ToString()] = questList[i].GetHighscore();
 				
@@ -259,7 +259,7 @@ public class GameDataManager : MonoBehaviour {
 			}
 		}
 		
-		if (questList[questList.Count-1].m_unlocked == (int)QuestState.Rewarded) {
+		if (questList[questList.Count-1].m_unlocked == 2) {
 			unlockedQuests++;
 		}
 		
@@ -420,7 +420,7 @@ public class GameDataManager : MonoBehaviour {
 						reward.m_purchased = true;
 						reward.m_unlocked = 2;
 						// If reward is equal to 1, it was equipped
-						if((rewardDict[reward.GetName()] as string) == "1") {
+						if(Convert.ToInt32(rewardDict[reward.GetName()]) == 1) {
 							reward.Activate();
 						}
 						
