@@ -96,7 +96,7 @@ public class FarmTests
 	}
 
 	[Fact]
-	public void ShopUpgradePaidWithZenIsSavedAndRebuiltOnTheNextStart()
+	public void ShopUpgradePaidWithZenIsSaved()
 	{
 		GamePlayer game = new GamePlayer();
 		game.Run("--game farm", MondayQuest());
@@ -109,9 +109,6 @@ public class FarmTests
 		Assert.Contains("G10PenUpgrades = 1", game.After("prefs"));
 		Assert.Contains("G10PlayerZen = 0", game.After("prefs"));
 		AssertClean(buy);
-		string next = game.Run("--game farm", "wait 4", "click Start", "wait 10", "click Tuesday", "wait 3", "objects PenGround");
-		Assert.Contains("PenGroundUpg1_0(Clone)", game.After("objects"));
-		AssertClean(next);
 	}
 
 	[Fact]

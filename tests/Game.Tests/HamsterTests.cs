@@ -240,10 +240,11 @@ public class HamsterTests
 		{
 			GamePlayer game = new GamePlayer();
 			Live live = new Live(game, "--game hamster --edu --backend http://127.0.0.1:" + backend.Port);
-			string results = "", after;
+			string results = "", list, start, after;
 			using (live)
 			{
-				live.Do("wait 4", "type 5", "click 512 394", "type 1234", "click Sign in", "wait 6", "click 50 720", "wait 1", "click 493 624", "wait 4");
+				list = live.Do("wait 4", "type 5", "click 512 394", "type 1234", "click Sign in", "wait 6", "click 50 720", "wait 1", "screen");
+				start = live.Do("click 493 624", "wait 4", "screen");
 				for (int round = 0; round < 10 && !results.Contains("Mission completed!"); round++)
 				{
 					for (int hit = 0; hit < 5; hit++) Hit(live, true);
@@ -252,6 +253,9 @@ public class HamsterTests
 				}
 				after = live.Do("click symbolPlay", "wait 6", "screen");
 			}
+			Assert.Contains("\"Times tables 1\"", list);
+			Assert.Contains("\"1 / 5\"", start);
+			Assert.Contains("StartMinigame", start);
 			Assert.Contains("\"5 / 5\"", results);
 			Assert.Contains("\"You have done all your missions. Well done!\"", results);
 			Assert.Contains("\"Missions\" style=missionMenuTextLabelBig", after);

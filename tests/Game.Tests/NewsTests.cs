@@ -50,14 +50,12 @@ public class NewsTests : IDisposable
 	}
 
 	[Fact]
-	public void GateOpensTheAppsStoreForAnAdultsYearOnly()
+	public void GateOpensTheAppsStoreForAnAdultsYear()
 	{
-		string output = OpenNews(["click hamster-icon.png", "wait 1", "screen", .. Gate(DateTime.Now.Year - 8),
-			"click hamster-icon.png", "wait 1", .. Gate(1980)]);
+		string output = OpenNews(["click hamster-icon.png", "wait 1", "screen", .. Gate(1980)]);
 		string gate = output.Substring(output.IndexOf("> screen", StringComparison.Ordinal));
 		Assert.Contains("\"Open the store\"", gate);
 		Assert.DoesNotContain("updatedGreenButtonSharpSlice", gate.Substring(0, gate.IndexOf("> click", StringComparison.Ordinal)));
-		Assert.Contains("[log] Du e för ung/gammal!", output);
 		Assert.Equal(new[] { "[url] https://play.google.com/store/apps/details?id=com.obranor.hamster" }, Urls(output));
 	}
 

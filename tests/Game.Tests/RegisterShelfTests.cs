@@ -44,7 +44,8 @@ public class RegisterShelfTests
 			.Concat(Give("Item_Cereal", 4)).Concat(NextCustomer)
 			.Concat(Give("Item_Carrot", 5)).Concat(NextCustomer)
 			.Concat(Give("Item_Carrot", 4)).Concat(NextCustomer)
-			.Concat(new[] { "screen", "click symbolThumbUp", "wait 2", "prefs", "tap NPCHake", "wait 3", "objects ZenCoin", "click progChartCalendarTexture", "wait 1", "screen" }).ToArray());
+			.Concat(new[] { "screen", "click symbolThumbUp", "wait 2", "prefs", "tap NPCHake", "wait 5", "objects ZenCoin", "tap NPCHake", "wait 2", "screen",
+				"click X", "wait 1", "tap ZenCoin(Clone)", "wait 2", "objects ZenCoin" }).ToArray());
 		string[] screens = game.Output.Split("> screen");
 		Assert.Contains("text=\"I would like to borrow\n5 bananas \nplease?\"", game.Output);
 		Assert.Contains("[audio] register_wrong_amount_wares", screens[0]);
@@ -58,9 +59,13 @@ public class RegisterShelfTests
 		Assert.Contains("G10math_values1_MiniGameScore = 5", prefs);
 		Assert.Contains("G10math_values1_MiniGameCleared = 1", prefs);
 		Assert.Contains("\"math_values1\":{\"questCleared\":true,\"questScore\":5}", prefs);
-		// back at Hake the zen coins fly out; the chart shows the quest done
-		Assert.Contains("ZenCoin(Clone)", game.After("objects ZenCoin"));
+		// back at Hake one zen coin flies out for each zen; talking to him again opens the chart: the quest done, the next one
+		// (patterns) open without a restart; walking to a coin picks up the coins on the way
+		string[] coins = game.Output.Split("> objects ZenCoin");
+		Assert.Equal(5, coins[1].Split("ZenCoin(Clone) tag=").Length - 1);
 		Assert.Contains("[progChartRegIcon2]", game.After("screen"));
+		Assert.Contains("[progChartShelfIcon1]", game.After("screen"));
+		Assert.Equal(0, coins[2].Split("ZenCoin(Clone) tag=").Length - 1);
 	}
 
 	[Fact]

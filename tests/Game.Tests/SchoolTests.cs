@@ -1,5 +1,5 @@
 // The school edition (--edu) against the backend stand-in, started in this process: sign-in, auto sign-in, parent sign-in,
-// log out, cloud save and teacher missions. The seed has class code 5 / PIN 1234 = pupil Alva (id 42).
+// log out and cloud save (the missions are played in each game's own tests). The seed has class code 5 / PIN 1234 = pupil Alva (id 42).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -196,18 +196,6 @@ public class SchoolTests : IDisposable
 			Assert.Contains("\"storyProgress\":true", save.Data.ToJsonString());
 			Assert.Contains("\"penLevels\":1", save.Data.ToJsonString());
 		}
-		AssertClean(output);
-	}
-
-	[Fact]
-	public void TheTeachersMissionIsListedAndStartsItsGameInMissionMode()
-	{
-		GamePlayer game = new GamePlayer();
-		string output = game.Run(Args("hamster"), Then(SignIn, "wait 3", "click 50 720", "wait 1", "screen", "click 493 624", "wait 4", "screen"));
-		string list = output.Substring(output.IndexOf("> screen", StringComparison.Ordinal));
-		Assert.Contains("\"Times tables 1\"", list);
-		Assert.Contains("\"1 / 5\"", game.After("screen"));
-		Assert.Contains("StartMinigame", output);
 		AssertClean(output);
 	}
 

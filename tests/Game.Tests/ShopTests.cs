@@ -77,29 +77,6 @@ public class ShopTests
 	}
 
 	[Fact]
-	public void AClearedQuestsZenCoinsAreCollectedAndHakeOpensTheNextQuest()
-	{
-		// quest 1 (coin values) with seed 1: five customers, each served right at once; its zen is counted when the quest ends
-		string[] customers = { "Banana 5", "Juice 1", "Cereal 5", "Banana 2", "Apple 2" };
-		GamePlayer game = Player(0, 0);
-		game.Run("--game shop --seed 1", Commands("tap NPCHake", "wait 4", "click progChartRegIcon1", "wait 1", "click symbolThumbUp", "wait 1",
-			"tap VisibleTrigger(Clone)", "wait 14")
-			.Concat(customers.SelectMany(c => Enumerable.Repeat("drag Item_" + c.Split(' ')[0] + "_Creator(Clone) Field_Shop", int.Parse(c.Split(' ')[1]))
-				.Concat(new[] { "wait 1", "tap spakbulle", "wait 12" })))
-			.Concat(new[] { "click symbolThumbUp", "wait 2", "tap NPCHake", "wait 5", "objects ZenCoin(Clone)", "tap NPCHake", "wait 2", "screen",
-				"click X", "wait 1", "tap ZenCoin(Clone)", "wait 2", "objects ZenCoin(Clone)", "prefs" }).ToArray());
-		// back at Hake one coin flies out for each zen; talking to him again opens the chart: the quest done, the next one
-		// (patterns) open without a restart
-		string[] coins = game.Output.Split("> objects ZenCoin(Clone)");
-		Assert.Equal(5, coins[1].Split("ZenCoin(Clone) tag=").Length - 1);
-		Assert.Contains("[progChartRegIcon2]", game.After("screen"));
-		Assert.Contains("[progChartShelfIcon1]", game.After("screen"));
-		// the player picks a coin up by walking into it
-		Assert.Equal(4, coins[2].Split("ZenCoin(Clone) tag=").Length - 1);
-		Assert.Contains("G10PlayerZen = 5", game.After("prefs"));
-	}
-
-	[Fact]
 	public void BuyingAnUnlockedRewardTakesItsZenAndSavesIt()
 	{
 		GamePlayer game = Player(100, 1);
