@@ -175,11 +175,11 @@ public class RegisterShelfTests
 	{
 		GamePlayer game = Player();
 		File.AppendAllLines(game.PrefsFile, new[] { "s\tG10PlayerAvatar\t0;0;0;0" });
-		// level 4 (the level button three times) counts in steps, and its hint says by which number
+		// level 4 (the level button three times) counts on from a start number: no times table to name
 		game.Run("--game shop --seed 1", "wait 4", "click Practice", "wait 3", "click progChartShelfIcon2", "wait 2", "click Patterns", "wait 1",
 			"click symbolThumbUp", "wait 1", "click 716 278", "click 716 278", "click 716 278", "click symbolThumbUp", "wait 8", "objects Tray", "objects Item_",
 			"screen", "click symbolHome", "wait 2", "objects Tray", "screen");
-		Assert.Contains("\"Continue the pattern!\\n Count by the 3 times table\"", game.Output.Split("> screen")[1]);
+		Assert.Contains("\"Continue the pattern!\\n \"", game.Output.Split("> screen")[1]);
 		string[] objects = game.Output.Split("> objects Tray");
 		Assert.Contains("Tray(Clone)", objects[1]);
 		Assert.Matches(@"_Creator\(Clone\) tag=ShopCreator", objects[1]);
