@@ -415,7 +415,7 @@ public partial class FarmGameController : MonoBehaviour
 		{
 		GUI.skin = obranorGuiSkin;
 		
-		if (progTier < quest_list.Count/7)
+		if (progTier < (quest_list.Count - 1)/7)
 		{
 			if (StaticController.iPhoneCheck)
 			forwardsButtonRect = StaticController.RescaleButton(forwardsButtonRect, AnchorPoint.CenterCenter);
