@@ -27,6 +27,8 @@ public class FarmAnimal : MonoBehaviour
 	private bool eating = false;
 	private bool sleeping = false;
 	private float idleTimer = 0;
+	private int hops = 0;
+	private float hopBaseY;
 	private Food currentFood;
 	private GameObject sleepObject;
 
@@ -278,7 +280,10 @@ public class FarmAnimal : MonoBehaviour
 
 	public virtual IEnumerator Hop()
 	{
-		float baseY = myTransform.position.y;
+		if (hops == 0)
+			hopBaseY = myTransform.position.y;
+		hops++;
+		float baseY = hopBaseY;
 		float t = 0;
 		while (t < 1)
 		{
@@ -288,6 +293,7 @@ public class FarmAnimal : MonoBehaviour
 			myTransform.position = pos;
 			yield return null;
 		}
+		hops--;
 	}
 
 	public virtual void PlayAnimation(string anim)
