@@ -52,6 +52,7 @@ public class FarmHamster : MonoBehaviour
 		if (hit) yield break;
 		hit = true;
 		StopCoroutine("PopUp");
+		StopCoroutine("GoDown");
 
 		if (hitEffect != null)
 			Instantiate(hitEffect, myTransform.position, Quaternion.identity);
