@@ -886,7 +886,7 @@ public class NewsManager : MonoBehaviour
             for (int iconIndex = 0; iconIndex < 5; iconIndex++)
             {
                 Rect buttonRect = new Rect(64 + iconIndex * (iconSize.x + space), 96 + rowIndex * 164, iconSize.x, iconSize.y);
-                buttonRect = StaticController.ScaleRect(buttonRect, (int)iconWobbles[tempIndex]);
+                buttonRect = StaticController.ScaleRect(buttonRect, (iconWobbles != null && tempIndex < iconWobbles.Length) ? (int)iconWobbles[tempIndex] : 0);
                 if (appList[tempIndex].IconUI(buttonRect))
                     if (ValidateClick())
                     {
