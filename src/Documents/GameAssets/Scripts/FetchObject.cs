@@ -50,7 +50,7 @@ public class FetchObject : MonoBehaviour
 	
 	public virtual IEnumerator Dest () {
 		while (
-			Mathf.Abs(transform.position.x - destination.x) > 0.3f &&
+			Mathf.Abs(transform.position.x - destination.x) > 0.3f ||
 			Mathf.Abs(transform.position.z - destination.z) > 0.3f
 		) {
 			var posX = transform.position;
