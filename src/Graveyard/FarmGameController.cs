@@ -471,7 +471,7 @@ public partial class FarmGameController : MonoBehaviour
         if (useTime == 0)
         {
             current_time_hrs = (int)Mathf.Repeat(startTime + Mathf.Floor(cameraScript.GetPassedMinutes() / 60.0f), 24);
-            current_time_mins = cameraScript.GetPassedMinutes() - ((current_time_hrs - startTime) * 60);
+            current_time_mins = (int)Mathf.Repeat(cameraScript.GetPassedMinutes(), 60);
 
         }
         else
@@ -481,12 +481,12 @@ public partial class FarmGameController : MonoBehaviour
             while (oldTime < toTime)
             {
                 current_time_hrs = (int)Mathf.Repeat(startTime + Mathf.Floor(oldTime / 60.0f), 24);
-                current_time_mins = (int)(oldTime - ((current_time_hrs - startTime) * 60));
+                current_time_mins = (int)Mathf.Repeat(oldTime, 60);
                 oldTime = Mathf.Lerp(oldTime, toTime + 15, Time.deltaTime * 5);
                 yield return null;
             }
             current_time_hrs = (int)Mathf.Repeat(startTime + Mathf.Floor(cameraScript.GetPassedMinutes() / 60.0f), 24);
-            current_time_mins = cameraScript.GetPassedMinutes() - ((current_time_hrs - startTime) * 60);
+            current_time_mins = (int)Mathf.Repeat(cameraScript.GetPassedMinutes(), 60);
         }
 
         StartCoroutine(SetDaytime((current_time_hrs >= timeMorning && current_time_hrs < timeEvening)));
@@ -495,7 +495,7 @@ public partial class FarmGameController : MonoBehaviour
     public void CheckIfFed()
     {
         current_time_hrs = (int)Mathf.Repeat(startTime + Mathf.Floor(cameraScript.GetPassedMinutes() / 60.0f), 24);
-        current_time_mins = cameraScript.GetPassedMinutes() - ((current_time_hrs - startTime) * 60);
+        current_time_mins = (int)Mathf.Repeat(cameraScript.GetPassedMinutes(), 60);
     }
 
     public IEnumerator EndGame()
