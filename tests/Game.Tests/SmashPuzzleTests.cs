@@ -217,7 +217,10 @@ public class SmashPuzzleTests
 				hits++;
 		}
 		Assert.Contains("[audio] GetStar", game.Output.ToString());
-		game.Do("wait 5");
+		// the next round's count-down: the old hamsters go and none comes up before it ends
+		game.Do("wait 2");
+		Assert.Empty(game.Objects("Hamster(Clone)").Select(h => h.Name));
+		game.Do("wait 3");
 		for (int wrong = 0; wrong < 3; wrong++)
 			Assert.Contains("[audio] Fail", game.Do(hamster(false).Click, "wait 1"));
 		string results = game.Do("wait 2", "screen");

@@ -299,6 +299,7 @@ public class HamsterSmashController : MiniGame{
 	
 	
 	public virtual System.Collections.IEnumerator NewRound(){
+		CancelInvoke("SpawnHamsterRandom");
 		//kill old hamsters
 		GameObject[] hamsterArray = GameObject.FindGameObjectsWithTag("Hamster");
 		foreach(GameObject hamsterObj in hamsterArray){
