@@ -2,6 +2,7 @@
 // Runs use the start's fixed random seed, so the times the tasks ask for are the same each run.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using Xunit;
 
@@ -273,6 +274,20 @@ public class FarmTests
 		{
 			backend.Stop();
 		}
+	}
+
+	[Fact]
+	public void TheFirstStartMergesEarlierPlayersIntoTheGuestAndKeepsTheGuestsOwnProgressAndPens()
+	{
+		GamePlayer game = new GamePlayer();
+		File.WriteAllLines(game.PrefsFile, new[] { "i\tG10PlayerProgress\t3", "i\tG10PenAmounts\t2", "i\tG10PenUpgrades\t1", "i\tG15PlayerZen\t10",
+			"i\tG15PlayerProgress\t1" });
+		string output = game.Run("--game farm", "wait 3", "prefs");
+		Assert.Contains("G10PlayerProgress = 3", game.After("prefs"));
+		Assert.Contains("G10PenAmounts = 2", game.After("prefs"));
+		Assert.Contains("G10PenUpgrades = 1", game.After("prefs"));
+		Assert.Contains("G10PlayerZen = 10", game.After("prefs"));
+		AssertClean(output);
 	}
 
 	[Fact]

@@ -978,6 +978,10 @@ public class PlayerPrefsHandle : MonoBehaviour
 			return;
 		}
 		int progression = 0;
+		if (PlayerPrefs.HasKey(UniversalGuestID() + PrefKeyFarm.PlayerProgress.ToString()))
+		{
+			progression = PlayerPrefs.GetInt(UniversalGuestID() + PrefKeyFarm.PlayerProgress.ToString());
+		}
 		for (int i = 0; i < instance.userList.Count; i++)
 		{
 			string UID = UniversalUserID(instance.userList[i]);
@@ -1001,7 +1005,7 @@ public class PlayerPrefsHandle : MonoBehaviour
 		}
 		int[] penAmounts = new int[9] { 0, 0, 0, 0, 0, 0, 0, 0, 0 };
 		for (int i = 0; i < penAmounts.Length; i++) penAmounts[i] = 0;
-		penAmounts = instance.CompareFarmArray(penAmounts, "0", PrefKeyFarm.PenAmounts);
+		penAmounts = instance.CompareFarmArray(penAmounts, UniversalGuestID(), PrefKeyFarm.PenAmounts);
 		for (int i = 0; i < instance.userList.Count; i++)
 		{
 			string UID = UniversalUserID(instance.userList[i]);
@@ -1018,7 +1022,7 @@ public class PlayerPrefsHandle : MonoBehaviour
 		}
 		int[] penUpgrades = new int[9] { 0, 0, 0, 0, 0, 0, 0, 0, 0 };
 		for (int i = 0; i < penUpgrades.Length; i++) penUpgrades[i] = 0;
-		penUpgrades = instance.CompareFarmArray(penUpgrades, "0", PrefKeyFarm.PenUpgrades);
+		penUpgrades = instance.CompareFarmArray(penUpgrades, UniversalGuestID(), PrefKeyFarm.PenUpgrades);
 		for (int i = 0; i < instance.userList.Count; i++)
 		{
 			string UID = UniversalUserID(instance.userList[i]);
