@@ -85,8 +85,9 @@ public class Mission {
 			tmp = segmentTag.Substring(segmentTag.Length - 2);
 		}
 		else {
-			segmentGameName = segmentTitle.Remove(segmentTitle.Length - 2); 
-			tmp = segmentTitle.Substring(segmentTitle.Length - 2);
+			string source = string.IsNullOrEmpty(segmentTitle) ? segmentTag : segmentTitle;
+			segmentGameName = source.Remove(source.Length - 2); 
+			tmp = source.Substring(source.Length - 2);
 		}
 		if(!int.TryParse(tmp, out segmentGameLevel)) {
 			Debug.Log("could not parse game level (" + segmentTitle + ")");
