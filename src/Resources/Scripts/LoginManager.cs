@@ -278,6 +278,7 @@ public class LoginManager : MonoBehaviour
         couldNotConnectToObranorLoginPageCount -= Time.deltaTime;
         if (couldNotConnectToObranorLoginPageCount <= 0)
         {
+          couldNotConnectToObranorLoginPageCount = float.MaxValue;
           CheckConnectionAndLaunchWebLoginRoutine();
         }
       }
@@ -989,11 +990,11 @@ public class LoginManager : MonoBehaviour
   {
     Dictionary<string, object> groups = response["groups"] as Dictionary<string, object>;
 
+    students.Clear();
+
     foreach (KeyValuePair<string, object> keyValue in groups)
     {
       Dictionary<string, object> innerGroup = keyValue.Value as Dictionary<string, object>;
-
-      students.Clear();
 
       List<object> studentList = innerGroup["students"] as List<object>;
 
