@@ -252,6 +252,7 @@ public class CameraControl : MonoBehaviour {
 			return;
 		}
 		
+		targetTransform = target.transform;
 		if (Input.GetMouseButton (1)) // hold down for mouse rotation
 			x += Mathf.Clamp (Input.GetAxis("Mouse X"), -1, 1) * xSpeed * Time.deltaTime;
 			
