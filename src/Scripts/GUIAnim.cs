@@ -67,8 +67,8 @@ public class GUIAnim
 		float newWidth = 1.0f/maxDivX;
 		float newHeight = 1.0f/maxDivY;
 		
-		float tileX = (m_frame - Mathf.Floor (m_frame/maxDivX) * maxDivX) * newWidth; // calculate position for frame, basically a modulus
-		float tileY =  1.0f - newHeight - (Mathf.Floor (m_frame/maxDivX) * newHeight); //row, 0 is bottom row
+		float tileX = ((m_frame - m_usedFrames) - Mathf.Floor ((m_frame - m_usedFrames)/maxDivX) * maxDivX) * newWidth; // calculate position for frame, basically a modulus
+		float tileY =  1.0f - newHeight - (Mathf.Floor ((m_frame - m_usedFrames)/maxDivX) * newHeight); //row, 0 is bottom row
 		
 		return new Rect (tileX, tileY, newWidth, newHeight); // position, size, in uv space (0-1)
 	}
@@ -83,6 +83,10 @@ public class GUIAnim
 	
 	public virtual void StartPlay () {
 		m_frame = 0;
+		m_mapNr = 0;
+		m_usedFrames = 0;
+		m_counter = 0;
+		m_image = m_list[0];
 		m_playing = true;
 	}
 	
