@@ -286,7 +286,7 @@ public class MenuController : MonoBehaviour {
 				int uid = -1;
 				if (int.TryParse(((string) school["id"]), out uid))
 				{
-					schools.Add(school["name"] as string, uid);
+					schools[school["name"] as string] = uid;
 				}
 			}
 		}
