@@ -18,6 +18,8 @@ public class MusicPlayer : MonoBehaviour {
 		this.GetComponent<AudioSource>().loop = loop;
 		if(fromZero)
 		{
+			StopAllCoroutines();
+			fading = false;
 			this.GetComponent<AudioSource>().volume = 0;
 			StartCoroutine(FadeIn());
 		}
