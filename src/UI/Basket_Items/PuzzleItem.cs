@@ -332,7 +332,7 @@ public class PuzzleItem : MonoBehaviour
 		goingHome = true;
 		
 		while(Vector3.Distance(transform.position, posStart) > 0.1f
-				&& transform.rotation != rotStart)
+				|| transform.rotation != rotStart)
 		{
 			transform.position = Vector3.Lerp(transform.position, posStart, Time.deltaTime * 5.0f);
 			transform.rotation = Quaternion.Lerp(transform.rotation, rotStart, Time.deltaTime * 5.0f);
