@@ -88,7 +88,7 @@ public partial class HakeCinematic : MonoBehaviour
 	
 	void Awake() {
 		GameObject control = GameObject.Find("SceneController");
-		partyDrapes = GameObject.FindGameObjectsWithTag("PartyDrapes");
+		partyDrapes = GameObject.FindGameObjectsWithTag("Partydrapes");
 	}
 	
 	public virtual void Start ()
