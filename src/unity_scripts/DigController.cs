@@ -405,6 +405,7 @@ public partial class DigController : MonoBehaviour {
 
 			var server_list = server_clearedList.Split(';');
 			for (var i = 0; i < server_list.Length; i++) {
+				if(server_list[i] == string.Empty) {continue;}
 				for ( var j = 0; j < progressionItems.Count; j++ )
 					if ( progressionItems[j].m_id == System.Convert.ToInt32( server_list[i] ))
 						progressionItems[j].m_cleared = true;
