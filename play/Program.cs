@@ -74,7 +74,7 @@ public static class Program
 
 public static class Commands
 {
-	static readonly CultureInfo C = CultureInfo.InvariantCulture;
+	static readonly CultureInfo Invariant = CultureInfo.InvariantCulture;
 
 	public static void Run(string line)
 	{
@@ -82,7 +82,7 @@ public static class Commands
 		string rest = line.Length > verb.Length ? line.Substring(verb.Length + 1).Trim() : "";
 		switch (verb)
 		{
-			case "wait": Frames((int)Math.Ceiling(float.Parse(rest, C) / Time.FrameLength)); break;
+			case "wait": Frames((int)Math.Ceiling(float.Parse(rest, Invariant) / Time.FrameLength)); break;
 			case "frames": Frames(int.Parse(rest)); break;
 			case "screen": Console.WriteLine(GUIRecorder.Dump()); break;
 			case "click": Click(rest); break;
@@ -107,7 +107,7 @@ public static class Commands
 	{
 		string[] parts = what.Split(' ');
 		float x, y;
-		if (parts.Length == 2 && float.TryParse(parts[0], NumberStyles.Float, C, out x) && float.TryParse(parts[1], NumberStyles.Float, C, out y))
+		if (parts.Length == 2 && float.TryParse(parts[0], NumberStyles.Float, Invariant, out x) && float.TryParse(parts[1], NumberStyles.Float, Invariant, out y))
 		{
 			Click(new Vector2(x, y));
 			return;
@@ -131,7 +131,7 @@ public static class Commands
 	{
 		string[] xy = what.Split(',');
 		float x, y;
-		if (xy.Length == 2 && float.TryParse(xy[0], NumberStyles.Float, C, out x) && float.TryParse(xy[1], NumberStyles.Float, C, out y)) return new Vector2(x, y);
+		if (xy.Length == 2 && float.TryParse(xy[0], NumberStyles.Float, Invariant, out x) && float.TryParse(xy[1], NumberStyles.Float, Invariant, out y)) return new Vector2(x, y);
 		GameObject go = GameObject.Find(what);
 		if (go == null) throw new Exception("no active object named " + what);
 		if (Camera.main == null) throw new Exception("no main camera");
@@ -178,10 +178,10 @@ public static class Commands
 			if (Camera.main != null && go.activeInHierarchy)
 			{
 				Vector3 s = Camera.main.WorldToScreenPoint(p);
-				if (s.z > 0f) screen = " screen=" + s.x.ToString("0", C) + "," + (Screen.height - s.y).ToString("0", C);
+				if (s.z > 0f) screen = " screen=" + s.x.ToString("0", Invariant) + "," + (Screen.height - s.y).ToString("0", Invariant);
 			}
 			Console.WriteLine(go.name + " tag=" + go.tag + (go.activeInHierarchy ? "" : " inactive") + " [" + comps + "] ("
-				+ p.x.ToString("0.##", C) + ", " + p.y.ToString("0.##", C) + ", " + p.z.ToString("0.##", C) + ")" + screen
+				+ p.x.ToString("0.##", Invariant) + ", " + p.y.ToString("0.##", Invariant) + ", " + p.z.ToString("0.##", Invariant) + ")" + screen
 				+ (text != null ? " text=\"" + text.text + "\"" : ""));
 		}
 	}

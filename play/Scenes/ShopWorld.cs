@@ -1,5 +1,6 @@
 // The Shop flavour's world: the scenes shop, shop2, shop3 (Hake, the player, the quests' machines, the decor that rewards switch)
-// and CharacterCreation. The minigame controller prefabs each have their own method, to be fleshed out with their scene parts.
+// and CharacterCreation. The minigame controller prefabs each have their own method; their scene parts are built in ShopRegisterShelf.cs
+// and ShopSmashPuzzle.cs.
 using System;
 using UnityEngine;
 

@@ -147,7 +147,7 @@ namespace UnityEngine
 					mb.started = true;
 					Message(mb, "Main");
 					object result;
-					if (!mb.destroyed && Call(mb, "Start", NoArg, out result, false) && result is IEnumerator)
+					if (!mb.destroyed && Call(mb, "Start", NoArg, out result) && result is IEnumerator)
 					{
 						StartCoroutine(mb, (IEnumerator)result, "Start");
 					}
@@ -241,7 +241,7 @@ namespace UnityEngine
 			return m;
 		}
 
-		internal static bool Call(Component target, string name, object arg, out object result, bool throwOnly)
+		internal static bool Call(Component target, string name, object arg, out object result)
 		{
 			result = null;
 			MethodInfo m = arg == NoArg ? FindMethod(target.GetType(), name, 0) : FindMethod(target.GetType(), name, 1);
@@ -277,7 +277,7 @@ namespace UnityEngine
 		static void Message(MonoBehaviour mb, string name)
 		{
 			object result;
-			Call(mb, name, NoArg, out result, false);
+			Call(mb, name, NoArg, out result);
 		}
 
 		internal static bool Send(GameObject go, string name, object value)
@@ -288,7 +288,7 @@ namespace UnityEngine
 				MonoBehaviour mb = c as MonoBehaviour;
 				if (mb == null || mb.destroyed) continue;
 				object result;
-				if (Call(mb, name, value == null ? NoArg : value, out result, false))
+				if (Call(mb, name, value == null ? NoArg : value, out result))
 				{
 					received = true;
 					if (result is IEnumerator) StartCoroutine(mb, (IEnumerator)result, name);
@@ -351,7 +351,7 @@ namespace UnityEngine
 				else invokes.Remove(i);
 				if (!i.owner.gameObject.activeInHierarchy) continue;
 				object result;
-				if (!Call(i.owner, i.name, NoArg, out result, false)) Debug.LogError("Trying to Invoke method: " + i.owner.GetType().Name + "." + i.name + " couldn't be called.");
+				if (!Call(i.owner, i.name, NoArg, out result)) Debug.LogError("Trying to Invoke method: " + i.owner.GetType().Name + "." + i.name + " couldn't be called.");
 			}
 		}
 

@@ -122,7 +122,7 @@ namespace UnityEngine
 		public Coroutine StartCoroutine(string methodName, object value)
 		{
 			object result;
-			if (!Engine.Call(this, methodName, value, out result, true) || !(result is IEnumerator))
+			if (!Engine.Call(this, methodName, value, out result) || !(result is IEnumerator))
 			{
 				Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
 				return null;
