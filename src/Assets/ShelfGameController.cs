@@ -84,8 +84,8 @@ public class ShelfGameController : MiniGame {
         if (StaticController.instance.gameType != GameType.Practice && !MissionManager.IsMissionMode())
             SceneController.instance.ToggleRendererInHierarchy(SceneController.instance.currentNPC.gameObject, false);
         else {
-            GameObject hamster = GameObject.Find("NPCHake");
-            SceneController.instance.ToggleRendererInHierarchy(hamster, false);
+            GameObject hakeNPC = GameObject.Find("NPCHake");
+            SceneController.instance.ToggleRendererInHierarchy(hakeNPC, false);
         }
         
         //Fixes item duplicate bug, as some items got left in the scene
@@ -475,8 +475,8 @@ public class ShelfGameController : MiniGame {
         if (StaticController.instance.gameType != GameType.Practice && !MissionManager.IsMissionMode())
             SceneController.instance.ToggleRendererInHierarchy(SceneController.instance.currentNPC.gameObject, true);
         else {
-            GameObject hamster = GameObject.Find("NPCHake");
-            SceneController.instance.ToggleRendererInHierarchy(hamster, true);
+            GameObject hakeNPC = GameObject.Find("NPCHake");
+            SceneController.instance.ToggleRendererInHierarchy(hakeNPC, true);
         }
 
         cameraScript.SetCamera(CameraMode.Standard, SceneController.instance.player);

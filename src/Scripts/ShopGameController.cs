@@ -1331,8 +1331,8 @@ public class ShopGameController : UnityEngine.MonoBehaviour
 			sand.GetComponent<UnityEngine.Renderer>().enabled = false;
 			
 			//Make the first HAMSTER digsite open
-			UnityEngine.GameObject ghostScript = UnityEngine.GameObject.Find("Shop2Assets");
-			DinoPitCtrl digsitePits = ghostScript.GetComponent("DinoPitCtrl") as DinoPitCtrl;
+			UnityEngine.GameObject shop2Assets = UnityEngine.GameObject.Find("Shop2Assets");
+			DinoPitCtrl digsitePits = shop2Assets.GetComponent("DinoPitCtrl") as DinoPitCtrl;
 			digsitePits.SetStartPit();
 		}
 		else
@@ -1384,7 +1384,7 @@ public class ShopGameController : UnityEngine.MonoBehaviour
 		}
 		
 		//Display the correct items when ghostly or not
-		UnityEngine.GameObject mesh = UnityEngine.GameObject.FindGameObjectWithTag("FallenShelf");
+		UnityEngine.GameObject fallenShelf = UnityEngine.GameObject.FindGameObjectWithTag("FallenShelf");
 		UnityEngine.GameObject shelf = UnityEngine.GameObject.FindGameObjectWithTag("GoodShelf");
 		UnityEngine.GameObject candlestick = UnityEngine.GameObject.Find("gothic_candle");
 		UnityEngine.GameObject clothesHanger = UnityEngine.GameObject.Find("ClothesHanger");
@@ -1400,7 +1400,7 @@ public class ShopGameController : UnityEngine.MonoBehaviour
 			else
 				StaticController.instance.SetLighting("Ghost");
 			
-			SceneController.instance.ToggleRendererInHierarchy(mesh, setActive);
+			SceneController.instance.ToggleRendererInHierarchy(fallenShelf, setActive);
 			SceneController.instance.ToggleRendererInHierarchy(candlestick, setActive);
 			SceneController.instance.ToggleRendererInHierarchy(clothesHanger, !setActive);
 			SceneController.instance.ToggleRendererInHierarchy(shelf, !setActive);
@@ -1408,7 +1408,7 @@ public class ShopGameController : UnityEngine.MonoBehaviour
 			//Make the physical object non-physical
 			candlestick.GetComponent<UnityEngine.Collider>().isTrigger = false;
 			clothesHanger.GetComponent<UnityEngine.Collider>().isTrigger = true;
-			mesh.GetComponentInChildren<UnityEngine.Collider>().isTrigger = false;
+			fallenShelf.GetComponentInChildren<UnityEngine.Collider>().isTrigger = false;
 			
 			//Toggle Ghost Chest
 			int type;
@@ -1434,7 +1434,7 @@ public class ShopGameController : UnityEngine.MonoBehaviour
 		{
 			StaticController.instance.SetLighting("Royal");
 			
-			SceneController.instance.ToggleRendererInHierarchy(mesh, !setActive);
+			SceneController.instance.ToggleRendererInHierarchy(fallenShelf, !setActive);
 			SceneController.instance.ToggleRendererInHierarchy(candlestick, !setActive);
 			SceneController.instance.ToggleRendererInHierarchy(clothesHanger, setActive);
 			SceneController.instance.ToggleRendererInHierarchy(shelf, setActive);
@@ -1442,7 +1442,7 @@ public class ShopGameController : UnityEngine.MonoBehaviour
 			//Make the physical object non-physical
 			candlestick.GetComponent<UnityEngine.Collider>().isTrigger = true;
 			clothesHanger.GetComponent<UnityEngine.Collider>().isTrigger = false;
-			mesh.GetComponentInChildren<UnityEngine.Collider>().isTrigger = true;
+			fallenShelf.GetComponentInChildren<UnityEngine.Collider>().isTrigger = true;
 			
 			//Toggle Ghost Chest
 			ghostChestScript.SetModel(7);

@@ -51,8 +51,8 @@ public class MainChar : MonoBehaviour {
 		var assetController = GameObject.Find("Shop2Assets");
 		if(assetController)
 		{
-			var loadObjects = assetController.GetComponent("AssetScript") as AssetScript;
-			var newHat = Instantiate(loadObjects.playerIndianaHat, attachTransform.position, attachTransform.rotation) as GameObject;
+			var shopAssets = assetController.GetComponent("AssetScript") as AssetScript;
+			var newHat = Instantiate(shopAssets.playerIndianaHat, attachTransform.position, attachTransform.rotation) as GameObject;
 			newHat.transform.parent = attachTransform;
 		}
 	}

@@ -574,14 +574,14 @@ public class MiniGame : MonoBehaviour
 		starAnim[i] = true;
 		
 		starPos = new Vector2(StaticController.Unscale(StaticController.ScreenWidth())/2 - 64, StaticController.Unscale(StaticController.ScreenHeight())/8 - 64);
-		Vector2 xScaleSmall = new Vector2(256, 256);
+		Vector2 starScaleLarge = new Vector2(256, 256);
 		
 		starScale = new Vector2(128, 128);
 		starAnimColor.a = 1.0f;
 		
-		while(Vector2.Distance(starScale, xScaleSmall) > 0.1f)
+		while(Vector2.Distance(starScale, starScaleLarge) > 0.1f)
 		{
-			starScale = Vector2.Lerp(starScale, xScaleSmall, Time.deltaTime*20);
+			starScale = Vector2.Lerp(starScale, starScaleLarge, Time.deltaTime*20);
 			starPos = new Vector2((StaticController.Unscale(StaticController.ScreenWidth())/2)-(starScale.x/2),(StaticController.Unscale(StaticController.ScreenHeight())/8) - (starScale.y/2));
 			yield return null;
 		}
@@ -639,24 +639,24 @@ public class MiniGame : MonoBehaviour
 		// Draw additional infos on help button press
 		if(myIphoneInfo != string.Empty)
 		{
-			int height = 8;			
+			int popupType = 8;			
 			
-			int width = (int)StaticController.instance.GetPopupWindowWidth(height);
-			int height2 = (int)StaticController.instance.GetPopupWindowHeight(height);
+			int width = (int)StaticController.instance.GetPopupWindowWidth(popupType);
+			int height = (int)StaticController.instance.GetPopupWindowHeight(popupType);
 
 			Rect bubbleWindow = new Rect();
 			bubbleWindow.xMax = screenWidth - 510 - 16;
 			bubbleWindow.xMin = bubbleWindow.xMax - width;
-			bubbleWindow.yMin = 64 - height2/2;
-			bubbleWindow.yMax = 64 + height2/2;
+			bubbleWindow.yMin = 64 - height/2;
+			bubbleWindow.yMax = 64 + height/2;
 
 			GUI.BeginGroup(bubbleWindow);
-			if(height2 > 10)
+			if(height > 10)
 			{
 				string displayInfo = myIphoneInfo + "\n " + myAdditionalInfo;
 				
-				GUI.Label(new Rect(0, 0, width, height2), string.Empty, GUI.skin.GetStyle("menuLabelXL"));
-				GUI.Label(new Rect(0, 0, width, height2), displayInfo, GUI.skin.GetStyle("whiteTextLabel"));
+				GUI.Label(new Rect(0, 0, width, height), string.Empty, GUI.skin.GetStyle("menuLabelXL"));
+				GUI.Label(new Rect(0, 0, width, height), displayInfo, GUI.skin.GetStyle("whiteTextLabel"));
 			}
 			GUI.EndGroup();
 		}
@@ -998,27 +998,27 @@ public class MiniGame : MonoBehaviour
 	{
 		StaticController.windows[windowID].SetActive();
 		
-		int height = 7;			
+		int popupType = 7;			
 		
-		int width = (int)StaticController.instance.GetPopupWindowWidth(height);
-		int height2 = (int)StaticController.instance.GetPopupWindowHeight(height);
+		int width = (int)StaticController.instance.GetPopupWindowWidth(popupType);
+		int height = (int)StaticController.instance.GetPopupWindowHeight(popupType);
 		
 		int highscore = 0;
 		
-		Rect menu10 = new Rect(width/2-160, height2-104, 128, 72);
+		Rect menu10 = new Rect(width/2-160, height-104, 128, 72);
 
 		if(StaticController.iPhoneCheck)
 			menu10 = StaticController.RescaleButton(menu10, AnchorPoint.CenterCenter);
 
-		Rect menu11 = new Rect(width/2+32, height2-104, 128, 72);
+		Rect menu11 = new Rect(width/2+32, height-104, 128, 72);
 
 		if(StaticController.iPhoneCheck)
 			menu11 = StaticController.RescaleButton(menu11, AnchorPoint.CenterCenter);
 		
-		Rect menu8 = new Rect(width/2-300, height2/2 - 0, 600, 128);
+		Rect menu8 = new Rect(width/2-300, height/2 - 0, 600, 128);
 		
-		GUI.Label (new Rect((StaticController.Unscale(StaticController.ScreenWidth())/2) - (width/2), (StaticController.Unscale(StaticController.ScreenHeight())/2) - (height2/2), width, height2), string.Empty, GUI.skin.GetStyle("updatedBlueBoxSlice"));
-		GUI.BeginGroup(new Rect((StaticController.Unscale(StaticController.ScreenWidth())/2) - (width/2), (StaticController.Unscale(StaticController.ScreenHeight())/2) - (height2/2), width, height2));
+		GUI.Label (new Rect((StaticController.Unscale(StaticController.ScreenWidth())/2) - (width/2), (StaticController.Unscale(StaticController.ScreenHeight())/2) - (height/2), width, height), string.Empty, GUI.skin.GetStyle("updatedBlueBoxSlice"));
+		GUI.BeginGroup(new Rect((StaticController.Unscale(StaticController.ScreenWidth())/2) - (width/2), (StaticController.Unscale(StaticController.ScreenHeight())/2) - (height/2), width, height));
 		
 		
 		//Draw additional infos on the first round
@@ -1047,7 +1047,7 @@ public class MiniGame : MonoBehaviour
 				{
 					StartCoroutine(AudioController.instance.PlayRegularAudio("button_press"));
 					modeSelected = true;
-					StartCoroutine(StaticController.instance.StopJiggle(width, height2));
+					StartCoroutine(StaticController.instance.StopJiggle(width, height));
 				}
 				menu11 = StaticController.ScaleStandardWideButton(menu11);
 				GUI.DrawTexture(menu11, SymbolAssets.SymbolThumbUp(), ScaleMode.ScaleToFit);
@@ -1168,7 +1168,7 @@ public class MiniGame : MonoBehaviour
 					maxRounds = -1;
 			
 				round++;
-				StartCoroutine(StaticController.instance.StopJiggle(width, height2));
+				StartCoroutine(StaticController.instance.StopJiggle(width, height));
 				StartCoroutine(SetupGame(miniGameMode, gameLevel, maxRounds));
 				SceneController.instance.hideExitButton = false;
 	         }
@@ -1251,19 +1251,19 @@ public class MiniGame : MonoBehaviour
 	{
 		StaticController.windows[windowID].SetActive();
 
-		int height = 4;			
+		int popupType = 4;			
 		
-		int width = (int)StaticController.instance.GetPopupWindowWidth(height);
-		int height2 = (int)StaticController.instance.GetPopupWindowHeight(height);
+		int width = (int)StaticController.instance.GetPopupWindowWidth(popupType);
+		int height = (int)StaticController.instance.GetPopupWindowHeight(popupType);
 		
 		if(MissionManager.IsMissionMode())
 		{
-			DoMissionResults(768,height2);
+			DoMissionResults(768,height);
 		}
 		else
 		{
-			GUI.Label (new Rect((StaticController.Unscale(StaticController.ScreenWidth())/2) - (width/2), (StaticController.Unscale(StaticController.ScreenHeight())/2) - (height2/2), width, height2), string.Empty, GUI.skin.GetStyle("menuLabelXL"));
-			GUI.BeginGroup(new Rect((StaticController.Unscale(StaticController.ScreenWidth())/2) - (width/2), (StaticController.Unscale(StaticController.ScreenHeight())/2) - (height2/2), width, height2));
+			GUI.Label (new Rect((StaticController.Unscale(StaticController.ScreenWidth())/2) - (width/2), (StaticController.Unscale(StaticController.ScreenHeight())/2) - (height/2), width, height), string.Empty, GUI.skin.GetStyle("menuLabelXL"));
+			GUI.BeginGroup(new Rect((StaticController.Unscale(StaticController.ScreenWidth())/2) - (width/2), (StaticController.Unscale(StaticController.ScreenHeight())/2) - (height/2), width, height));
 			
 			Rect ruleLab1 = new Rect(0, 20, width, 32);
 			GUI.Label(ruleLab1, textManager.GetText("MINIGAME_SETTINGS_" + miniGameMode.ToString()) + " - " + textManager.GetText("MINIGAME_SETTINGS_DIFFICULTY") + " " + gameLevel, GUI.skin.GetStyle("whiteTextLabel"));
@@ -1319,15 +1319,15 @@ public class MiniGame : MonoBehaviour
 				GUI.Label(starRect, SceneController.instance.progIconStar[1]);
 			}
 			
-			Rect menu10 = new Rect(width/2 - 160, height2-104, 128, 72);
+			Rect menu10 = new Rect(width/2 - 160, height-104, 128, 72);
 			if(StaticController.iPhoneCheck)
 				menu10 = StaticController.RescaleButton(menu10, AnchorPoint.CenterCenter);
 			
-			Rect menu11 = new Rect(width/2 + 32, height2-104, 128, 72);
+			Rect menu11 = new Rect(width/2 + 32, height-104, 128, 72);
 			if(StaticController.iPhoneCheck)
 				menu11 = StaticController.RescaleButton(menu11, AnchorPoint.CenterCenter);
 			
-			Rect menu12 = new Rect(width/2 - 64, height2-104, 128, 72);
+			Rect menu12 = new Rect(width/2 - 64, height-104, 128, 72);
 			if(StaticController.iPhoneCheck)
 				menu12 = StaticController.RescaleButton(menu12, AnchorPoint.CenterCenter);
 			
@@ -1348,7 +1348,7 @@ public class MiniGame : MonoBehaviour
 	          GUI.DrawTexture(menu10, SymbolAssets.SymbolDoor(), ScaleMode.ScaleToFit);
 	          
 	          if (GUI.Button(menu11, string.Empty, GUI.skin.GetStyle("updatedGreenButtonSharpSlice")))
-	            ResultRestartButton(width, height2);
+	            ResultRestartButton(width, height);
 	          
 				menu11 = StaticController.ScaleStandardWideButton(menu11);
 	          GUI.DrawTexture(menu11, SymbolAssets.SymbolRepeat(), ScaleMode.ScaleToFit);

@@ -104,8 +104,8 @@ public virtual void  SpecialMaterials (){			//Add special materials
 		
 public virtual void  SpecialHamsterMaterials (){			//Add special materials
 	bool activated = true;
-	GameObject objectList = GameObject.Find("ShopGame Controller(Clone)");
-	ShopGameController controllerScript = objectList.GetComponent("ShopGameController") as ShopGameController;
+	GameObject shopGameObject = GameObject.Find("ShopGame Controller(Clone)");
+	ShopGameController controllerScript = shopGameObject.GetComponent("ShopGameController") as ShopGameController;
 	
 	for(int i = 0; i < 3; i++){
 		if(StaticController.instance.GetRewardByOriginalPosition(controllerScript.shopHamsterSpecial[i]).m_activated == activated){		//Magic material
@@ -137,13 +137,13 @@ public virtual void SetMaterial(int randomMat){
 
 
 public virtual void  Start (){
-	GameObject objectList = GameObject.Find("RegisterGame Controller(Clone)");
-	GameObject objectList2 = GameObject.Find("ShelfGame Controller(Clone)");
+	GameObject registerObject = GameObject.Find("RegisterGame Controller(Clone)");
+	GameObject shelfObject = GameObject.Find("ShelfGame Controller(Clone)");
 	
-	if(objectList){			//Only bop item if we are in the register
+	if(registerObject){			//Only bop item if we are in the register
 		GameObject shopTable = GameObject.FindGameObjectWithTag("ShopTable");
-		Transform checkPrice = shopTable.transform.Find("Cube");
-		float newY = checkPrice.transform.GetComponent<Collider>().bounds.center.y + checkPrice.transform.GetComponent<Collider>().bounds.size.y/2;
+		Transform counterTop = shopTable.transform.Find("Cube");
+		float newY = counterTop.transform.GetComponent<Collider>().bounds.center.y + counterTop.transform.GetComponent<Collider>().bounds.size.y/2;
 
 		//Only snap onto check if its not a check change item
 		if(!isChange){
@@ -157,10 +157,10 @@ public virtual void  Start (){
 		GetComponent<Rigidbody>().isKinematic = true;
 		
 		itemCollider.isTrigger = true;
-		registerControllerScript = objectList.GetComponent("RegisterGameController") as RegisterGameController;
+		registerControllerScript = registerObject.GetComponent("RegisterGameController") as RegisterGameController;
 			
-	}else if(objectList2){	//On the shelf
-		shelfControllerScript = objectList2.GetComponent("ShelfGameController") as ShelfGameController;
+	}else if(shelfObject){	//On the shelf
+		shelfControllerScript = shelfObject.GetComponent("ShelfGameController") as ShelfGameController;
 	}
 	if(!isChange){		//No scale if a change item
 		transform.localScale = new Vector3(0.1F, 0.1F, 0.1F);
@@ -258,17 +258,17 @@ public virtual GameObject SpawnItem(){
 			quantityLeft -= 1;
 		}
 		GameObject copy = Instantiate(item,transform.position,transform.rotation);
-		ShopItem prohibitionist = copy.transform.GetComponent("ShopItem") as ShopItem;
-		prohibitionist.itemValue = itemValue;										//Set correct values in new item
-		prohibitionist.pickedUp = true;
+		ShopItem shopItem = copy.transform.GetComponent("ShopItem") as ShopItem;
+		shopItem.itemValue = itemValue;										//Set correct values in new item
+		shopItem.pickedUp = true;
 
 		//Traverse down hierarchy to discover renderers for materialchange	
 		Renderer myRend = (Renderer)GetComponentInChildren(typeof(Renderer));	//Use my parts renderer
-		Renderer childRend = (Renderer)prohibitionist.GetComponentInChildren(typeof(Renderer));
+		Renderer childRend = (Renderer)shopItem.GetComponentInChildren(typeof(Renderer));
 		childRend.material = myRend.material;
-		prohibitionist.creator = transform;
-		prohibitionist.master = gameObject;
-		prohibitionist.transform.localScale = prohibitionist.startScale;
+		shopItem.creator = transform;
+		shopItem.master = gameObject;
+		shopItem.transform.localScale = shopItem.startScale;
 		return copy;
 	}else{
 		return null;

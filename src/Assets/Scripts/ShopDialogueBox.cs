@@ -13,8 +13,8 @@ public class ShopDialogueBox : MonoBehaviour{
 	private RegisterGameController registerControllerScript;
 
 public virtual void Awake () {
-	GameObject objectList = GameObject.Find("RegisterGame Controller(Clone)");
-	registerControllerScript = objectList.GetComponent("RegisterGameController") as RegisterGameController;
+	GameObject registerObject = GameObject.Find("RegisterGame Controller(Clone)");
+	registerControllerScript = registerObject.GetComponent("RegisterGameController") as RegisterGameController;
 	Add3DText();
 	StartCoroutine(StartJiggle());
 }

@@ -127,11 +127,11 @@ public class ShopItem : MonoBehaviour {
 	}
 	
 	public virtual void  Start (){
-		GameObject checkFieldController = GameObject.Find ("RegisterGame Controller(Clone)");
+		GameObject registerController = GameObject.Find ("RegisterGame Controller(Clone)");
 		GameObject shelfController = GameObject.Find ("ShelfGame Controller(Clone)");
 		
-		if(checkFieldController) {
-			registerControllerScript = checkFieldController.GetComponent ("RegisterGameController") as RegisterGameController;
+		if(registerController) {
+			registerControllerScript = registerController.GetComponent ("RegisterGameController") as RegisterGameController;
 			shopField = GameObject.Find ("Field_Shop");
 			customerField = GameObject.Find ("Field_Customer");
 			if(gameObject.CompareTag ("ShopItem")){
@@ -379,12 +379,12 @@ public class ShopItem : MonoBehaviour {
 	
 	public virtual void  CheckLanded (){
 		if(placedCorrectly && name == "Coin_Check(Clone)" && !pickedUp){
-			Transform cmps = registerControllerScript.register.transform.Find("compartment");
-			Register RS = cmps.GetComponent("Register") as Register;
-			if(!RS.opened)
-				RS.DoOpen();
-			if(RS.smallOpened)
-				RS.DoCloseSmall(0);
+			Transform compartment = registerControllerScript.register.transform.Find("compartment");
+			Register register = compartment.GetComponent("Register") as Register;
+			if(!register.opened)
+				register.DoOpen();
+			if(register.smallOpened)
+				register.DoCloseSmall(0);
 			registerControllerScript.CashInCheck(itemValue);
 			Instantiate(registerControllerScript.smokeEffect, transform.position, Quaternion.identity);
 			Destroy(gameObject);

@@ -46,7 +46,7 @@ public class ShopList : MonoBehaviour
         {
             if (anItem != null)
             {
-                if ((script.miniGameMode != MiniGameMode.Pattern || IcanFIT(anItem)) &&  FittingValue(anItem))
+                if ((script.miniGameMode != MiniGameMode.Pattern || FitsShelf(anItem)) &&  FittingValue(anItem))
                 {
                     targetList.Add(new ShopItemContainer(anItem, 0, -1, UnityEngine.Random.Range(min, max)));
                 }
@@ -66,7 +66,7 @@ public class ShopList : MonoBehaviour
         {
             if (anItem != null)
             {
-                if (gameObject.name != "ShelfGame Controller(Clone)" || IcanFIT(anItem))
+                if (gameObject.name != "ShelfGame Controller(Clone)" || FitsShelf(anItem))
                 {
                     if (FittingValue(anItem))
                     {
@@ -77,7 +77,7 @@ public class ShopList : MonoBehaviour
         }
     }
 
-    public virtual bool IcanFIT(GameObject item)
+    public virtual bool FitsShelf(GameObject item)
     {
         foreach (GameObject gameObject in itemList_4)
         {

@@ -79,8 +79,8 @@ public class RegisterGameController : MiniGame {
 		cmpnts = starfieldEffect.gameObject.GetComponentsInChildren(typeof(ParticleSystem));
 		foreach(Component cmpnt in cmpnts) {
 			ParticleSystem particles = cmpnt as ParticleSystem;
-			ParticleSystem.EmissionModule emissionder = particles.emission;
-			 emissionder.enabled = false;
+			ParticleSystem.EmissionModule emission = particles.emission;
+			 emission.enabled = false;
 		}	
 		// customer
 		starfieldEffectTray = (Transform)Instantiate(starfieldTrayPrefab,customerField.transform.position,Quaternion.identity);
@@ -88,8 +88,8 @@ public class RegisterGameController : MiniGame {
 		cmpnts2 = starfieldEffectTray.gameObject.GetComponentsInChildren(typeof(ParticleSystem));
 		foreach(Component cmpnt in cmpnts2) {
 			ParticleSystem particles = cmpnt as ParticleSystem;
-			ParticleSystem.EmissionModule emissionder = particles.emission;
-			emissionder.enabled = false;
+			ParticleSystem.EmissionModule emission = particles.emission;
+			emission.enabled = false;
 		}	
 		toolbarStrings = new string[]{textManager.GetText("MINIGAME_SETTINGS_TenFriends"), textManager.GetText("MINIGAME_SETTINGS_Normal"),textManager.GetText("MINIGAME_SETTINGS_HalfDouble"),textManager.GetText("MINIGAME_SETTINGS_Values"),textManager.GetText("MINIGAME_SETTINGS_Subtraction")};
 		modeList = new MiniGameMode[]{MiniGameMode.TenFriends, MiniGameMode.Normal, MiniGameMode.HalfDouble,MiniGameMode.Values, MiniGameMode.Subtraction};
@@ -131,11 +131,11 @@ public class RegisterGameController : MiniGame {
 			cmpnts = starfieldEffect.gameObject.GetComponentsInChildren(typeof(ParticleSystem));
 			foreach(Component cmpnt in cmpnts) {
 				ParticleSystem particles = cmpnt as ParticleSystem;
-				ParticleSystem.EmissionModule emissionder = particles.emission;
+				ParticleSystem.EmissionModule emission = particles.emission;
 				if(on)
-					emissionder.enabled = true;
+					emission.enabled = true;
 				else
-					emissionder.enabled = false;
+					emission.enabled = false;
 			}	
 		}
 		else if(switchValue == 2) {
@@ -143,11 +143,11 @@ public class RegisterGameController : MiniGame {
 			cmpnts = starfieldEffectTray.gameObject.GetComponentsInChildren(typeof(ParticleSystem));
 			foreach(Component cmpnt in cmpnts) {
 				ParticleSystem particles = cmpnt as ParticleSystem;
-				ParticleSystem.EmissionModule emissionder = particles.emission;
+				ParticleSystem.EmissionModule emission = particles.emission;
 				 if(on)
-					emissionder.enabled = true;
+					emission.enabled = true;
 				else
-					emissionder.enabled = false;
+					emission.enabled = false;
 			}	
 		}
 		else {
@@ -208,8 +208,8 @@ public class RegisterGameController : MiniGame {
 				box1 = t1.GetComponent(typeof(BoxCollider)) as BoxCollider;
 			}
 		}
-		Vector3 myAgni1 = box1.size;
-		float size1 = (Quaternion.Inverse(box1.transform.rotation)*myAgni1).y * a.m_item.transform.localScale.y;
+		Vector3 boxSize1 = box1.size;
+		float size1 = (Quaternion.Inverse(box1.transform.rotation)*boxSize1).y * a.m_item.transform.localScale.y;
 		BoxCollider box2 = b.m_item.transform.GetComponent(typeof(BoxCollider)) as BoxCollider;
 		if(box2 == null) {
 			Transform tB = b.m_item.transform;
@@ -219,8 +219,8 @@ public class RegisterGameController : MiniGame {
 				box2 = t1.GetComponent(typeof(BoxCollider)) as BoxCollider;
 			}
 		}
-		Vector3 myAgni = box2.size;
-		Vector3 tempVec = Quaternion.Inverse(box2.transform.rotation)*myAgni;
+		Vector3 boxSize2 = box2.size;
+		Vector3 tempVec = Quaternion.Inverse(box2.transform.rotation)*boxSize2;
 		float size2 = tempVec.y * b.m_item.transform.localScale.y;
 		return size1.CompareTo(size2);
 	}
@@ -251,9 +251,9 @@ public class RegisterGameController : MiniGame {
 	public virtual void NewRound(Transform customer) {
 		roundStarted = true;
 		AudioController.instance.PlaySoundEffect("RemoveItems");
-		GameObject coinParent = GameObject.FindGameObjectWithTag("ShopItemStart");
-		GameObject valueParent = GameObject.FindGameObjectWithTag("ShopCoinStart");
-		GameObject arrowParent = GameObject.FindGameObjectWithTag("ShopChangeStart");
+		GameObject itemStart = GameObject.FindGameObjectWithTag("ShopItemStart");
+		GameObject coinStart = GameObject.FindGameObjectWithTag("ShopCoinStart");
+		GameObject changeStart = GameObject.FindGameObjectWithTag("ShopChangeStart");
 		Transform curTable= GameObject.FindWithTag("ShopTable").transform;
 		Renderer rend = null;
 		rend = (Renderer)curTable.GetComponentInChildren(typeof(Renderer));
@@ -284,15 +284,15 @@ public class RegisterGameController : MiniGame {
 		int jj = 0;
 		for(int i=0; i<customerItems.Count;i++) {
 			ShopItemContainer item = customerItems[i];
-			GameObject iteme = (GameObject)Instantiate(item.m_item,new Vector3(coinParent.transform.position.x,shopArea.y,coinParent.transform.position.z)+new Vector3(yy*0.8f,0,zz*0.8f), item.m_item.transform.rotation) as GameObject;
-			if(iteme.CompareTag("ShopCreator")) {
-				ShopCreator script = iteme.GetComponent("ShopCreator") as ShopCreator;
+			GameObject itemObject = (GameObject)Instantiate(item.m_item,new Vector3(itemStart.transform.position.x,shopArea.y,itemStart.transform.position.z)+new Vector3(yy*0.8f,0,zz*0.8f), item.m_item.transform.rotation) as GameObject;
+			if(itemObject.CompareTag("ShopCreator")) {
+				ShopCreator script = itemObject.GetComponent("ShopCreator") as ShopCreator;
 				script.itemValue = item.m_itemValue;
 				script.SetQuantity(item.m_itemAmount);
-				iteme.AddComponent(typeof(AnimationStopOnDestroy));
+				itemObject.AddComponent(typeof(AnimationStopOnDestroy));
 			}
-			else if(iteme.CompareTag("ShopItem"))
-				iteme.AddComponent(typeof(AnimationStopOnDestroy));
+			else if(itemObject.CompareTag("ShopItem"))
+				itemObject.AddComponent(typeof(AnimationStopOnDestroy));
 			xx++;
 			zz++;
 			yy = (int)-Mathf.Floor((1.0f*xx)/3.0f);
@@ -309,53 +309,53 @@ public class RegisterGameController : MiniGame {
 			ShopItemContainer change = changeItems[i]; 
 			int which = it;
 			if(which == 0) {
-				GameObject chang = (GameObject)Instantiate(change.m_item,new Vector3(arrowParent.transform.position.x, compartArea.y+0.1f, arrowParent.transform.position.z), arrowParent.transform.rotation) as GameObject;
-				chang.transform.parent = compartment;
-				chang.transform.Translate(0,0,0);
-				chang.transform.rotation = change.m_item.transform.rotation;
+				GameObject changeObject = (GameObject)Instantiate(change.m_item,new Vector3(changeStart.transform.position.x, compartArea.y+0.1f, changeStart.transform.position.z), changeStart.transform.rotation) as GameObject;
+				changeObject.transform.parent = compartment;
+				changeObject.transform.Translate(0,0,0);
+				changeObject.transform.rotation = change.m_item.transform.rotation;
 			}
 			else if(which	== 1) {
-				GameObject chang = (GameObject)Instantiate(change.m_item,new Vector3(arrowParent.transform.position.x, compartArea.y+0.1f, arrowParent.transform.position.z), arrowParent.transform.rotation) as GameObject;
-				chang.transform.parent = compartment;
-				chang.transform.Translate(Vector3.right*0.5f);
-				chang.transform.rotation = change.m_item.transform.rotation;
+				GameObject changeObject = (GameObject)Instantiate(change.m_item,new Vector3(changeStart.transform.position.x, compartArea.y+0.1f, changeStart.transform.position.z), changeStart.transform.rotation) as GameObject;
+				changeObject.transform.parent = compartment;
+				changeObject.transform.Translate(Vector3.right*0.5f);
+				changeObject.transform.rotation = change.m_item.transform.rotation;
 			}
 			else if(which	== 2) {
-				GameObject chang = (GameObject)Instantiate(change.m_item,new Vector3(arrowParent.transform.position.x, compartArea.y+0.1f, arrowParent.transform.position.z), arrowParent.transform.rotation) as GameObject;
-				chang.transform.parent = compartment;
-				chang.transform.Translate(Vector3.right*1.0f);
-				chang.transform.rotation = change.m_item.transform.rotation;
+				GameObject changeObject = (GameObject)Instantiate(change.m_item,new Vector3(changeStart.transform.position.x, compartArea.y+0.1f, changeStart.transform.position.z), changeStart.transform.rotation) as GameObject;
+				changeObject.transform.parent = compartment;
+				changeObject.transform.Translate(Vector3.right*1.0f);
+				changeObject.transform.rotation = change.m_item.transform.rotation;
 			}
 			else if(which	== 3) {
-				GameObject chang = (GameObject)Instantiate(change.m_item,new Vector3(arrowParent.transform.position.x, compartArea.y+0.1f, arrowParent.transform.position.z), arrowParent.transform.rotation) as GameObject;
-				chang.transform.parent = compartment;
-				chang.transform.Translate(0,0,0);
-				chang.transform.Translate(Vector3.back*0.6f);
-				chang.transform.rotation = change.m_item.transform.rotation * Quaternion.Euler(0,90,0);
+				GameObject changeObject = (GameObject)Instantiate(change.m_item,new Vector3(changeStart.transform.position.x, compartArea.y+0.1f, changeStart.transform.position.z), changeStart.transform.rotation) as GameObject;
+				changeObject.transform.parent = compartment;
+				changeObject.transform.Translate(0,0,0);
+				changeObject.transform.Translate(Vector3.back*0.6f);
+				changeObject.transform.rotation = change.m_item.transform.rotation * Quaternion.Euler(0,90,0);
 			}
 			else if(which	== 4) {
-				GameObject chang = (GameObject)Instantiate(change.m_item,new Vector3(arrowParent.transform.position.x, compartArea.y+0.1f, arrowParent.transform.position.z), arrowParent.transform.rotation) as GameObject;
-				chang.transform.parent = compartment;
-				chang.transform.Translate(Vector3.right*0.35f);
-				chang.transform.Translate(Vector3.back*0.6f);
-				chang.transform.Translate(Vector3.up*0.05f);
-				chang.transform.rotation = change.m_item.transform.rotation * Quaternion.Euler(0,90,0);
+				GameObject changeObject = (GameObject)Instantiate(change.m_item,new Vector3(changeStart.transform.position.x, compartArea.y+0.1f, changeStart.transform.position.z), changeStart.transform.rotation) as GameObject;
+				changeObject.transform.parent = compartment;
+				changeObject.transform.Translate(Vector3.right*0.35f);
+				changeObject.transform.Translate(Vector3.back*0.6f);
+				changeObject.transform.Translate(Vector3.up*0.05f);
+				changeObject.transform.rotation = change.m_item.transform.rotation * Quaternion.Euler(0,90,0);
 			}
 			else if(which	== 5) {
-				GameObject chang = (GameObject)Instantiate(change.m_item,new Vector3(arrowParent.transform.position.x, compartArea.y+0.1f, arrowParent.transform.position.z), arrowParent.transform.rotation) as GameObject;
-				chang.transform.parent = compartment;
-				chang.transform.Translate(Vector3.right*0.7f);
-				chang.transform.Translate(Vector3.back*0.6f);
-				chang.transform.Translate(Vector3.up*0.1f);
-				chang.transform.rotation = change.m_item.transform.rotation * Quaternion.Euler(0,90,0);
+				GameObject changeObject = (GameObject)Instantiate(change.m_item,new Vector3(changeStart.transform.position.x, compartArea.y+0.1f, changeStart.transform.position.z), changeStart.transform.rotation) as GameObject;
+				changeObject.transform.parent = compartment;
+				changeObject.transform.Translate(Vector3.right*0.7f);
+				changeObject.transform.Translate(Vector3.back*0.6f);
+				changeObject.transform.Translate(Vector3.up*0.1f);
+				changeObject.transform.rotation = change.m_item.transform.rotation * Quaternion.Euler(0,90,0);
 			}
 			else if(which	== 6) {
-				GameObject chang = (GameObject)Instantiate(change.m_item,new Vector3(arrowParent.transform.position.x, compartArea.y+0.1f, arrowParent.transform.position.z), arrowParent.transform.rotation) as GameObject;
-				chang.transform.parent = compartment;
-				chang.transform.Translate(Vector3.right*1.05f);
-				chang.transform.Translate(Vector3.back*0.6f);
-				chang.transform.Translate(Vector3.up*0.15f);
-				chang.transform.rotation = change.m_item.transform.rotation * Quaternion.Euler(0,90,0);
+				GameObject changeObject = (GameObject)Instantiate(change.m_item,new Vector3(changeStart.transform.position.x, compartArea.y+0.1f, changeStart.transform.position.z), changeStart.transform.rotation) as GameObject;
+				changeObject.transform.parent = compartment;
+				changeObject.transform.Translate(Vector3.right*1.05f);
+				changeObject.transform.Translate(Vector3.back*0.6f);
+				changeObject.transform.Translate(Vector3.up*0.15f);
+				changeObject.transform.rotation = change.m_item.transform.rotation * Quaternion.Euler(0,90,0);
 			}
 			else {
 			}
@@ -366,12 +366,12 @@ public class RegisterGameController : MiniGame {
 		zz = 0;
 		jj = 0;
 		for(int i=0;i<customerCoins.Count;i++) {
-			ShopItemContainer item2 = customerCoins[i];
-			GameObject item = (GameObject)Instantiate(item2.m_item,new Vector3(valueParent.transform.position.x, shopArea.y, valueParent.transform.position.z)+new Vector3(yy*0.9f,0,zz*0.5f), item2.m_item.transform.rotation) as GameObject;
-			if(item.CompareTag("ShopCreator")) {
-				ShopCreator script = item.GetComponent("ShopCreator") as ShopCreator;
-				script.itemValue = item2.m_itemValue;
-				script.SetQuantity(item2.m_itemAmount);
+			ShopItemContainer coinContainer = customerCoins[i];
+			GameObject coinObject = (GameObject)Instantiate(coinContainer.m_item,new Vector3(coinStart.transform.position.x, shopArea.y, coinStart.transform.position.z)+new Vector3(yy*0.9f,0,zz*0.5f), coinContainer.m_item.transform.rotation) as GameObject;
+			if(coinObject.CompareTag("ShopCreator")) {
+				ShopCreator script = coinObject.GetComponent("ShopCreator") as ShopCreator;
+				script.itemValue = coinContainer.m_itemValue;
+				script.SetQuantity(coinContainer.m_itemAmount);
 				script.CreateParticles(coinParticles);
 			}
 			xx++;
@@ -677,8 +677,8 @@ public class RegisterGameController : MiniGame {
 		
 		GameObject starTemp = GameObject.Find("StarfieldParticles(Clone)");
 		Destroy(starTemp);
-		GameObject shelfStarTemp = GameObject.Find("TrayStarfield(Clone)");
-		Destroy(shelfStarTemp);
+		GameObject trayStarfield = GameObject.Find("TrayStarfield(Clone)");
+		Destroy(trayStarfield);
 		
 		Destroy(gameObject);
 	}
@@ -691,13 +691,13 @@ public class RegisterGameController : MiniGame {
 			customerScript.StopCoroutine("PlayCombinedPhrase");
 			customerScript.talking = false;
 		}
-		bool cond = CompareWithWantedItems();
-		bool cond2 = CompareValue();
+		bool itemsMatch = CompareWithWantedItems();
+		bool valueMatches = CompareValue();
 		if(ignoreCorrectionCheck) {
-			cond = true;
-			cond2 = true;
+			itemsMatch = true;
+			valueMatches = true;
 		}
-		if(cond && cond2 != false) {
+		if(itemsMatch && valueMatches != false) {
 			StartCoroutine(EndRoundSuccess(true, true));
 		}
 		else {
@@ -851,9 +851,9 @@ public class RegisterGameController : MiniGame {
 	public virtual void HoldingItem() {
 		Ray rayA = Camera.main.ScreenPointToRay(StaticController.InputMousePosition ());
 		Vector3 planeHit = Vector3.zero;
-		float point2;
-		if(deskPlane.Raycast(rayA, out point2))
-			planeHit = rayA.GetPoint(point2-planePickUpOffset);
+		float distance;
+		if(deskPlane.Raycast(rayA, out distance))
+			planeHit = rayA.GetPoint(distance-planePickUpOffset);
 		Vector3 allNewPos = planeHit + new Vector3(itemOffset.x,itemCenterOffset.y,itemOffset.z);
 		if(Application.platform == RuntimePlatform.IPhonePlayer || StaticController.iPhoneCheck) {
 			ShopItem newItem = currentItem.transform.GetComponent("ShopItem") as ShopItem;
@@ -1011,12 +1011,12 @@ public class RegisterGameController : MiniGame {
 				float dist = Vector2.Distance(new Vector2(findPos2.x, StaticController.ScreenHeight()-findPos2.y), new Vector2(x3,y3));
 				float howBig = 20 + ((dist / 1000) * 100);
 				float angle = Mathf.Atan2((StaticController.ScreenHeight()-findPos2.y)-y3, findPos2.x-x3)*180/Mathf.PI;
-				float xxx = x3;
-				float yyy = y3 + StaticController.LetterBoxHeightDiff();
+				float arrowX = x3;
+				float arrowY = y3 + StaticController.LetterBoxHeightDiff();
 				float fixedScale = StaticController.ScreenHeight()/768.0f;
 				Matrix4x4 previousMatrix = StaticController.instance.GetGUIMatrix();
 				Vector3 previousOffset = previousMatrix.GetColumn(3);
-				GUI.matrix = Matrix4x4.TRS(new Vector3(xxx,yyy,0) + previousOffset, Quaternion.Euler(0,0,angle), new Vector3(fixedScale, fixedScale, 1.0f));
+				GUI.matrix = Matrix4x4.TRS(new Vector3(arrowX,arrowY,0) + previousOffset, Quaternion.Euler(0,0,angle), new Vector3(fixedScale, fixedScale, 1.0f));
 				if(zoomLevel > 0)
 					GUI.DrawTexture(new Rect(dist / 2.0f,0,128,64), arrowTexture);
 				else

@@ -114,7 +114,7 @@ public class Reward {
 		GameObject shopControllerObject = GameObject.Find("ShopGame Controller(Clone)");
         ShopGameController shopController = (ShopGameController)shopControllerObject.GetComponent("ShopGameController");
 		GameObject playerObj = GameObject.FindGameObjectWithTag("Player");
-		MainChar fears = (MainChar) playerObj.GetComponent("MainChar");
+		MainChar mainChar = (MainChar) playerObj.GetComponent("MainChar");
 		
 		if (m_reward_position == 13 && StaticController.cinematicStage == CinematicStage.Chapter1) {
 			StaticController.cinematicStage++;
@@ -131,22 +131,22 @@ public class Reward {
 		}
 
 		if (m_reward_position == 26) {
-			fears.AddHat();			
+			mainChar.AddHat();			
 			StaticController.cinematicStage = CinematicStage.Chapter2Final;
 			SceneController.instance.progChartRewardSettings = false;
 			if (!fulHandlat) UnityEngine.Object.Instantiate(shopController.hakeCinematic, new Vector3((float)-40, (float)0, (float)8), Quaternion.identity);
 		}
 		
 		if (m_reward_position == 47) {
-			Transform reCol = GameObject.FindWithTag("Respawn").transform;
-			Vector3 rep = reCol.transform.position;
-			GameObject playerPetInstance = (GameObject)UnityEngine.Object.Instantiate(SceneController.instance.myPlayerPet, rep 
+			Transform respawn = GameObject.FindWithTag("Respawn").transform;
+			Vector3 respawnPos = respawn.transform.position;
+			GameObject playerPetInstance = (GameObject)UnityEngine.Object.Instantiate(SceneController.instance.myPlayerPet, respawnPos 
 				+ new Vector3((float)0, 0.5f, 1.5f), Quaternion.identity);
 			PlayerPet petScript = (PlayerPet) playerPetInstance.GetComponent("PlayerPet");
 			Transform newObject = playerObj.transform.Find("HamsterFollowCube(Clone)");
 			petScript.can_move = true;
 			petScript.gotoObject = newObject.transform;
-			petScript.playerObject = fears.transform;
+			petScript.playerObject = mainChar.transform;
 			SceneController.instance.SetPetActive(false);
 			StaticController.cinematicStage = CinematicStage.Chapter3Final;
 			SceneController.instance.progChartRewardSettings = false;
