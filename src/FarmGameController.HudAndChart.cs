@@ -166,10 +166,10 @@ public partial class FarmGameController : MonoBehaviour
 						
 						float digital_h = Mathf.Floor((editClockTilt+90)/360);
 						int digital_m = Mathf.RoundToInt((editClockTilt+90)%360/6/5);
-						Vector2 boint = new Vector2(140,80);
+						Vector2 checkpointSize = new Vector2(140,80);
 						
-						timeScroll.m_position.y = digital_m * boint.y + boint.y * 12;
-						hTimeScroll.m_position.y = digital_h * boint.y;
+						timeScroll.m_position.y = digital_m * checkpointSize.y + checkpointSize.y * 12;
+						hTimeScroll.m_position.y = digital_h * checkpointSize.y;
 						digitalStartH = (int)digital_h;
 						digitalStartM = digital_m;
 						

@@ -168,8 +168,8 @@ public partial class FarmGameController : MonoBehaviour
 
 
         //current game
-        Rect AcceptButton = new Rect((windowWidth / 2) - 440, windowHeight - 100, 140, 70);
-        Rect CancelButton = new Rect((windowWidth / 2) + 300, windowHeight - 100, 140, 70);
+        Rect CancelButton = new Rect((windowWidth / 2) - 440, windowHeight - 100, 140, 70);
+        Rect AcceptButton = new Rect((windowWidth / 2) + 300, windowHeight - 100, 140, 70);
         
         Rect windowRect = new Rect(0, 0, windowWidth, windowHeight);
         GUI.BeginGroup(windowRect);
@@ -209,12 +209,12 @@ public partial class FarmGameController : MonoBehaviour
 
         if (pens_out == dataPens){
             Debug.Log("we here?");
-            if (GUI.Button(CancelButton, string.Empty, GUI.skin.GetStyle("thumbsUpButton"))){
+            if (GUI.Button(AcceptButton, string.Empty, GUI.skin.GetStyle("thumbsUpButton"))){
                 StartCoroutine(PlayRegularAudio("buttonPress", false));
                 StartGameSession();
             }
         }
-        if (GUI.Button(AcceptButton,string.Empty, GUI.skin.GetStyle("thumbsdownButton"))){
+        if (GUI.Button(CancelButton,string.Empty, GUI.skin.GetStyle("thumbsdownButton"))){
             StartCoroutine(PlayRegularAudio("buttonPress", false));
             setupGame = false;
             if (practicing) practiceMenu = true;
@@ -308,8 +308,8 @@ public partial class FarmGameController : MonoBehaviour
         int offset = 200;
         float wWidth = StaticController.Unscale(StaticController.ScreenWidth()) - offset;
 
-        Rect tButton = new Rect(offset + wWidth/2 - 140 - 36, StaticController.Unscale(StaticController.ScreenHeight())*0.4f, 72, 72);
-        Rect bButton = new Rect(offset + wWidth/2 + 140 - 36, StaticController.Unscale(StaticController.ScreenHeight())*0.4f, 72, 72);
+        Rect minusButton = new Rect(offset + wWidth/2 - 140 - 36, StaticController.Unscale(StaticController.ScreenHeight())*0.4f, 72, 72);
+        Rect plusButton = new Rect(offset + wWidth/2 + 140 - 36, StaticController.Unscale(StaticController.ScreenHeight())*0.4f, 72, 72);
 
         Rect labelRect = new Rect(offset + wWidth/2 - 256, StaticController.Unscale(StaticController.ScreenHeight())*0.4f, 512, 64);
         Rect infoLabelRect = new Rect(offset + wWidth/2 - 240, StaticController.Unscale(StaticController.ScreenHeight())*0.5f, 480, 160);
@@ -362,23 +362,23 @@ public partial class FarmGameController : MonoBehaviour
         GUI.Label(labelRect, textManager.GetText("MINIGAME_SETTINGS_DIFFICULTY") + " " + (farmPracticeLevel + 1), GUI.skin.GetStyle("mediumwhiteTextLabel"));
 
         if (farmPracticeLevel > 0){
-            if (StaticController.iPhoneCheck) tButton = StaticController.RescaleButton(tButton, AnchorPoint.CenterCenter);
-            if (GUI.Button(tButton, string.Empty, obranorGuiSkin.GetStyle("updatedGreenButtonSharpSlice"))){
+            if (StaticController.iPhoneCheck) minusButton = StaticController.RescaleButton(minusButton, AnchorPoint.CenterCenter);
+            if (GUI.Button(minusButton, string.Empty, obranorGuiSkin.GetStyle("updatedGreenButtonSharpSlice"))){
                 StartCoroutine(PlayRegularAudio("buttonPress", false));
                 farmPracticeLevel--;
             }
-            tButton = StaticController.ScaleRect(tButton, -12);
-            GUI.DrawTexture(tButton, SymbolAssets.SymbolMinus(), ScaleMode.StretchToFill);
+            minusButton = StaticController.ScaleRect(minusButton, -12);
+            GUI.DrawTexture(minusButton, SymbolAssets.SymbolMinus(), ScaleMode.StretchToFill);
         }
 
         if (farmPracticeLevel < farmMaxPracticeLevel[practiceCategoryInt]-1){
-            if (StaticController.iPhoneCheck) bButton = StaticController.RescaleButton(bButton, AnchorPoint.CenterCenter);
-            if (GUI.Button(bButton, string.Empty, obranorGuiSkin.GetStyle("updatedGreenButtonSharpSlice"))){
+            if (StaticController.iPhoneCheck) plusButton = StaticController.RescaleButton(plusButton, AnchorPoint.CenterCenter);
+            if (GUI.Button(plusButton, string.Empty, obranorGuiSkin.GetStyle("updatedGreenButtonSharpSlice"))){
                 StartCoroutine(PlayRegularAudio("buttonPress", false));
                 farmPracticeLevel++;
             }
-            bButton = StaticController.ScaleRect(bButton, -12);
-            GUI.DrawTexture(bButton, SymbolAssets.SymbolPlus(), ScaleMode.StretchToFill);
+            plusButton = StaticController.ScaleRect(plusButton, -12);
+            GUI.DrawTexture(plusButton, SymbolAssets.SymbolPlus(), ScaleMode.StretchToFill);
         }
 
         GUI.Label(infoLabelRect, textManager.GetText("FARM_PRACTICE_INFO_"+(practiceCategoryInt+1)+"_"+(farmPracticeLevel+1)), GUI.skin.GetStyle("smallWhiteTextLabel"));

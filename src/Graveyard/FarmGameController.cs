@@ -14,11 +14,11 @@ public partial class FarmGameController : MonoBehaviour
             {
                 if (coinList.Count > 0)
                 {
-                    foreach (GameObject windowDraggable in coinList)
+                    foreach (GameObject coinObject in coinList)
                     {
-                        RewardCoin windowMngr = windowDraggable.GetComponent("RewardCoin") as RewardCoin;
-                        AddTempZen(windowMngr.GetValue());
-                        windowMngr.Collected();
+                        RewardCoin coinScript = coinObject.GetComponent("RewardCoin") as RewardCoin;
+                        AddTempZen(coinScript.GetValue());
+                        coinScript.Collected();
                         StartCoroutine(PlayRegularAudio("coinPickup"));
                         break;
                     }
@@ -26,11 +26,11 @@ public partial class FarmGameController : MonoBehaviour
                 }
                 else if (currentPen.m_poo_list.Count > 0)
                 {
-                    foreach (GameObject windowDraggable in currentPen.m_poo_list)
+                    foreach (GameObject pooObject in currentPen.m_poo_list)
                     {
-                        Poo windowMngr = windowDraggable.GetComponent("Poo") as Poo;
+                        Poo pooScript = pooObject.GetComponent("Poo") as Poo;
                         StartCoroutine(SpawnDelayedCoins(2, 1, Vector3.zero));
-                        windowMngr.Die(true);
+                        pooScript.Die(true);
                         nextEventTimer = 4;
                         break;
                     }
@@ -168,8 +168,8 @@ public partial class FarmGameController : MonoBehaviour
 		// Update all GUI objects
 		for (int i = 0; i < gui_objects.Count; i++)
 		{
-			GuiObject windowMngr = gui_objects[i];
-			windowMngr.Update();
+			GuiObject guiObject = gui_objects[i];
+			guiObject.Update();
 		}
 
 		// ------------------------------------------------------------
@@ -214,9 +214,9 @@ public partial class FarmGameController : MonoBehaviour
 						}
 						if (hits[i].transform.gameObject.name == "Poo(Clone)")
 						{
-							Poo windowMngr = hits[i].transform.GetComponent("Poo") as Poo;
+							Poo pooScript = hits[i].transform.GetComponent("Poo") as Poo;
 							StartCoroutine(SpawnDelayedCoins(2, 1, new Vector3(hits[i].transform.position.x, Mathf.Max(0, hits[i].transform.position.y), hits[i].transform.position.z)));
-							windowMngr.Die(true);
+							pooScript.Die(true);
 							pooFound = true;
 							nextEventTimer = 4;
 							break;
@@ -230,20 +230,20 @@ public partial class FarmGameController : MonoBehaviour
 						{
 							if (hits[i].collider.transform.root.gameObject.CompareTag("FarmAnimal") && zoomLevel == 1)
 							{
-								FarmAnimal windowMngr = hits[i].collider.transform.root.gameObject.GetComponent("FarmAnimal") as FarmAnimal;
-								windowMngr.Poked();
+								FarmAnimal animal = hits[i].collider.transform.root.gameObject.GetComponent("FarmAnimal") as FarmAnimal;
+								animal.Poked();
 								break;
 							}
 							if (hits[i].transform.tag == "FarmHamster")
 							{
-								FarmHamster windowMngr = hits[i].transform.GetComponent("FarmHamster") as FarmHamster;
-								StartCoroutine(windowMngr.Hit(this));
+								FarmHamster hamster = hits[i].transform.GetComponent("FarmHamster") as FarmHamster;
+								StartCoroutine(hamster.Hit(this));
 								break;
 							}
 							if (hits[i].transform.tag == "Apple")
 							{
-								FarmApple windowMngr = hits[i].transform.GetComponent("FarmApple") as FarmApple;
-								StartCoroutine(windowMngr.Hit(this));
+								FarmApple apple = hits[i].transform.GetComponent("FarmApple") as FarmApple;
+								StartCoroutine(apple.Hit(this));
 								break;
 							}
 						}
@@ -556,33 +556,33 @@ public partial class FarmGameController : MonoBehaviour
 	}
     
     public string CreateGameDef(){
-        int tempInt = quest_list[progCurrentQuest].m_day;
-        tempInt += 1;
+        int day = quest_list[progCurrentQuest].m_day;
+        day += 1;
         string addStr = string.Empty;
 
-        int tempInt2 = tempInt;
+        int dayInMode = day;
         string tempLangStr = StaticController.instance.language;
         if(StaticController.instance.schoolServiceLanguage == "eng") tempLangStr = "swe";
 
-        if(tempInt >= 1 && tempInt < 12){
+        if(day >= 1 && day < 12){
             addStr = tempLangStr == "swe" ? "farm_analogueToAnalogue" : "farm-en_analogueToAnalogue";
-        }else if(tempInt >= 12 && tempInt < 23){
+        }else if(day >= 12 && day < 23){
             addStr = tempLangStr == "swe" ? "farm_digitalToDigital" : "farm-en_digitalToDigital";
-            tempInt2 = tempInt2 - 11;
-        }else if(tempInt >= 23 && tempInt < 34){
+            dayInMode = dayInMode - 11;
+        }else if(day >= 23 && day < 34){
             addStr = tempLangStr == "swe" ? "farm_analogueToDigital" : "farm-en_analogueToDigital";
-            tempInt2 = tempInt2 - 22;
-        }else if(tempInt >= 34 && tempInt < 45){
+            dayInMode = dayInMode - 22;
+        }else if(day >= 34 && day < 45){
             addStr = tempLangStr == "swe" ? "farm_digitalToAnalogue" : "farm-en_digitalToAnalogue";
-            tempInt2 = tempInt2 - 33;
-        }else if(tempInt >= 45 && tempInt < 56){
+            dayInMode = dayInMode - 33;
+        }else if(day >= 45 && day < 56){
             addStr = tempLangStr == "swe" ? "farm_analogueToText" : "farm-en_analogueToText";
-            tempInt2 = tempInt2 - 44;
-        }else if(tempInt >= 56 && tempInt < 67){
+            dayInMode = dayInMode - 44;
+        }else if(day >= 56 && day < 67){
             addStr = tempLangStr == "swe" ? "farm_digitalToText" : "farm-en_digitalToText";
-            tempInt2 = tempInt2 - 55;
+            dayInMode = dayInMode - 55;
         }
-        addStr = addStr + tempInt2.ToString("00");
+        addStr = addStr + dayInMode.ToString("00");
 
         return addStr;
     }
@@ -685,9 +685,9 @@ public partial class FarmGameController : MonoBehaviour
         currentPen = tempPen;
         tempPen.controller = this;
 
-        GameObject useScrObj = upg == 0 ? FarmList.instance.pen_list_standard[type] : (upg == 1 ? FarmList.instance.pen_list_upg1[type] : FarmList.instance.pen_list_upg2[type]);
+        GameObject groundPrefab = upg == 0 ? FarmList.instance.pen_list_standard[type] : (upg == 1 ? FarmList.instance.pen_list_upg1[type] : FarmList.instance.pen_list_upg2[type]);
 
-        tempPen.BuildPen(FarmList.instance.fence_list[type], penPoint, hor, vert, useScrObj);
+        tempPen.BuildPen(FarmList.instance.fence_list[type], penPoint, hor, vert, groundPrefab);
         tempPen.AddAnimal(FarmList.instance.animal_list[type], amount, animalSpeed[type], animalFoodType[type], type);
         tempPen.AddFood(FarmList.instance.food_list[type]);
         tempPen.AddZoomObject(zoomObject);

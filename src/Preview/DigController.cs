@@ -12,8 +12,8 @@ public partial class DigController : MonoBehaviour {
 		int levelDepth = 5;
 		
 		//Create inner level array ---------
-		Vector3 destiBlockHit;
-		destiBlockHit = new Vector3();
+		Vector3 blockRotation;
+		blockRotation = new Vector3();
 		
 		innerLevelArray = (System.Array.CreateInstance(typeof(Transform), new int[] {levelWidth, levelDepth}) as Transform[,]);
 		Vector3 thePos = startPos + new Vector3(-(levelWidth * blockSize.x)/2 + blockSize.x/2, 1.8f - level, -(levelDepth * blockSize.z)/2 + blockSize.z/2);
@@ -36,37 +36,37 @@ public partial class DigController : MonoBehaviour {
 			for(var i = 0; i < levelWidth; i++) {
 				for(var j = 0; j < levelDepth; j++) {
 					if(i == 0 || i == levelWidth - 1 || j == 0 || j == levelDepth - 1) {
-						destiBlockHit = new Vector3(0,0,0);
+						blockRotation = new Vector3(0,0,0);
 						
 						Vector3 theBlockPos = new Vector3(thePos.x + i * blockSize.x, thePos.y, thePos.z + j * blockSize.z );
 						if(j == 0) {
-							destiBlockHit.x = 90;
+							blockRotation.x = 90;
 							
 							theBlockPos.y += blockSize.x;
 						}
 						else if(i == 0) {
-							destiBlockHit.z = -90;
+							blockRotation.z = -90;
 							
 							theBlockPos.y += blockSize.x;
 						}
 						else if(j == levelDepth - 1) {
-							destiBlockHit.x = -90;
+							blockRotation.x = -90;
 							
 							theBlockPos.y += blockSize.x;
 						}
 						else if(i == levelWidth - 1) {
-							destiBlockHit.z = 90;
+							blockRotation.z = 90;
 							
 							theBlockPos.y += blockSize.x;
 						}
 						
 						if((i != 0 || j != 0) && (i != 0 || j != levelDepth - 1) && (i != levelWidth-1 || j != levelDepth - 1) && (i != levelWidth-1 || j != 0)) {
-							outerLevelArray[i,j] = SpawnBlockWithTexture(theBlockPos, FindCorrectGround("wall"), destiBlockHit);
+							outerLevelArray[i,j] = SpawnBlockWithTexture(theBlockPos, FindCorrectGround("wall"), blockRotation);
 							
 							outerLevelArray[i,j].gameObject.layer = 2;
 						}
 						else {
-							outerLevelArray[i,j] = Instantiate(emptyPrefab, theBlockPos, Quaternion.Euler(destiBlockHit));
+							outerLevelArray[i,j] = Instantiate(emptyPrefab, theBlockPos, Quaternion.Euler(blockRotation));
 						}
 					}
 				}
@@ -80,37 +80,37 @@ public partial class DigController : MonoBehaviour {
 		
 		for(var i = 0; i < levelWidth; i++) {
 			for(var j = 0; j < levelDepth; j++) {
-				destiBlockHit = new Vector3(0,0,0);
+				blockRotation = new Vector3(0,0,0);
 				
 				Vector3 theBlockPos = new Vector3(nextPos.x + i * blockSize.x, nextPos.y, nextPos.z + j * blockSize.z );
 				if(j == 0) {
-					destiBlockHit.x = 90;
+					blockRotation.x = 90;
 					
 					theBlockPos.y += blockSize.x;
 				}
 				else if(i == 0) {
-					destiBlockHit.z = -90;
+					blockRotation.z = -90;
 					
 					theBlockPos.y += blockSize.x;
 				}
 				else if(j == levelDepth - 1) {
-					destiBlockHit.x = -90;
+					blockRotation.x = -90;
 					
 					theBlockPos.y += blockSize.x;
 				}
 				else if(i == levelWidth - 1) {
-					destiBlockHit.z = 90;
+					blockRotation.z = 90;
 					
 					theBlockPos.y += blockSize.x;
 				}
 				
 				if((i != 0 || j != 0) && (i != 0 || j != levelDepth - 1) && (i != levelWidth-1 || j != levelDepth - 1) && (i != levelWidth-1 || j != 0)) {
-					nextLevelArray[i,j] = SpawnBlockWithTexture(theBlockPos, FindCorrectGround("next"), destiBlockHit);
+					nextLevelArray[i,j] = SpawnBlockWithTexture(theBlockPos, FindCorrectGround("next"), blockRotation);
 					
 					nextLevelArray[i,j].tag = "DeletionBlock";
 				}
 				else {
-					nextLevelArray[i,j] = Instantiate(emptyPrefab, theBlockPos, Quaternion.Euler(destiBlockHit));
+					nextLevelArray[i,j] = Instantiate(emptyPrefab, theBlockPos, Quaternion.Euler(blockRotation));
 				}
 			}
 		}
@@ -130,37 +130,37 @@ public partial class DigController : MonoBehaviour {
 				for(var j = 0; j < levelDepth; j++) {
 					for(var k = 0; k < Mathf.Min(level - 1, 8); k++) {
 						if(i == 0 || i == levelWidth - 1 || j == 0 || j == levelDepth - 1) {
-							destiBlockHit = new Vector3(0,0,0);
+							blockRotation = new Vector3(0,0,0);
 							
 							Vector3 theBlockPos = new Vector3(prevPos.x + i * blockSize.x, prevPos.y - k * blockSize.y, prevPos.z + j * blockSize.z );
 							if(j == 0) {
-								destiBlockHit.x = 90;
+								blockRotation.x = 90;
 								
 								theBlockPos.y += blockSize.x;
 							}
 							else if(i == 0) {
-								destiBlockHit.z = -90;
+								blockRotation.z = -90;
 								
 								theBlockPos.y += blockSize.x;
 							}
 							else if(j == levelDepth - 1) {
-								destiBlockHit.x = -90;
+								blockRotation.x = -90;
 								
 								theBlockPos.y += blockSize.x;
 							}
 							else if(i == levelWidth - 1) {
-								destiBlockHit.z = 90;
+								blockRotation.z = 90;
 								
 								theBlockPos.y += blockSize.x;
 							}
 							
 							if((i != 0 || j != 0) && (i != 0 || j != levelDepth - 1) && (i != levelWidth-1 || j != levelDepth - 1) && (i != levelWidth-1 || j != 0)) {
-								prevLevelArray[i,j,k] = SpawnBlockWithTexture(theBlockPos, FindCorrectGround("previous"), destiBlockHit);
+								prevLevelArray[i,j,k] = SpawnBlockWithTexture(theBlockPos, FindCorrectGround("previous"), blockRotation);
 								
 								prevLevelArray[i,j,k].gameObject.layer = 2; //ignore raycast
 							}
 							else {
-								prevLevelArray[i,j,k] = Instantiate(emptyPrefab, theBlockPos, Quaternion.Euler(destiBlockHit));
+								prevLevelArray[i,j,k] = Instantiate(emptyPrefab, theBlockPos, Quaternion.Euler(blockRotation));
 							}
 						}
 					}
@@ -589,12 +589,12 @@ public partial class DigController : MonoBehaviour {
 		
 		coinList.Clear();
 		
-		GameObject[] fences;
-		fences = null;
-		fences = GameObject.FindGameObjectsWithTag("DigBlock");
+		GameObject[] digBlocks;
+		digBlocks = null;
+		digBlocks = GameObject.FindGameObjectsWithTag("DigBlock");
 		
-		for(var i = 0; i < fences.Length; i++) {
-			Destroy(fences[i]);
+		for(var i = 0; i < digBlocks.Length; i++) {
+			Destroy(digBlocks[i]);
 		}
 		
 		for(var i = 0; i < crackList.Count; i++) {

@@ -178,18 +178,18 @@ public partial class FarmGameController : MonoBehaviour {
 	}
 	
 	public virtual void PlatformSpecificSettings(){
-		GameObject cars, terrainLo, terrainCollLo;
+		GameObject terrain, terrainLo, terrainCollLo;
 		
 		if (StaticController.instance.deviceQuality == DeviceQuality.LowEnd) {
 			DisableRimlight();
 			
-			cars = GameObject.Find("Terrain");
-			if (cars != null) cars.SetActive(false);
+			terrain = GameObject.Find("Terrain");
+			if (terrain != null) terrain.SetActive(false);
 			
 			RenderSettings.skybox = null;
 		} else {
-			cars = GameObject.Find("Terrain");
-			if (cars == null) return;
+			terrain = GameObject.Find("Terrain");
+			if (terrain == null) return;
 			terrainLo = GameObject.Find("TerrainLowPoly");
 			if (terrainLo != null) terrainLo.SetActive(false);
 			terrainCollLo = GameObject.Find("TerrainLowPolyCollider");

@@ -84,28 +84,28 @@ public class Pen
 		GameObject fence = UnityEngine.Object.Instantiate(myFence, penStart + new Vector3(0, fenceh, 0), Quaternion.identity);
 		m_fence_list.Add(fence);
 		m_ground = UnityEngine.Object.Instantiate(ground, penStart, Quaternion.identity);
-		float win = fence.GetComponent<Collider>().bounds.size.x;
-		SetArea(win * hor, win * vert);
+		float fenceWidth = fence.GetComponent<Collider>().bounds.size.x;
+		SetArea(fenceWidth * hor, fenceWidth * vert);
 		for (int i = 1; i < hor; i++)
 		{
-			fence = UnityEngine.Object.Instantiate(myFence, penStart + new Vector3(i * win, fenceh, 0), Quaternion.identity);
+			fence = UnityEngine.Object.Instantiate(myFence, penStart + new Vector3(i * fenceWidth, fenceh, 0), Quaternion.identity);
 			AddFence(fence.gameObject, false);
 		}
 		for (int j = 0; j < vert; j++)
 		{
-			Vector3 loc = penStart + new Vector3(0, fenceh, 0 - j * win);
+			Vector3 loc = penStart + new Vector3(0, fenceh, 0 - j * fenceWidth);
 			fence = UnityEngine.Object.Instantiate(myFence, loc, Quaternion.Euler(0, 90, 0));
 			AddFence(fence.gameObject, false);
 		}
 		for (int k = 0; k < hor; k++)
 		{
-			Vector3 loc2 = penStart + new Vector3(k * win, fenceh, 0 - vert * win);
+			Vector3 loc2 = penStart + new Vector3(k * fenceWidth, fenceh, 0 - vert * fenceWidth);
 			fence = UnityEngine.Object.Instantiate(myFence, loc2, Quaternion.identity);
 			AddFence(fence.gameObject, true);
 		}
 		for (int l = 0; l < vert; l++)
 		{
-			Vector3 loc3 = penStart + new Vector3(hor * win, fenceh, 0 - l * win);
+			Vector3 loc3 = penStart + new Vector3(hor * fenceWidth, fenceh, 0 - l * fenceWidth);
 			fence = UnityEngine.Object.Instantiate(myFence, loc3, Quaternion.Euler(0, 90, 0));
 			AddFence(fence.gameObject, false);
 		}

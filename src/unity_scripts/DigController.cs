@@ -265,11 +265,11 @@ public partial class DigController : MonoBehaviour {
 	//Hamster dressing up
 	
 	public virtual void ClearAccessories (Transform trans, string theType) {
-		var getChildren = trans.childCount;
+		var childCount = trans.childCount;
 		Transform aChild = null;
 		
 		//first pass
-		for (var i = getChildren - 1; i >= 0; i--) {
+		for (var i = childCount - 1; i >= 0; i--) {
 			aChild = (trans.GetChild(i) as Transform);
 			
 			//stop it from looking inside itself by passing the child aChild
@@ -310,8 +310,8 @@ public partial class DigController : MonoBehaviour {
 			
             if (trans.GetComponent<Renderer>())
             {
-                Material rendTex = trans.GetComponent<Renderer>().material;
-                rendTex.mainTexture = tex;
+                Material material = trans.GetComponent<Renderer>().material;
+                material.mainTexture = tex;
             } else
             {
                 return;
@@ -324,8 +324,8 @@ public partial class DigController : MonoBehaviour {
 		
         Instantiate (smokeEffect, trans.position + new Vector3(0, 0.7f, 0), Quaternion.identity);
 		var b = trans.Find("Hamster/hamster");
-		Material hamTex = b.GetComponent<Renderer>().material;
-		hamTex.mainTexture = tex;
+		Material hamsterMaterial = b.GetComponent<Renderer>().material;
+		hamsterMaterial.mainTexture = tex;
 	}
 	
 	public virtual void DressTheHamster (Transform trans, float xRot) {
@@ -456,19 +456,19 @@ public partial class DigController : MonoBehaviour {
 			}
 			
 			//Equip the active items
-			var temp = 2;
-			var temp2 = 1;
-			var temp3 = 0;
+			var bodyId = 2;
+			var faceId = 1;
+			var headId = 0;
 			
 			if (rewardData.ContainsKey(SaveStrings.equippedBody.ToString()) &&
-			    int.TryParse(rewardData[SaveStrings.equippedBody.ToString()].ToString(), out temp) &&
-			    int.TryParse(rewardData[SaveStrings.equippedFace.ToString()].ToString(), out temp2)) {
-				int.TryParse(rewardData[SaveStrings.equippedHead.ToString()].ToString(), out temp3);
+			    int.TryParse(rewardData[SaveStrings.equippedBody.ToString()].ToString(), out bodyId) &&
+			    int.TryParse(rewardData[SaveStrings.equippedFace.ToString()].ToString(), out faceId)) {
+				int.TryParse(rewardData[SaveStrings.equippedHead.ToString()].ToString(), out headId);
 			}
 				
-			currentBody = FindItemByID(bodyList, temp);
-			currentFace = FindItemByID(faceList, temp2);
-			currentHead = FindItemByID(headList, temp3);
+			currentBody = FindItemByID(bodyList, bodyId);
+			currentFace = FindItemByID(faceList, faceId);
+			currentHead = FindItemByID(headList, headId);
 				
 			PlayerPrefsHandle.SaveDigHamsterSetup( StaticController.instance.GetPlayerID(), currentBody.m_id, currentFace.m_id, currentHead.m_id);
 			DressTheHamster(dressHamster, -20);
@@ -833,15 +833,15 @@ public partial class DigController : MonoBehaviour {
 		{
 			worldPos = Camera.main.ScreenToWorldPoint( new Vector3( ( StaticController.ScreenWidth() / 2 + 100 ), 50, Camera.main.nearClipPlane + 1.1f ) );
 			Transform coin = ( Transform )Object.Instantiate( coinPrefab[ 4 ], worldPos, Quaternion.identity );
-			DigCoin stateScript = (coin.GetComponent( "DigCoin" ) as DigCoin);
+			DigCoin coinScript = (coin.GetComponent( "DigCoin" ) as DigCoin);
 			coinList.Add( coin.gameObject );
 
-			stateScript.type = 1;
-			stateScript.onTimer = true;
-			stateScript.digControllerScript = this;
-			stateScript.StartCoroutine( "Init", 1.5f );
+			coinScript.type = 1;
+			coinScript.onTimer = true;
+			coinScript.digControllerScript = this;
+			coinScript.StartCoroutine( "Init", 1.5f );
 
-			Transform star = ( Transform )Object.Instantiate( stateScript.starEffect, worldPos, transform.rotation );
+			Transform star = ( Transform )Object.Instantiate( coinScript.starEffect, worldPos, transform.rotation );
 			star.parent = coin;
 
 			PlayRegularAudio( "BonusStar" + Random.Range( 1, 4 ), false );
@@ -888,12 +888,12 @@ public partial class DigController : MonoBehaviour {
 			yield return StartCoroutine( ReturnToProgression( true ) );
 			yield break;
 		} else {
-			bool flag = true;
-			bool flag2 = false;
-			bool[] array = new bool[] { flag, flag2 };
+			bool reward = true;
+			bool instant = false;
+			bool[] clearArgs = new bool[] { reward, instant };
 			clearingBlocks = true;
 			InvokeRepeating( "ClearBlockReminder", 10, 10 );
-			yield return StartCoroutine( "ClearBlocks", array );
+			yield return StartCoroutine( "ClearBlocks", clearArgs );
 			CancelInvoke( "ClearBlockReminder" );
 		}
 

@@ -387,10 +387,10 @@ public partial class DigController : MonoBehaviour {
 	{
 		int finder = 0;
 		int addTo = 1;
-		int[] startButton = new int[] { 0, 1, 15, 30, 45, 60, 75, 90 };
+		int[] materialStartLevels = new int[] { 0, 1, 15, 30, 45, 60, 75, 90 };
 
-		startButton[1] = (previousGUIState != DigGUIState.Practice) ? 15 : startButton[1];
-		startButton[1] = (level == 0) ? 1 : startButton[1];
+		materialStartLevels[1] = (previousGUIState != DigGUIState.Practice) ? 15 : materialStartLevels[1];
+		materialStartLevels[1] = (level == 0) ? 1 : materialStartLevels[1];
 
 		switch (type)
 		{
@@ -401,9 +401,9 @@ public partial class DigController : MonoBehaviour {
 			default: break;
 		}
 
-		for (int i=startButton.Length-1; i>-1; --i)
+		for (int i=materialStartLevels.Length-1; i>-1; --i)
 		{
-			if (level + addTo >= startButton[i])
+			if (level + addTo >= materialStartLevels[i])
 			{
 				finder = i;
 
@@ -468,10 +468,10 @@ public partial class DigController : MonoBehaviour {
 				{
 					go.AddComponent<DigDoodad>();
 
-					DigDoodad gogogo		= go.GetComponent("DigDoodad") as DigDoodad;
-					gogogo.SetExitLevel(level+i+10);
-					gogogo.destroyEffect	= smokeEffect;
-					doodadList.Add(gogogo);
+					DigDoodad doodad		= go.GetComponent("DigDoodad") as DigDoodad;
+					doodad.SetExitLevel(level+i+10);
+					doodad.destroyEffect	= smokeEffect;
+					doodadList.Add(doodad);
 				}
 			}
 		}
@@ -495,8 +495,8 @@ public partial class DigController : MonoBehaviour {
 
 		if (!instant)
 		{
-			int[] placesA = new int[4];
-			int[] placesB = new int[4];
+			int[] rows = new int[4];
+			int[] columns = new int[4];
 
 			targetDigBlocks = new GameObject[4];
 
@@ -504,20 +504,20 @@ public partial class DigController : MonoBehaviour {
 			{
 				for (;;)
 				{
-					bool okey = true;
-					placesA[i] = Random.Range(0, 5);
-					placesB[i] = Random.Range(0, 4);
+					bool unique = true;
+					rows[i] = Random.Range(0, 5);
+					columns[i] = Random.Range(0, 4);
 
 					for (int ii=0; ii<i; ++ii)
-						if (placesA[i] == placesA[ii] && placesB[i] == placesB[ii])	okey = false;
+						if (rows[i] == rows[ii] && columns[i] == columns[ii])	unique = false;
 
-					if (okey) break;
+					if (unique) break;
 				}
 			}
 
 			for (int i=0; i<4; ++i)
 			{
-				Vector3 spawnPos = innerLevelArray[placesA[i], placesB[i]].position+ new Vector3(0, 0.02f, 0);
+				Vector3 spawnPos = innerLevelArray[rows[i], columns[i]].position+ new Vector3(0, 0.02f, 0);
 
 				GameObject newBlock = Instantiate(digBlock, spawnPos, Quaternion.identity) as GameObject;
 				targetDigBlocks[i] = newBlock.gameObject;

@@ -204,119 +204,119 @@ public partial class DigController : MonoBehaviour
 	
 	public virtual DigNodeContent GetProgressionContentFromSegmentName(string name)
 	{
-		DigNodeContent id = null;
-		int tmp = 0;
+		DigNodeContent content = null;
+		int itemId = 0;
 		
 		string prefix = "hamster_";		
 		string sub = name.Substring(prefix.Length);
 		
 		if(sub == "multi00")
-			tmp = 1;
+			itemId = 1;
 		else if(sub == "multi01")
-			tmp = 2;
+			itemId = 2;
 		else if(sub == "divi01")
-			tmp = 3;
+			itemId = 3;
 		else if(sub == "multi02")
-			tmp = 4;
+			itemId = 4;
 		else if(sub == "multi03")
-			tmp = 5;
+			itemId = 5;
 		else if(sub == "divi03")
-			tmp = 6;
+			itemId = 6;
 		else if(sub == "divi02")
-			tmp = 8;
+			itemId = 8;
 		else if(sub == "multi_combo03")
-			tmp = 9;
+			itemId = 9;
 		else if(sub == "divi_combo04")
-			tmp = 10;
+			itemId = 10;
 		else if(sub == "multi_combo07")
-			tmp = 11;
+			itemId = 11;
 		else if(sub == "multi04")
-			tmp = 13;
+			itemId = 13;
 		else if(sub == "divi04")
-			tmp = 14;
+			itemId = 14;
 		else if(sub == "multi06")
-			tmp = 15;
+			itemId = 15;
 		else if(sub == "divi06")
-			tmp = 16;
+			itemId = 16;
 		else if(sub == "multi_combo06")
-			tmp = 17;
+			itemId = 17;
 		else if(sub == "divi_combo05")
-			tmp = 18;
+			itemId = 18;
 		else if(sub == "divi_combo09")
-			tmp = 19;
+			itemId = 19;
 		else if(sub == "multi05")
-			tmp = 21;
+			itemId = 21;
 		else if(sub == "divi05")
-			tmp = 22;
+			itemId = 22;
 		else if(sub == "multi_combo10")
-			tmp = 23;
+			itemId = 23;
 		else if(sub == "divi_combo12")
-			tmp = 24;
+			itemId = 24;
 		else if(sub == "divi_combo08")
-			tmp = 25;
+			itemId = 25;
 		else if(sub == "multi_combo05")
-			tmp = 26;
+			itemId = 26;
 		else if(sub == "multi_combo02")
-			tmp = 27;
+			itemId = 27;
 		else if(sub == "divi_combo02")
-			tmp = 29;
+			itemId = 29;
 		else if(sub == "multi_combo04")
-			tmp = 30;
+			itemId = 30;
 		else if(sub == "divi_combo03")
-			tmp = 31;
+			itemId = 31;
 		else if(sub == "multi07")
-			tmp = 33;
+			itemId = 33;
 		else if(sub == "divi07")
-			tmp = 34;
+			itemId = 34;
 		else if(sub == "divi_combo06")
-			tmp = 35;
+			itemId = 35;
 		else if(sub == "divi_combo06")
-			tmp = 36;
+			itemId = 36;
 		else if(sub == "multi08")
-			tmp = 37;
+			itemId = 37;
 		else if(sub == "divi08")
-			tmp = 38;
+			itemId = 38;
 		else if(sub == "divi_combo11")
-			tmp = 40;
+			itemId = 40;
 		else if(sub == "multi_combo09")
-			tmp = 41;
+			itemId = 41;
 		else if(sub == "multi09")
-			tmp = 43;
+			itemId = 43;
 		else if(sub == "divi09")
-			tmp = 44;
+			itemId = 44;
 		else if(sub == "multi_combo11")
-			tmp = 45;
+			itemId = 45;
 		else if(sub == "divi_combo10")
-			tmp = 46;
+			itemId = 46;
 		else if(sub == "divi_combo13")
-			tmp = 48;
+			itemId = 48;
 		else if(sub == "multi_combo08")
-			tmp = 49;
+			itemId = 49;
 		else if(sub == "divi_combo07")
-			tmp = 51;
+			itemId = 51;
 		else if(sub == "divi10")
-			tmp = 52;
+			itemId = 52;
 		else if(sub == "multi10")
-			tmp = 53;
+			itemId = 53;
 		else if(sub == "divi11")
-			tmp = 54;
+			itemId = 54;
 		else if(sub == "multi11")
-			tmp = 56;
+			itemId = 56;
 		else if(sub == "multi_combo01")
-			tmp = 58;
+			itemId = 58;
 		else if(sub == "divi_combo01")
-			tmp = 59;
+			itemId = 59;
 		else
-			tmp = 0;
+			itemId = 0;
 			
 		for(int i = 0; i < progressionItems.Count; i++)
-			if(progressionItems[i].m_id == tmp)
+			if(progressionItems[i].m_id == itemId)
 			{
-				id = progressionItems[i].m_content;
+				content = progressionItems[i].m_content;
 				break;
 			}
 		
-		return id;
+		return content;
 	}
 	
 	public virtual string GetSegmentNameFromPracticeLevel(DigCountMode mode, int lvl)
@@ -346,12 +346,12 @@ public partial class DigController : MonoBehaviour
 	}
 
     [Serializable]
-    internal sealed class hz : Boo.Lang.GenericGenerator<UnityEngine.WaitForSeconds>
+    internal sealed class ClearBlocksGenerator : Boo.Lang.GenericGenerator<UnityEngine.WaitForSeconds>
     {
         internal bool[] args;
         internal DigController controller;
 
-        public hz(bool[] arg, DigController owner)
+        public ClearBlocksGenerator(bool[] arg, DigController owner)
         {
             this.args = arg;
             this.controller = owner;
@@ -500,12 +500,12 @@ public partial class DigController : MonoBehaviour
     }
 
     [Serializable]
-    internal sealed class ib : Boo.Lang.GenericGenerator<UnityEngine.WaitForSeconds>
+    internal sealed class IntroGenerator : Boo.Lang.GenericGenerator<UnityEngine.WaitForSeconds>
     {
         internal bool firstRun;
         internal DigController controller;
 
-        public ib(bool firstRun, DigController owner)
+        public IntroGenerator(bool firstRun, DigController owner)
         {
             this.firstRun = firstRun;
             this.controller = owner;
@@ -579,11 +579,11 @@ public partial class DigController : MonoBehaviour
     }
 
     [Serializable]
-    internal sealed class ie : Boo.Lang.GenericGenerator<Coroutine>
+    internal sealed class EndIntroGenerator : Boo.Lang.GenericGenerator<Coroutine>
     {
         internal DigController controller;
 
-        public ie(DigController owner)
+        public EndIntroGenerator(DigController owner)
         {
             this.controller = owner;
         }
@@ -623,12 +623,12 @@ public partial class DigController : MonoBehaviour
     }
 
     [Serializable]
-    internal sealed class ij : Boo.Lang.GenericGenerator<UnityEngine.WaitForSeconds>
+    internal sealed class PrepareNewBatchGenerator : Boo.Lang.GenericGenerator<UnityEngine.WaitForSeconds>
     {
         internal float wait;
         internal DigController controller;
 
-        public ij(float wait, DigController owner)
+        public PrepareNewBatchGenerator(float wait, DigController owner)
         {
             this.wait = wait;
             this.controller = owner;

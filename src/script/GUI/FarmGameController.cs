@@ -275,9 +275,9 @@ if(showMissionResults){
 if(StaticController.tutorialStage != TutorialStage.Inactive) DoTutorialStage(StaticController.tutorialStage);
 
 if(GUITransitionState > 0){
-	Rect rr = new Rect(0,0,StaticController.Unscale(StaticController.ScreenWidth()), StaticController.Unscale(StaticController.ScreenHeight()));
-	rr = GUI.Window(12, rr, DoTransitionGUI, "", GUI.skin.GetStyle("empty"));
-	StaticController.windows[12].SetRect(rr);
+	Rect transitionRect = new Rect(0,0,StaticController.Unscale(StaticController.ScreenWidth()), StaticController.Unscale(StaticController.ScreenHeight()));
+	transitionRect = GUI.Window(12, transitionRect, DoTransitionGUI, "", GUI.skin.GetStyle("empty"));
+	StaticController.windows[12].SetRect(transitionRect);
 	StaticController.windows[12].alwaysFront = true;
 }
 

@@ -426,10 +426,10 @@ public partial class DigController : MonoBehaviour
 	public virtual void DoTutorialStage(TutorialStage stage) {
         int index;
         index = default(int);
-	    int width = 1;
+	    int popupType = 1;
 	    string message = null;
-		float tutWindowWidth = StaticController.instance.GetPopupWindowWidth(width);
-		float tutWindowHeight = StaticController.instance.GetPopupWindowHeight(width);
+		float tutWindowWidth = StaticController.instance.GetPopupWindowWidth(popupType);
+		float tutWindowHeight = StaticController.instance.GetPopupWindowHeight(popupType);
 	    Color prevColor = GUI.color;
 
 	    message = textManager.GetText("DIG_TUTORIAL_TEXT_"+(UnityBuiltins.parseInt((int)stage)+1));
@@ -728,15 +728,15 @@ public partial class DigController : MonoBehaviour
 	        PlayRegularAudio( type, tut, 0.5f);
 	    }
 	    public virtual void PlayRegularAudio(string type, bool tut, float volume) {
-	        AudioClip temp = null;
-	        soundDictionary.TryGetValue(type, out temp);
+	        AudioClip audioClip = null;
+	        soundDictionary.TryGetValue(type, out audioClip);
 
-	        int scr = 0;
-	        if (tut) scr = 1;
-	        GameObject clip = Instantiate(soundClipPrefab, Vector3.zero, Quaternion.identity) as GameObject;
+	        int priority = 0;
+	        if (tut) priority = 1;
+	        GameObject playerObject = Instantiate(soundClipPrefab, Vector3.zero, Quaternion.identity) as GameObject;
 
-	        AudioClipPlayer mpPlayer = clip.GetComponent(typeof(AudioClipPlayer)) as AudioClipPlayer;
-	        mpPlayer.Queue(temp, mAudioList, scr);
+	        AudioClipPlayer mpPlayer = playerObject.GetComponent(typeof(AudioClipPlayer)) as AudioClipPlayer;
+	        mpPlayer.Queue(audioClip, mAudioList, priority);
 	        mpPlayer.GetComponent<AudioSource>().volume = volume;
 	    }
 
@@ -750,12 +750,12 @@ public partial class DigController : MonoBehaviour
 	        }
 	    }
 
-	    public virtual int GetScoreLength(int scr) {
-	        string scoreString = scr.ToString();
+	    public virtual int GetScoreLength(int score) {
+	        string scoreString = score.ToString();
 	        return scoreString.Length;
 	    }
-	    public virtual int GetScoreNumber(int scr, int pos) {
-	        string scoreString = scr.ToString();
+	    public virtual int GetScoreNumber(int score, int pos) {
+	        string scoreString = score.ToString();
 	        int output;
 	        output = default(int);
 	        string substring = scoreString.Substring(pos,1);

@@ -91,8 +91,8 @@ public partial class DigController : MonoBehaviour
         var tool = gobj.GetComponent("DigTool") as DigTool;
         tool.SpawnTool((int)digMaterial);
         var cobj = Instantiate(digCrack, obj.transform.position + new Vector3(0, obj.transform.GetComponent<Collider>().bounds.extents.y + 0.1f, 0), Quaternion.identity);
-        var texture = cobj.GetComponent<Renderer>().material;
-        texture.mainTexture = crackTextures[UnityEngine.Random.Range(0, crackTextures.Length)];
+        var crackMaterial = cobj.GetComponent<Renderer>().material;
+        crackMaterial.mainTexture = crackTextures[UnityEngine.Random.Range(0, crackTextures.Length)];
         crackList.Add(cobj);
         Destroy(obj);
     }

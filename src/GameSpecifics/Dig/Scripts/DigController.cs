@@ -17,7 +17,7 @@ public partial class DigController : MonoBehaviour
 	
 		Rect scrollRect;
 		int i;
-		int arrayWidth;
+		int layerIndex;
 		Rect backRect;
 		int layerStartSize;
 		shopScroll.GUIUpdate();
@@ -100,7 +100,7 @@ public partial class DigController : MonoBehaviour
 					
 					int price = 0;
 					bool purchased = false;
-					int curZen = 0;
+					int zenIconIndex = 0;
 					switch(currentShopSelection)
 					{
 						case "body":
@@ -125,8 +125,8 @@ public partial class DigController : MonoBehaviour
 						GUI.Label(new Rect(tempRect.center.x-priceSize.x*0.5f-8, tempRect.yMin+16, priceSize.x+16, 32), price.ToString(), obranorGuiSkin.GetStyle("mediumZenTextLabel"));
 						
 						if(StaticController.instance.GetCurrentZen() < price)
-							curZen = 1;
-						GUI.DrawTexture(new Rect(tempRect.center.x-priceSize.x*0.5f-72, tempRect.yMin+8, 64, 64), zenCoinTex[curZen], ScaleMode.ScaleToFit);
+							zenIconIndex = 1;
+						GUI.DrawTexture(new Rect(tempRect.center.x-priceSize.x*0.5f-72, tempRect.yMin+8, 64, 64), zenCoinTex[zenIconIndex], ScaleMode.ScaleToFit);
 						
 						if(StaticController.instance.GetCurrentZen() >= price)
 							GUI.Label(new Rect(tempRect.center.x-64, tempRect.center.y-48, 128, 32), textManager.GetText("DIG_BUY"), GUI.skin.GetStyle("RegularWhiteText") );
@@ -281,9 +281,9 @@ public partial class DigController : MonoBehaviour
 							break;
 						case DigCountMode.Multi:
 							Vector2 tempVal = GUI.skin.GetStyle("NumberText").CalcSize(new GUIContent(numberText[0]+"x"+numberText[1]+"="));
-							Rect temppRect = new Rect(8, 32, numberTextRect.width-96, numberTextRect.height-64);
-							GUI.Label(temppRect, numberText[0]+"x"+numberText[1]+"=", GUI.skin.GetStyle("NumberText") );
-							GUI.Label(new Rect(temppRect.center.x+tempVal.x*0.5f, temppRect.yMin, 96, temppRect.height), tempText, GUI.skin.GetStyle("NumberText") );
+							Rect equationRect = new Rect(8, 32, numberTextRect.width-96, numberTextRect.height-64);
+							GUI.Label(equationRect, numberText[0]+"x"+numberText[1]+"=", GUI.skin.GetStyle("NumberText") );
+							GUI.Label(new Rect(equationRect.center.x+tempVal.x*0.5f, equationRect.yMin, 96, equationRect.height), tempText, GUI.skin.GetStyle("NumberText") );
 							break;
 						default:
 							break;
@@ -375,10 +375,10 @@ public partial class DigController : MonoBehaviour
 				
 				progressionScroll.SetRect(main);
 				float itemFix = screenWidth/6.0f;
-				int sizeOfPlayer2 = (int)((progressionItems[0].m_pos.y+1)*itemFix);
-				progressionScroll.m_position = GUI.BeginScrollView(main, progressionScroll.m_position, new Rect(0, 0, StaticController.Unscale(StaticController.ScreenWidth()), sizeOfPlayer2));
+				int chartHeight = (int)((progressionItems[0].m_pos.y+1)*itemFix);
+				progressionScroll.m_position = GUI.BeginScrollView(main, progressionScroll.m_position, new Rect(0, 0, StaticController.Unscale(StaticController.ScreenWidth()), chartHeight));
 				
-				arrayWidth = 0; //var for setting the arrows correctly
+				layerIndex = 0; //var for setting the arrows correctly
 				layerStartSize = 0; // like a y offset to set the layers positioning
 				//draw all progression layers, starting at the first chapter
 				
@@ -387,25 +387,25 @@ public partial class DigController : MonoBehaviour
 					//start with layer where only the firsts items are on (but also not the first), end with full layer
 					if(i == progressionLayerSizes.Length-1)
 					{
-						arrayWidth = progressionLayers.Length -1;
+						layerIndex = progressionLayers.Length -1;
 						if((i*2) > (progressionLayers.Length-1))
-							arrayWidth = progressionLayers.Length-1;
-						float diferenz2 = progressionItems[0].m_pos.y+1-layerStartSize;
-						GUI.DrawTextureWithTexCoords(new Rect(0, layerStartSize*itemFix, main.width, 1+diferenz2*itemFix), progressionLayers[arrayWidth], new Rect(0, 0, (main.width/itemFix),diferenz2*itemFix/itemFix));
+							layerIndex = progressionLayers.Length-1;
+						float lastLayerRows = progressionItems[0].m_pos.y+1-layerStartSize;
+						GUI.DrawTextureWithTexCoords(new Rect(0, layerStartSize*itemFix, main.width, 1+lastLayerRows*itemFix), progressionLayers[layerIndex], new Rect(0, 0, (main.width/itemFix),lastLayerRows*itemFix/itemFix));
 					}//draw all layers, starting at the first chapter
 					else if(i > 0)
 					{
-						arrayWidth = i*2;
+						layerIndex = i*2;
 						if((i*2) > (progressionLayers.Length-1))
-							arrayWidth = progressionLayers.Length-1;
+							layerIndex = progressionLayers.Length-1;
 						
-						GUI.DrawTextureWithTexCoords(new Rect(0, (layerStartSize+progressionLayerSizes[i]-1)*itemFix, main.width, 1+itemFix), progressionLayers[arrayWidth], new Rect(0, 0, (main.width/itemFix),1));
+						GUI.DrawTextureWithTexCoords(new Rect(0, (layerStartSize+progressionLayerSizes[i]-1)*itemFix, main.width, 1+itemFix), progressionLayers[layerIndex], new Rect(0, 0, (main.width/itemFix),1));
 						
-						arrayWidth = i*2-1;
+						layerIndex = i*2-1;
 						if((i*2-1) > (progressionLayers.Length-1))
-							arrayWidth = progressionLayers.Length-1;
+							layerIndex = progressionLayers.Length-1;
 						
-						GUI.DrawTextureWithTexCoords(new Rect(0, layerStartSize*itemFix, main.width,1+(progressionLayerSizes[i]-1)*itemFix), progressionLayers[arrayWidth], new Rect(0, 0, (main.width/itemFix),(progressionLayerSizes[i]-1)*itemFix/itemFix));
+						GUI.DrawTextureWithTexCoords(new Rect(0, layerStartSize*itemFix, main.width,1+(progressionLayerSizes[i]-1)*itemFix), progressionLayers[layerIndex], new Rect(0, 0, (main.width/itemFix),(progressionLayerSizes[i]-1)*itemFix/itemFix));
 					}
 					else
 					{
@@ -419,7 +419,7 @@ public partial class DigController : MonoBehaviour
 				
 				
 				//first draw busmaps
-				Rect tempRect1f = new Rect(StaticController.Unscale(StaticController.ScreenWidth())/2-screenWidth/2, StaticController.Unscale(StaticController.ScreenHeight())/2-screenHeight/2, screenWidth, sizeOfPlayer2);
+				Rect tempRect1f = new Rect(StaticController.Unscale(StaticController.ScreenWidth())/2-screenWidth/2, StaticController.Unscale(StaticController.ScreenHeight())/2-screenHeight/2, screenWidth, chartHeight);
 				GUI.BeginGroup(tempRect1f);
 				for(i = 0; i < progressionItems.Count; i++)
 				{
@@ -485,17 +485,17 @@ public partial class DigController : MonoBehaviour
 					backButtonRect.y = backButtonRect.y - 4;
 					GUI.DrawTexture(backButtonRect, SymbolAssets.SymbolHome());
 					
-					Rect active;
-					active =  new Rect(StaticController.Unscale(StaticController.ScreenWidth())-108, StaticController.Unscale(StaticController.ScreenHeight())-108, 96, 96);
-					shopButtonRect = active;
-					if(GUI.Button(active, string.Empty, obranorGuiSkin.GetStyle("updatedGreenButtonSharpSlice")))
+					Rect shopRect;
+					shopRect =  new Rect(StaticController.Unscale(StaticController.ScreenWidth())-108, StaticController.Unscale(StaticController.ScreenHeight())-108, 96, 96);
+					shopButtonRect = shopRect;
+					if(GUI.Button(shopRect, string.Empty, obranorGuiSkin.GetStyle("updatedGreenButtonSharpSlice")))
 					{
 						SwitchMenu(DigGUIState.Shop);
 						PlayRegularAudio("PressButtonMenu", false, 1.0f);
 					}
-					active =  StaticController.ScaleRect((new Rect(StaticController.Unscale(StaticController.ScreenWidth())-108, StaticController.Unscale(StaticController.ScreenHeight())-108, 96, 96)), -8);
-					active.y = active.y - 4;
-					GUI.DrawTexture(active, SymbolAssets.SymbolDigShop());
+					shopRect =  StaticController.ScaleRect((new Rect(StaticController.Unscale(StaticController.ScreenWidth())-108, StaticController.Unscale(StaticController.ScreenHeight())-108, 96, 96)), -8);
+					shopRect.y = shopRect.y - 4;
+					GUI.DrawTexture(shopRect, SymbolAssets.SymbolDigShop());
 					
 					if(GUI.Button(new Rect(StaticController.Unscale(StaticController.ScreenWidth())-96, 0, 96, 96), string.Empty, GUI.skin.GetStyle("ButtonIntro")))
 					{

@@ -7,13 +7,13 @@ public partial class FarmGameController : MonoBehaviour {
 	
 	public virtual void ClockEdit () {
 		Vector2 clockCheckpointSize = Vector2.zero;
-		int scrH = (int)StaticController.Unscale(StaticController.ScreenWidth ());
-		int scrW = (int)StaticController.Unscale(StaticController.ScreenHeight ());
+		int scrW = (int)StaticController.Unscale(StaticController.ScreenWidth ());
+		int scrH = (int)StaticController.Unscale(StaticController.ScreenHeight ());
 
 		ClockType mode = bigClockMode[currentActivity];
 
-		if (StaticController.instance.deviceQuality == DeviceQuality.LowEnd) GUI.DrawTextureWithTexCoords (new Rect (0, 0, scrH, scrW), 
-			practiceBGTex, new Rect (0, 0, scrH/256, scrW/256));
+		if (StaticController.instance.deviceQuality == DeviceQuality.LowEnd) GUI.DrawTextureWithTexCoords (new Rect (0, 0, scrW, scrH), 
+			practiceBGTex, new Rect (0, 0, scrW/256, scrH/256));
 
 		DrawSmallClock();
 
@@ -24,14 +24,14 @@ public partial class FarmGameController : MonoBehaviour {
 			r = - 6 + Mathf.PingPong(Time.time * 8,12);
 			r = StaticController.Rescale(r);
 
-			iPosition = new Rect(scrH / 2 -192-128 + moonPos*.5f,moonPos,192,192);
+			iPosition = new Rect(scrW / 2 -192-128 + moonPos*.5f,moonPos,192,192);
 			iPosition = StaticController.ScaleRect(iPosition,(int)-(moonPos*.5f));
 			
 			GUIUtility.RotateAroundPivot (r, new Vector2(StaticController.Rescale(iPosition.center.x),StaticController.Rescale(iPosition.center.y) + StaticController.LetterBoxHeightDiff() ));
 			GUI.DrawTexture (iPosition, guiMoon);
 			GUIUtility.RotateAroundPivot (-r, new Vector2(StaticController.Rescale(iPosition.center.x),StaticController.Rescale(iPosition.center.y) + StaticController.LetterBoxHeightDiff() ));
 			
-			iPosition = new Rect(scrH / 2 +128 - sunPos*.5f,sunPos,192,192);
+			iPosition = new Rect(scrW / 2 +128 - sunPos*.5f,sunPos,192,192);
 			iPosition = StaticController.ScaleRect(iPosition,(int)-(sunPos*.5f));
 			
 			GUIUtility.RotateAroundPivot (r, new Vector2(StaticController.Rescale(iPosition.center.x),StaticController.Rescale(iPosition.center.y) + StaticController.LetterBoxHeightDiff() ));
@@ -41,8 +41,8 @@ public partial class FarmGameController : MonoBehaviour {
 			// PM/AM icons
 			if (StaticController.instance.language == "eng") {
 				// PM
-				if(clockDisplay==2) iPosition = new Rect(scrH*.25f-192-184 + pmPos *.9f + scrH / 2, 324-pmPos, 192, 192);
-				else iPosition = new Rect(scrH*.5f+184-(pmPos *.9f), 324-pmPos, 192, 192);
+				if(clockDisplay==2) iPosition = new Rect(scrW*.25f-192-184 + pmPos *.9f + scrW / 2, 324-pmPos, 192, 192);
+				else iPosition = new Rect(scrW*.5f+184-(pmPos *.9f), 324-pmPos, 192, 192);
 				
 				iPosition = StaticController.ScaleRect(iPosition,(int)-(pmPos*.5f));
 				
@@ -50,8 +50,8 @@ public partial class FarmGameController : MonoBehaviour {
 				GUI.DrawTexture (iPosition, guiPm );
 				GUIUtility.RotateAroundPivot (-r, new Vector2(StaticController.Rescale(iPosition.center.x),StaticController.Rescale(iPosition.center.y) + StaticController.LetterBoxHeightDiff() ));
 				// AM
-				if(clockDisplay==2) iPosition = new Rect(scrH*.25f+184-(amPos *.9f), 324-amPos, 192, 192);
-				else iPosition = new Rect(scrH*.5f+184-(amPos *.9f), 324-amPos, 192, 192);
+				if(clockDisplay==2) iPosition = new Rect(scrW*.25f+184-(amPos *.9f), 324-amPos, 192, 192);
+				else iPosition = new Rect(scrW*.5f+184-(amPos *.9f), 324-amPos, 192, 192);
 				
 				iPosition = StaticController.ScaleRect(iPosition,(int)-(amPos*.5f));
 				
@@ -70,7 +70,7 @@ public partial class FarmGameController : MonoBehaviour {
 			case ClockType.TextToAnalogue:
 			case ClockType.FollowupToAnalogue:
 
-				clockPos = new Rect (scrH / 2 - 256, scrW / 2 - 384, 512, 512);
+				clockPos = new Rect (scrW / 2 - 256, scrH / 2 - 384, 512, 512);
 				clockPos = StaticController.ScaleRect (clockPos, (int)-cSize);
 
 				tCheck = (int)Mathf.Repeat (((startTime * 60) + ((editClockTilt + 90 - (startTime * 360)) / 6)) / 60, 24);
@@ -155,7 +155,7 @@ public partial class FarmGameController : MonoBehaviour {
 			case ClockType.DigitalToDigital:
 			case ClockType.FollowupToDigital:
 			
-				clockPos = new Rect (scrH / 2 - 256, scrW / 2 - 384, 512, 512);
+				clockPos = new Rect (scrW / 2 - 256, scrH / 2 - 384, 512, 512);
 				clockPos = StaticController.ScaleRect (clockPos, (int)-cSize);
 				
 				tCheck = (int)((startTime*60) + ((editClockTilt - (startTime * 360)) / 6));
@@ -272,7 +272,7 @@ public partial class FarmGameController : MonoBehaviour {
 				break;
 		}
 
-		Rect clockDonePos = new Rect (scrH / 2 - 64, scrW - 272, 128f, 72f);
+		Rect clockDonePos = new Rect (scrW / 2 - 64, scrH - 272, 128f, 72f);
 
 		if (StaticController.iPhoneCheck)
 			clockDonePos = StaticController.RescaleButton (clockDonePos, AnchorPoint.BottomCenter);

@@ -26,12 +26,12 @@ public partial class FarmGameController : MonoBehaviour
         GUI.color = Color.gray;
 
         int animalType = shopSelectionAnimal <= 0 ? guiAnimalAvatar.Length - 1 : shopSelectionAnimal - 1;
-        Rect faderR = new Rect(width * 0.2f - 48, 192, 128, 128);
-        GUI.DrawTexture(faderR, guiAnimalAvatar[animalType]);
+        Rect prevAnimalRect = new Rect(width * 0.2f - 48, 192, 128, 128);
+        GUI.DrawTexture(prevAnimalRect, guiAnimalAvatar[animalType]);
 
         animalType = shopSelectionAnimal >= guiAnimalAvatar.Length - 1 ? 0 : shopSelectionAnimal + 1;
-        Rect faderL = new Rect(width * 0.8f - 48, 192, 128, 128);
-        GUI.DrawTexture(faderL, guiAnimalAvatar[animalType]);
+        Rect nextAnimalRect = new Rect(width * 0.8f - 48, 192, 128, 128);
+        GUI.DrawTexture(nextAnimalRect, guiAnimalAvatar[animalType]);
 
         GUI.color = Color.white;
         GUI.DrawTexture(new Rect(width * 0.5f - 96, 128, 192, 192), guiAnimalAvatar[shopSelectionAnimal],ScaleMode.StretchToFill);
@@ -41,7 +41,7 @@ public partial class FarmGameController : MonoBehaviour
         //Arrows
         if(StaticController.instance.messageBox == string.Empty)
         {
-            if(GUI.Button(faderR,string.Empty,GUI.skin.GetStyle("empty")) || 
+            if(GUI.Button(prevAnimalRect,string.Empty,GUI.skin.GetStyle("empty")) || 
                 (Event.current.type==EventType.Layout && TouchInput.swipe && TouchInput.swipeDirection > 0) )
             {
                 if(GUITransitionState == 0)
@@ -58,7 +58,7 @@ public partial class FarmGameController : MonoBehaviour
                     }
             }
 
-            if(GUI.Button(faderL,string.Empty,GUI.skin.GetStyle("empty")) || 
+            if(GUI.Button(nextAnimalRect,string.Empty,GUI.skin.GetStyle("empty")) || 
                 (Event.current.type==EventType.Layout && TouchInput.swipe && TouchInput.swipeDirection < 0))
             {
                 if(GUITransitionState == 0)
@@ -348,10 +348,10 @@ public partial class FarmGameController : MonoBehaviour
 
     public void DoTutorialStage(TutorialStage stage)
     {
-        int numberBox = 1;
+        int popupType = 1;
         string tutText = null;
-        float w = StaticController.instance.GetPopupWindowWidth(numberBox);
-        float h = StaticController.instance.GetPopupWindowHeight(numberBox);
+        float w = StaticController.instance.GetPopupWindowWidth(popupType);
+        float h = StaticController.instance.GetPopupWindowHeight(popupType);
         
         Color col = GUI.color;
         tutText = textManager.GetText("FARM_TUTORIAL_" + ((int)stage + 1));
