@@ -295,17 +295,17 @@ public class GUILine {
 			GUI.color = tierCol;
 			
 			//get the difference in x/y
-			float m_difX = (float)StaticController.ScreenWidth() * 1f / (float)StaticController.ScreenHeight() * 1f;
-			float m_difX2 = m_difX/ 1.33333f;
+			float aspect = (float)StaticController.ScreenWidth() * 1f / (float)StaticController.ScreenHeight() * 1f;
+			float aspectVs4by3 = aspect/ 1.33333f;
 			
 			
-			float m_extra_scale = (float)StaticController.ScreenHeight() / 768f;
-			float offsetTour = (float)transitionOffset - (float)transitionOffset*m_extra_scale;
-			float posX = (m_start.x * m_extra_scale - offsetTour * m_difX2);
-			float posY = (m_start.y * m_extra_scale + StaticController.LetterBoxHeightDiff());
+			float guiScale = (float)StaticController.ScreenHeight() / 768f;
+			float offsetTour = (float)transitionOffset - (float)transitionOffset*guiScale;
+			float posX = (m_start.x * guiScale - offsetTour * aspectVs4by3);
+			float posY = (m_start.y * guiScale + StaticController.LetterBoxHeightDiff());
 			
 			if(transitionScreen){
-				float LevelOffset = ((1024f - 1024f * m_extra_scale))* m_difX2;
+				float LevelOffset = ((1024f - 1024f * guiScale))* aspectVs4by3;
 				if (transitionOffset < 0)
 					posX -= (LevelOffset);
 				else

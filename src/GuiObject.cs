@@ -130,20 +130,20 @@ public class GuiObject {
 	virtual public void Draw(){
 		
 		//The distance of the objet
-		float m_distance;
+		float distance;
 		
 		//If we have a camera (no camera = crashed game haha)
 		if(Camera.main != null)
-			m_distance = Vector3.Distance(m_position, Camera.main.transform.position);
+			distance = Vector3.Distance(m_position, Camera.main.transform.position);
 		else
-			m_distance = 1;
+			distance = 1;
 		
 		float artScale = StaticController.ScreenHeight ()/768f;
 
 		//Improve the bubble size with 20%
 		//Calcuate how much we will draw of the bubble
-		float w = Mathf.Max(m_size.x * 1.2f - m_distance * m_size.x/100, 1)*artScale;
-		float h = Mathf.Max(m_size.y * 1.2f - m_distance * m_size.y/100, 1)*artScale;
+		float w = Mathf.Max(m_size.x * 1.2f - distance * m_size.x/100, 1)*artScale;
+		float h = Mathf.Max(m_size.y * 1.2f - distance * m_size.y/100, 1)*artScale;
 
 		float x = m_position_screen.x - w/2;
 		float y = StaticController.ScreenHeight() - m_position_screen.y - h/2 +  StaticController.LetterBoxHeightDiff();
@@ -154,8 +154,8 @@ public class GuiObject {
 		}
 		
 		//Calcuate how much we will draw of the content
-		w = Mathf.Max(m_size.x * 0.75f - m_distance * m_size.x/100, 1)*artScale;
-		h = Mathf.Max(m_size.y * 0.75f - m_distance * m_size.y/100, 1)*artScale;
+		w = Mathf.Max(m_size.x * 0.75f - distance * m_size.x/100, 1)*artScale;
+		h = Mathf.Max(m_size.y * 0.75f - distance * m_size.y/100, 1)*artScale;
 
 		x = m_position_screen.x - w/2;
 		y = StaticController.ScreenHeight() - m_position_screen.y - h*0.65f + StaticController.LetterBoxHeightDiff();

@@ -43,14 +43,14 @@ public class PlayerPet : MonoBehaviour
 
 
       //Find the game object we want to go to
-      var FetchObject = false;
+      var fetching = false;
       var thingToFetch = GameObject.Find("FetchObject(Clone)");
       if (thingToFetch != null && myFetch == null && !(idleSpecial > 0)) {
         if (!move)
           lastMoveCheck = transform.position;
         destination = thingToFetch.transform.position;
         playerDestination = thingToFetch.transform.position;
-        FetchObject = true;
+        fetching = true;
         move = true;
       }
       else {
@@ -92,16 +92,16 @@ public class PlayerPet : MonoBehaviour
       }
 
       //Move To Object Code
-      if (FetchObject && !(idleSpecial > 0)) {
+      if (fetching && !(idleSpecial > 0)) {
         idling = false;
         //Stop when we are near the object
         if (Vector3.Distance(transform.position, wantedPosition) < (float)1)
         {
           if (thingToFetch.transform.position.y < 1)
           {
-            FetchObject FetchObject2 = thingToFetch.GetComponent("FetchObject") as FetchObject;
-            FetchObject2.Fetched(this);
-            FetchObject = false;
+            FetchObject fetchScript = thingToFetch.GetComponent("FetchObject") as FetchObject;
+            fetchScript.Fetched(this);
+            fetching = false;
             move = false;
           }
         }

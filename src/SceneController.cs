@@ -6,11 +6,11 @@ public partial class SceneController : MonoBehaviour
 {
 	/*============================================================================================================*/	
 	
-	public virtual Texture2D GetIcon (int name, int element)
+	public virtual Texture2D GetIcon (int iconId, int element)
 	{
 		Texture2D tex = null;
 		
-		switch (name) {
+		switch (iconId) {
 			
 			case 100:
 				tex = shopScript.progChartRegIcon[element];
@@ -172,15 +172,15 @@ public partial class SceneController : MonoBehaviour
 				break;
 		}
 		
-		if (tex == null) Debug.Log ("Could not retrive icon for value " + name);
+		if (tex == null) Debug.Log ("Could not retrive icon for value " + iconId);
 		return tex;
 	}
 	
-	public virtual Texture2D GetRewardImage (int name, int element)
+	public virtual Texture2D GetRewardImage (int rewardId, int element)
 	{
 		Texture2D tex = null;
 
-        switch (name)
+        switch (rewardId)
         {
 			case 0:
                 tex = shopScript.rewardImageGroceries1[element];

@@ -16,7 +16,7 @@ public class FarmQuest {
 	public int[] m_timeSpan;
 	public bool m_forwardIsRandom;
 	
-	public FarmQuest (string name, int day, int start, int dur, int daytime, int[] type, int[] __preset, 
+	public FarmQuest (string name, int day, int start, int dur, int daytime, int[] type, int[] preset, 
 					  int clockprecision, int startprecision, string desc, int[] timeSpan, bool forwardIsRandom)
 	{
 		m_name = name;
@@ -25,7 +25,7 @@ public class FarmQuest {
 		m_duration = dur;
 		m_daytime = daytime;
 		m_clocktype = type;
-		m_preset = __preset;
+		m_preset = preset;
 		m_clockprecision = clockprecision;
 		m_startprecision = startprecision;
 		m_description = desc;

@@ -107,8 +107,8 @@ public class MenuController : MonoBehaviour {
 			{
 				animationManager = (gameObject.AddComponent<GUIAnimations>() as GUIAnimations);
 			}
-			GameObject counterOutterObject = Add3DText();
-			Destroy(counterOutterObject);
+			GameObject warmupText = Add3DText();
+			Destroy(warmupText);
 			if (PlayerPrefsHandle.LoadLaunchCount() >= 5 && !PlayerPrefsHandle.LoadHaveAcknowledgedNewsBounce())
 			{
 				newsButtonBounce = true;
@@ -774,26 +774,26 @@ public class MenuController : MonoBehaviour {
 				MainMenuLoginButton();
 			}
 			
-			Rect loginButton = new Rect(0, 0, 0, 0); // Dummy value
+			Rect missionButton = new Rect(0, 0, 0, 0); // Dummy value
 			if (StaticController.instance.eduVersion)
 			{
-				loginButton = new Rect(0, StaticController.Unscale((float)StaticController.ScreenHeight()) - 96, 103, 96);
+				missionButton = new Rect(0, StaticController.Unscale((float)StaticController.ScreenHeight()) - 96, 103, 96);
 				if(MissionManager.UserHasMissions())
 				{
-					if(GUI.Button(loginButton, string.Empty, GUI.skin.GetStyle("missionMenuButtonActive")) && !StaticController.WindowOverlap())
+					if(GUI.Button(missionButton, string.Empty, GUI.skin.GetStyle("missionMenuButtonActive")) && !StaticController.WindowOverlap())
 					{
 						OnMissionButtonClick();
 					}
 				}
 				else
 				{
-					GUI.Label(loginButton, string.Empty, GUI.skin.GetStyle("missionMenuButton"));	
+					GUI.Label(missionButton, string.Empty, GUI.skin.GetStyle("missionMenuButton"));	
 				}
 				
 				if(MissionManager.UserHasMissions() && hasViewMissions == 0)
 				{
-					Rect missionBox = new Rect(loginButton.x + 112, loginButton.y - 64, 300, 160);
-					Rect missionText = new Rect(loginButton.x + 112 + 20, loginButton.y - 64, 260, 160);
+					Rect missionBox = new Rect(missionButton.x + 112, missionButton.y - 64, 300, 160);
+					Rect missionText = new Rect(missionButton.x + 112 + 20, missionButton.y - 64, 260, 160);
 					GUI.Label(missionBox, string.Empty, GUI.skin.GetStyle("missionBoxSlice"));
 					GUI.Label(missionText, textManager.GetTextSchoolService("MISSIONS_BUTTON_INFO"), GUI.skin.GetStyle("smallBlackTextLabel"));
 				}
@@ -810,19 +810,19 @@ public class MenuController : MonoBehaviour {
 			GUI.Label(versionNumber, @string, GUI.skin.GetStyle("versionNumberTextWhite"));
 			if (StaticController.instance.obranorGame == ObranorGame.Farm)
 			{
-				Rect tutorialReminderButton = new Rect(12, 12, 64, 64);
+				Rect optionsButton = new Rect(12, 12, 64, 64);
 				if (StaticController.iPhoneCheck)
 				{
-					tutorialReminderButton = StaticController.RescaleButton(tutorialReminderButton, AnchorPoint.TopLeft);
+					optionsButton = StaticController.RescaleButton(optionsButton, AnchorPoint.TopLeft);
 				}
-				if (GUI.Button(tutorialReminderButton, string.Empty, GUI.skin.GetStyle("updatedYellowButtonSlice")) && !StaticController.WindowOverlap())
+				if (GUI.Button(optionsButton, string.Empty, GUI.skin.GetStyle("updatedYellowButtonSlice")) && !StaticController.WindowOverlap())
 				{
 					prevMenu = MenuType.MainMenu;
 					currentMenu = MenuType.Options;
 				}
-				tutorialReminderButton = StaticController.ScaleRect(tutorialReminderButton, -8);
-				tutorialReminderButton.y = tutorialReminderButton.y - 4;
-				GUI.DrawTexture(tutorialReminderButton, SymbolAssets.SymbolOptions());
+				optionsButton = StaticController.ScaleRect(optionsButton, -8);
+				optionsButton.y = optionsButton.y - 4;
+				GUI.DrawTexture(optionsButton, SymbolAssets.SymbolOptions());
 			}
 			if (!(newsButtonOffset >= 256f))
 			{
@@ -870,13 +870,13 @@ public class MenuController : MonoBehaviour {
 			GUI.color = col;
 			if (StaticController.instance.debug)
 			{
-				Rect FGui = new Rect(StaticController.Unscale((float)StaticController.ScreenWidth()) - 128, StaticController.Unscale((float)StaticController.ScreenHeight()) / 2 - 128, 128, 128);
-				if (GUI.Button(FGui, "GUI", GUI.skin.GetStyle("greenButton")) && !StaticController.WindowOverlap())
+				Rect guiToggleButton = new Rect(StaticController.Unscale((float)StaticController.ScreenWidth()) - 128, StaticController.Unscale((float)StaticController.ScreenHeight()) / 2 - 128, 128, 128);
+				if (GUI.Button(guiToggleButton, "GUI", GUI.skin.GetStyle("greenButton")) && !StaticController.WindowOverlap())
 				{
 					fc.SetStrippedGUI(!fc.StrippedGUI());
 				}
-				Rect Zen = new Rect(StaticController.Unscale((float)StaticController.ScreenWidth()) - 128, StaticController.Unscale((float)StaticController.ScreenHeight()) / 2, 128, 128);
-				if (GUI.Button(Zen, "Zen", GUI.skin.GetStyle("greenButton")) && !StaticController.WindowOverlap())
+				Rect zenButton = new Rect(StaticController.Unscale((float)StaticController.ScreenWidth()) - 128, StaticController.Unscale((float)StaticController.ScreenHeight()) / 2, 128, 128);
+				if (GUI.Button(zenButton, "Zen", GUI.skin.GetStyle("greenButton")) && !StaticController.WindowOverlap())
 				{
 					StaticController.instance.TheLazyQA("Zen");
 				}
@@ -888,7 +888,7 @@ public class MenuController : MonoBehaviour {
 			Color col = GUI.color;
 			titleScaleX = titleWidth / 700f;
 			titleScaleY = titleHeight / 353f;
-			Rect ssX = new Rect(StaticController.Unscale((float)StaticController.ScreenWidth()) / 2 + 224 + (128f*titleScaleX - 128f), StaticController.Unscale((float)StaticController.ScreenHeight()) / 2 - 316 + (128f*titleScaleY - 128f), 128*titleScaleX, 128*titleScaleY);
+			Rect menuIconRect = new Rect(StaticController.Unscale((float)StaticController.ScreenWidth()) / 2 + 224 + (128f*titleScaleX - 128f), StaticController.Unscale((float)StaticController.ScreenHeight()) / 2 - 316 + (128f*titleScaleY - 128f), 128*titleScaleX, 128*titleScaleY);
 			if (StaticController.instance.obranorGame == ObranorGame.Shop)
 			{
 				GUI.DrawTextureWithTexCoords(new Rect(0, 0, StaticController.Unscale((float)StaticController.ScreenWidth()), StaticController.Unscale((float)StaticController.ScreenHeight())), menuBackgroundTexture, new Rect(0, 0, StaticController.Unscale((float)StaticController.ScreenWidth()) / 512, StaticController.Unscale((float)StaticController.ScreenHeight()) / 512));
@@ -903,11 +903,11 @@ public class MenuController : MonoBehaviour {
 					GUI.color = new Color(1f, 1f, 1f, Mathf.Min(1f, transitionColor[1]));
 					if (playAnimation)
 					{
-						animationManager.PlayAnimation(ssX, "IconMenu2", 126, true, 2);
+						animationManager.PlayAnimation(menuIconRect, "IconMenu2", 126, true, 2);
 					}
 					else
 					{
-						GUI.DrawTexture(ssX, menuBGNumber2, ScaleMode.StretchToFill, true, 0f);
+						GUI.DrawTexture(menuIconRect, menuBGNumber2, ScaleMode.StretchToFill, true, 0f);
 					}
 					GUI.color = col;
 				}
@@ -948,19 +948,19 @@ public class MenuController : MonoBehaviour {
 				OnStartButtonClick();
 			}
 			GUI.Label(new Rect(startButton.x, startButton.y - 8, startButton.width - 80, startButton.height), textManager.GetText("STARTMENU_START"), GUI.skin.GetStyle("largeBlackTextLabel"));
-			Rect skipIconRect = new Rect(startButton.x + startButton.width - 80, startButton.y + startButton.height / 2 - 32 - 8, 64, 64);
-			GUI.DrawTexture(skipIconRect, SymbolAssets.SymbolPlay());
-			Rect instructionsButton = new Rect(width / 2 - 120, 12 + startButton.height + 16, 240, 72);
+			Rect playIconRect = new Rect(startButton.x + startButton.width - 80, startButton.y + startButton.height / 2 - 32 - 8, 64, 64);
+			GUI.DrawTexture(playIconRect, SymbolAssets.SymbolPlay());
+			Rect practiceButton = new Rect(width / 2 - 120, 12 + startButton.height + 16, 240, 72);
 			if (StaticController.iPhoneCheck)
 			{
-				instructionsButton = StaticController.RescaleButton(instructionsButton, AnchorPoint.CenterCenter);
+				practiceButton = StaticController.RescaleButton(practiceButton, AnchorPoint.CenterCenter);
 			}
-			if (GUI.Button(instructionsButton, string.Empty, GUI.skin.GetStyle("updatedRedButtonSlice")) && !StaticController.WindowOverlap())
+			if (GUI.Button(practiceButton, string.Empty, GUI.skin.GetStyle("updatedRedButtonSlice")) && !StaticController.WindowOverlap())
 			{
 				OnPracticeButtonClick();
 			}
-			instructionsButton.y = instructionsButton.y - 8;
-			GUI.Label(instructionsButton, textManager.GetText("STARTMENU_PRACTICE"), GUI.skin.GetStyle("mediumBlackTextLabel"));
+			practiceButton.y = practiceButton.y - 8;
+			GUI.Label(practiceButton, textManager.GetText("STARTMENU_PRACTICE"), GUI.skin.GetStyle("mediumBlackTextLabel"));
 		}
 
 	public virtual void AccountInfoMenuUI(float width, float height)
@@ -1156,31 +1156,31 @@ public class MenuController : MonoBehaviour {
 			{
 				DebugGUI();
 			}
-			float width2 = 530f;
+			float dialogWidth = 530f;
 			int yOffset = -50;
-			int oY2 = -16;
-			float height2 = (float)(280);
+			int helpOffsetY = -16;
+			float dialogHeight = (float)(280);
 			if (currentMenu == MenuType.NewUser)
 			{
-				height2 = (float)(360);
+				dialogHeight = (float)(360);
 			}
 			if (StaticController.iPhoneCheck)
 			{
 				yOffset = 0;
-				oY2 = 0;
-				height2 = (float)(400);
+				helpOffsetY = 0;
+				dialogHeight = (float)(400);
 				if (currentMenu == MenuType.NewUser)
 				{
-					height2 = (float)(490);
+					dialogHeight = (float)(490);
 				}
 			}
-			yesButton = new Rect(width2 / 2 + 80f, height2 - 80, 140, 60);
-			noButton = new Rect(width2 / 2 - 220f, height2 - 80, 140, 60);
+			yesButton = new Rect(dialogWidth / 2 + 80f, dialogHeight - 80, 140, 60);
+			noButton = new Rect(dialogWidth / 2 - 220f, dialogHeight - 80, 140, 60);
 			exitButton = new Rect(12, 12, 64, 64);
-			helpButton = new Rect(width2 - 84, 32 + oY2, 48, 48);
-			centerButton = new Rect(width2 / 2 - 70, height2 - 80, 140, 60);
-			schoolSelection = new Rect(width2 / 2 - 140, height2 - 250, 280, 50);
-			classSelection = new Rect(width2 / 2 - 140, height2 - 180, 280, 50);
+			helpButton = new Rect(dialogWidth - 84, 32 + helpOffsetY, 48, 48);
+			centerButton = new Rect(dialogWidth / 2 - 70, dialogHeight - 80, 140, 60);
+			schoolSelection = new Rect(dialogWidth / 2 - 140, dialogHeight - 250, 280, 50);
+			classSelection = new Rect(dialogWidth / 2 - 140, dialogHeight - 180, 280, 50);
 			if (StaticController.iPhoneCheck)
 			{
 				yesButton = StaticController.RescaleButton(yesButton, AnchorPoint.BottomRight);

@@ -458,9 +458,9 @@ public class MissionManager : MonoBehaviour
 	{
 		StaticController.windows[windowID].SetActive();
 	
-		int w = 9;
-		int width = (int)StaticController.instance.GetPopupWindowWidth(w);
-		int height = (int)StaticController.instance.GetPopupWindowHeight(w);
+		int popupType = 9;
+		int width = (int)StaticController.instance.GetPopupWindowWidth(popupType);
+		int height = (int)StaticController.instance.GetPopupWindowHeight(popupType);
 	
 		GUI.BeginGroup(new Rect(StaticController.Unscale(StaticController.ScreenWidth()) / 2 - width / 2, StaticController.Unscale(StaticController.ScreenHeight()) / 2 - height / 2, width, height));
 		
@@ -478,20 +478,20 @@ public class MissionManager : MonoBehaviour
 			
 			List<Mission> list = MissionManager.GetMissionList();
 			
-			string temp = null;
+			string missionName = null;
 			
 			for (int i = 0; i < list.Count; i++)
 			{
 				r = new Rect(width / 2 - 128, 160 + (addedCounter * 48), 400, 16);
 				
 				if (list[i].segmentDisplayName.ToString() != string.Empty)
-					temp = list[i].segmentDisplayName.ToString();
+					missionName = list[i].segmentDisplayName.ToString();
 				else if (list[i].segmentTitle.ToString() != string.Empty)
-					temp = list[i].segmentTitle.ToString();
+					missionName = list[i].segmentTitle.ToString();
 				else
-					temp = textManager.GetText("MISSION_TITLE_" + list[i].segmentGameName.ToString()) + " " + list[i].segmentGameLevel;
+					missionName = textManager.GetText("MISSION_TITLE_" + list[i].segmentGameName.ToString()) + " " + list[i].segmentGameLevel;
 				
-				GUI.Label(r, temp, GUI.skin.GetStyle("missionMenuTextLabel"));
+				GUI.Label(r, missionName, GUI.skin.GetStyle("missionMenuTextLabel"));
 				
 				r = new Rect(width / 2 - 160, 160 + (addedCounter * 48), 16, 16);
 				GUI.Label(r, string.Empty, GUI.skin.GetStyle("missionMenuDot"));

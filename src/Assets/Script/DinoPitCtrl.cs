@@ -22,11 +22,11 @@ public class DinoPitCtrl : MonoBehaviour
 		    if(StaticController.instance.rewardList[23].m_purchased)
 		    {
 			    GameObject[] go = GameObject.FindGameObjectsWithTag("Partydrapes");
-			    PartydrapesScript tmpScript = null;
+			    PartydrapesScript drapesScript = null;
 			    for (int i1 = 0; i1 < go.Length; i1 ++)
 			    {
-				    tmpScript = (PartydrapesScript)go[i1].GetComponent("PartydrapesScript");
-				    tmpScript.Activate();
+				    drapesScript = (PartydrapesScript)go[i1].GetComponent("PartydrapesScript");
+				    drapesScript.Activate();
 			    }		
 		    }		
 			if(StaticController.instance.rewardList[21].m_purchased)

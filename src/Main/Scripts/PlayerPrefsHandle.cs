@@ -73,17 +73,17 @@ public class PlayerPrefsHandle : MonoBehaviour
 
 	public virtual bool UseMerge()
 	{
-		bool value = false;
+		bool mergeDone = false;
 		if (PlayerPrefs.HasKey(PrefKeyGeneral.V160DataMerge.ToString()))
 		{
-			value = true;
+			mergeDone = true;
 		}
-		bool value2 = true;
-		if (StaticController.instance.eduVersion || value)
+		bool merge = true;
+		if (StaticController.instance.eduVersion || mergeDone)
 		{
-			value2 = false;
+			merge = false;
 		}
-		return value2;
+		return merge;
 	}
 
 	public static void DeleteAll()

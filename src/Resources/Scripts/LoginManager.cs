@@ -294,19 +294,19 @@ public class LoginManager : MonoBehaviour
       Color c2 = GUI.color;
       GUI.color = c2 = new Color(c2.r, c2.g, c2.b, startingGUIAlpha);
 
-      Rect testButton = new Rect(windowWidth / 2 - 64, couldNotConnectToObranorMessageHeight - 124, 128, 72);
+      Rect retryButton = new Rect(windowWidth / 2 - 64, couldNotConnectToObranorMessageHeight - 124, 128, 72);
       if (StaticController.iPhoneCheck)
-        testButton = StaticController.RescaleButton(testButton, AnchorPoint.CenterCenter);
+        retryButton = StaticController.RescaleButton(retryButton, AnchorPoint.CenterCenter);
 
-      if (GUI.Button(testButton, string.Empty, GUI.skin.GetStyle("updatedGreenButtonSharpSlice")))
+      if (GUI.Button(retryButton, string.Empty, GUI.skin.GetStyle("updatedGreenButtonSharpSlice")))
       {
         if (AudioController.instance)
           StartCoroutine(AudioController.instance.PlayRegularAudio("button_press"));
         couldNotConnectToObranorMessageHeight = 0;
         CheckConnectionAndLaunchWebLoginRoutine();
       }
-      testButton = StaticController.ScaleStandardWideButton(testButton);
-      GUI.DrawTexture(testButton, SymbolAssets.SymbolRepeat());
+      retryButton = StaticController.ScaleStandardWideButton(retryButton);
+      GUI.DrawTexture(retryButton, SymbolAssets.SymbolRepeat());
       GUI.EndGroup();
     }
     else
@@ -820,8 +820,8 @@ public class LoginManager : MonoBehaviour
 
         string text = mailField;
         if (text == string.Empty) text = textManager.GetTextSchoolService("LOGIN_INPUT_MAIL");
-        string useS = mailField.Length == skolonMailLength ? "loginSearchTextFieldSelected" : (mailField.Length != 0 ? "loginTextField" : "loginSearchTextField");
-        GUI.Label(mailFieldRect, text, GUI.skin.GetStyle(useS));
+        string fieldStyle = mailField.Length == skolonMailLength ? "loginSearchTextFieldSelected" : (mailField.Length != 0 ? "loginTextField" : "loginSearchTextField");
+        GUI.Label(mailFieldRect, text, GUI.skin.GetStyle(fieldStyle));
 
         textSize = GUI.skin.GetStyle("miniBlackTextLabel").CalcSize(new GUIContent("Lösenord:"));
         GUI.Label(new Rect(passFieldRect.xMin, passFieldRect.yMin - 16, textSize.x, 16)
@@ -844,16 +844,16 @@ public class LoginManager : MonoBehaviour
           }
         }
 
-        char[] EhashNew = new char[passField.Length];
+        char[] maskedChars = new char[passField.Length];
         for (int i = 0; i < passField.Length; i++)
-          EhashNew[i] = '*';
-        string Ehash;
-        Ehash = new string(EhashNew);
+          maskedChars[i] = '*';
+        string maskedPassword;
+        maskedPassword = new string(maskedChars);
 
-        text = Ehash;
+        text = maskedPassword;
         if (text == string.Empty) text = textManager.GetTextSchoolService("LOGIN_INPUT_PASSWORD");
-        useS = passField.Length == skolonPassLength ? "loginSearchTextFieldSelected" : (passField.Length != 0 ? "loginTextField" : "loginSearchTextField");
-        GUI.Label(passFieldRect, text, GUI.skin.GetStyle(useS));
+        fieldStyle = passField.Length == skolonPassLength ? "loginSearchTextFieldSelected" : (passField.Length != 0 ? "loginTextField" : "loginSearchTextField");
+        GUI.Label(passFieldRect, text, GUI.skin.GetStyle(fieldStyle));
 
         if (recentLoginError)
         {
@@ -1105,13 +1105,13 @@ public class LoginManager : MonoBehaviour
         }
       }
 
-      char[] EhashNew = new char[passField.Length];
+      char[] maskedChars = new char[passField.Length];
       for (int i = 0; i < passField.Length; i++)
-        EhashNew[i] = '*';
-      string Ehash;
-      Ehash = new string(EhashNew);
+        maskedChars[i] = '*';
+      string maskedPassword;
+      maskedPassword = new string(maskedChars);
 
-      text = Ehash;
+      text = maskedPassword;
       if (text == string.Empty) text = textManager.GetTextSchoolService("LOGIN_INPUT_PASSWORD");
       GUI.Label(passFieldRect, text, GUI.skin.GetStyle(passField.Length == skolonPassLength ? "iLoginTextfield" : (passField.Length != 0 ? "iLoginTextfield" : "iLoginTextfieldEmpty")));
 
@@ -1534,8 +1534,8 @@ public class LoginManager : MonoBehaviour
     if (gameLogo != null)
     {
       int nAspectRatio = gameLogo.width / gameLogo.height;
-      int fyEndSizeY = nAspectRatio * 200;
-      gameLogoRect = new Rect(width / 2 - fyEndSizeY / 2, -200 + rectYAdded, fyEndSizeY, 200);
+      int logoWidth = nAspectRatio * 200;
+      gameLogoRect = new Rect(width / 2 - logoWidth / 2, -200 + rectYAdded, logoWidth, 200);
     }
 
     if (StaticController.iPhoneCheck)

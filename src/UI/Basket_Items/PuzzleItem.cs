@@ -139,7 +139,7 @@ public class PuzzleItem : MonoBehaviour
 	public virtual 	void ChangeFace (string mode) 
 	{	
 		
-		Transform ChildTyped = null;
+		Transform faceChild = null;
 		Transform child = null;
 		int numChildren = transform.childCount;
 		for(int i = 0; i < numChildren; ++i)
@@ -147,25 +147,25 @@ public class PuzzleItem : MonoBehaviour
 			child = transform.GetChild(i) as Transform;
 			if(child.gameObject.tag == "PuzzlePieceChild")
 			{
-				ChildTyped = child;
+				faceChild = child;
 			}
 		}
 		switch(mode)
 		{
 			case "Pickup":
-				ChildTyped.GetComponent<Renderer>().material = shopAssets.puzzleMatPickup[skin];
+				faceChild.GetComponent<Renderer>().material = shopAssets.puzzleMatPickup[skin];
 				break;
 			case "Happy":
-				ChildTyped.GetComponent<Renderer>().material = shopAssets.puzzleMatHappy[skin];
+				faceChild.GetComponent<Renderer>().material = shopAssets.puzzleMatHappy[skin];
 				break;
 			case "Sleep":
-				ChildTyped.GetComponent<Renderer>().material = shopAssets.puzzleMatSleep[skin];
+				faceChild.GetComponent<Renderer>().material = shopAssets.puzzleMatSleep[skin];
 				break;
 			case "Angry":
-				ChildTyped.GetComponent<Renderer>().material = shopAssets.puzzleMatAngry[skin];
+				faceChild.GetComponent<Renderer>().material = shopAssets.puzzleMatAngry[skin];
 				break;
 			case "Awake":
-				ChildTyped.GetComponent<Renderer>().material = shopAssets.puzzleMatAwake[skin];
+				faceChild.GetComponent<Renderer>().material = shopAssets.puzzleMatAwake[skin];
 				break;
 		}
 		
@@ -184,7 +184,7 @@ public class PuzzleItem : MonoBehaviour
 			
 		if(transform != null && stuckAtWall == true)
 		{
-			Transform ChildTyped = null;
+			Transform faceChild = null;
 			Transform child = null;
 			int numChildren = transform.childCount;
 			for(int i = 0; i < numChildren; ++i)
@@ -192,8 +192,8 @@ public class PuzzleItem : MonoBehaviour
 				child = transform.GetChild(i) as Transform;
 				if(child.gameObject.tag == "PuzzlePieceChild")
 				{
-					ChildTyped = child;
-					ChildTyped.GetComponent<Renderer>().material = shopAssets.puzzleMatPickup[skin];
+					faceChild = child;
+					faceChild.GetComponent<Renderer>().material = shopAssets.puzzleMatPickup[skin];
 				}
 			}
 		}

@@ -248,14 +248,14 @@ public partial class HakeCinematic : MonoBehaviour
 		transformState = val;
 	}
 	
-	public virtual void ChangeCustomerMaterials(bool dflt, Transform npc, int shopNPCNr)
+	public virtual void ChangeCustomerMaterials(bool useDefault, Transform npc, int shopNPCNr)
 	{
 		Renderer meshToChange = (Renderer) npc.GetComponentInChildren(typeof(Renderer));
 		Material[] newMaterials = null;
 		
 		newMaterials = meshToChange.materials;
 		
-		if(dflt)
+		if(useDefault)
 		{
 			if(shopNPCNr == 4)
 			{

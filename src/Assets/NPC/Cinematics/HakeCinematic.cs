@@ -73,16 +73,16 @@ public partial class HakeCinematic : MonoBehaviour
 		}
 	}
 	[System.Serializable]
-	internal sealed class Chapter4StartFinishGenerator : Boo.Lang.GenericGenerator<YieldInstruction>
+	internal sealed class Chapter3StartGenerator : Boo.Lang.GenericGenerator<YieldInstruction>
 	{
 		internal HakeCinematic owner;
-		public Chapter4StartFinishGenerator(HakeCinematic self_)
+		public Chapter3StartGenerator(HakeCinematic self_)
 		{
 			owner = self_;
 		}
 		public override IEnumerator<YieldInstruction> GetEnumerator()
 		{
-			return new HakeCinematic.Chapter4StartFinishGenerator.Enumerator(owner);
+			return new HakeCinematic.Chapter3StartGenerator.Enumerator(owner);
 		}
 		[System.Serializable]
 		internal sealed class Enumerator : Boo.Lang.GenericGeneratorEnumerator<YieldInstruction>, System.Collections.IEnumerator
@@ -209,16 +209,16 @@ public partial class HakeCinematic : MonoBehaviour
 		}
 	}
 	[System.Serializable]
-	internal sealed class Chapter4TransformFinishGenerator : Boo.Lang.GenericGenerator<YieldInstruction>
+	internal sealed class Chapter3StartFinishGenerator : Boo.Lang.GenericGenerator<YieldInstruction>
 	{
 		internal HakeCinematic owner;
-		public Chapter4TransformFinishGenerator(HakeCinematic self_)
+		public Chapter3StartFinishGenerator(HakeCinematic self_)
 		{
 			owner = self_;
 		}
 		public override IEnumerator<YieldInstruction> GetEnumerator()
 		{
-			return new HakeCinematic.Chapter4TransformFinishGenerator.Enumerator(owner);
+			return new HakeCinematic.Chapter3StartFinishGenerator.Enumerator(owner);
 		}
 		[System.Serializable]
 		internal sealed class Enumerator : Boo.Lang.GenericGeneratorEnumerator<YieldInstruction>, System.Collections.IEnumerator

@@ -6,8 +6,8 @@ public class Pointer : MonoBehaviour {
     public bool isAnimating = false;
     
     public void Start() {
-        LookAt tmp = gameObject.AddComponent(typeof(LookAt)) as LookAt;
-        tmp.target = Camera.main.transform;
+        LookAt lookAt = gameObject.AddComponent(typeof(LookAt)) as LookAt;
+        lookAt.target = Camera.main.transform;
     }
     
     public IEnumerator Anim() {

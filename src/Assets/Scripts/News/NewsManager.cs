@@ -23,7 +23,7 @@ public class NewsManager : MonoBehaviour
     private List<NewsPiece> newsList = new List<NewsPiece>();
     private List<NewsAppPiece> appList = new List<NewsAppPiece>();
     private int selectedNewsPiece = -1; //-1 means no news piece selected
-    private int haveSelectedApp = -1;
+    private int parentalGateMode = -1;
     private string selectedAppItunesId = string.Empty;
     private string selectedAppGoogleId = string.Empty;
 
@@ -695,7 +695,7 @@ public class NewsManager : MonoBehaviour
         {
             SelectedNewsUI(width, height);
         }
-        else if (haveSelectedApp <= -1)
+        else if (parentalGateMode <= -1)
         {
             Rect rect = new Rect((width / 2) - (width / 2), headerHeight, width, height - headerHeight); //Scrollview
             newsScroll.SetRect(rect);
@@ -706,7 +706,7 @@ public class NewsManager : MonoBehaviour
 
         TopBanner(width, height);
 
-        if (haveSelectedApp > -1)
+        if (parentalGateMode > -1)
             ParentalGateUI(width, height);
 
         if (keyboard != null)
@@ -732,10 +732,10 @@ public class NewsManager : MonoBehaviour
 
         float inputTextPlateSize = GUI.skin.GetStyle("newsSelectedHeaderText").CalcSize(new GUIContent(textManager.GetTextSchoolService("NEWS_PARENTAL_GATE_HEADER_STORE"))).x;
         Rect headerRect = new Rect(width * 0.5f - inputTextPlateSize * 0.5f, 16 + topHeight, inputTextPlateSize, 32);
-        GUI.Label(headerRect, textManager.GetTextSchoolService(haveSelectedApp == 1 ? "NEWS_PARENTAL_GATE_HEADER_STORE" : "NEWS_PARENTAL_GATE_HEADER_STORE_RATE"), GUI.skin.GetStyle("newsSelectedHeaderText"));
+        GUI.Label(headerRect, textManager.GetTextSchoolService(parentalGateMode == 1 ? "NEWS_PARENTAL_GATE_HEADER_STORE" : "NEWS_PARENTAL_GATE_HEADER_STORE_RATE"), GUI.skin.GetStyle("newsSelectedHeaderText"));
 
-        Rect doomScoutTextBoxRect = new Rect(width * 0.5f - 256, 64 + topHeight, 512, 64);
-        GUI.Label(doomScoutTextBoxRect, textManager.GetTextSchoolService("NEWS_PARENTAL_GATE_INFO"), GUI.skin.GetStyle("smallBlackTextLabel"));
+        Rect gateInfoRect = new Rect(width * 0.5f - 256, 64 + topHeight, 512, 64);
+        GUI.Label(gateInfoRect, textManager.GetTextSchoolService("NEWS_PARENTAL_GATE_INFO"), GUI.skin.GetStyle("smallBlackTextLabel"));
 
         Rect inputTextBoxRect = new Rect((width * 0.5f) - (128 * 0.5f), 168 + topHeight, 128, 64);
         Rect inputTextInfoRect = new Rect(inputTextBoxRect.xMin - 128, inputTextBoxRect.yMin, 128, 64);
@@ -799,7 +799,7 @@ public class NewsManager : MonoBehaviour
                 else
                     Debug.Log("Du e för ung/gammal!");
 
-                haveSelectedApp = -1;
+                parentalGateMode = -1;
                 selectedAppItunesId = string.Empty;
                 selectedAppGoogleId = string.Empty;
                 passField = string.Empty;
@@ -811,7 +811,7 @@ public class NewsManager : MonoBehaviour
         }
 
         Rect disclaimerRect = new Rect(width * 0.5f - (groupRect.width - 512 - 16) * 0.5f, 348 + topHeight, groupRect.width - 512 - 16, 64);
-        GUI.Label(disclaimerRect, textManager.GetTextSchoolService(haveSelectedApp == 1 ? "NEWS_PARENTAL_GATE_DISCLAIMER" : "NEWS_PARENTAL_GATE_DISCLAIMER_RATE"), GUI.skin.GetStyle("smallBlackTextLabel"));
+        GUI.Label(disclaimerRect, textManager.GetTextSchoolService(parentalGateMode == 1 ? "NEWS_PARENTAL_GATE_DISCLAIMER" : "NEWS_PARENTAL_GATE_DISCLAIMER_RATE"), GUI.skin.GetStyle("smallBlackTextLabel"));
 
         GUI.EndGroup();
     }
@@ -831,7 +831,7 @@ public class NewsManager : MonoBehaviour
     private void PrepareRatingLinks()
     {
         preparingToRate = true;
-        haveSelectedApp = 0;
+        parentalGateMode = 0;
         selectedAppItunesId = StaticController.instance.GetStoreLink((GameID)StaticController.instance.GetGameID(),
             StaticController.instance.language, StaticController.instance.schoolServiceLanguage, StaticController.instance.liteVersion,
             AppStoreType.Itunes);
@@ -890,7 +890,7 @@ public class NewsManager : MonoBehaviour
                 if (appList[tempIndex].IconUI(buttonRect))
                     if (ValidateClick())
                     {
-                        haveSelectedApp = 1;
+                        parentalGateMode = 1;
                         selectedAppItunesId = appList[tempIndex].ItunesID();
                         selectedAppGoogleId = appList[tempIndex].GoogleID();
                     }
@@ -945,7 +945,7 @@ public class NewsManager : MonoBehaviour
 
         GUI.Label(new Rect(12, 12, 64, 64), string.Empty, GUI.skin.GetStyle("homeButtonBG"));
 
-        if (selectedNewsPiece > -1 || haveSelectedApp > -1)
+        if (selectedNewsPiece > -1 || parentalGateMode > -1)
         {
             Rect backButtonRect = new Rect(12, 12, 64, 64);
             if (StaticController.iPhoneCheck)
@@ -953,7 +953,7 @@ public class NewsManager : MonoBehaviour
             if (GUI.Button(backButtonRect, string.Empty, GUI.skin.GetStyle("updatedYellowButtonSlice")))
             {
                 selectedNewsPiece = -1;
-                haveSelectedApp = -1;
+                parentalGateMode = -1;
                 selectedAppItunesId = string.Empty;
                 selectedAppGoogleId = string.Empty;
                 passField = string.Empty;
@@ -970,7 +970,7 @@ public class NewsManager : MonoBehaviour
             if (GUI.Button(homeButtonRect, string.Empty, GUI.skin.GetStyle("updatedYellowButtonSlice")))
             {
                 selectedNewsPiece = -1;
-                haveSelectedApp = -1;
+                parentalGateMode = -1;
                 passField = string.Empty;
                 selectedAppItunesId = string.Empty;
                 selectedAppGoogleId = string.Empty;
@@ -1032,7 +1032,7 @@ public class NewsManager : MonoBehaviour
                 {
                     if (newsList[0].IsApp())
                     {
-                        haveSelectedApp = 1;
+                        parentalGateMode = 1;
                         selectedAppItunesId = newsList[0].ItunesID();
                         selectedAppGoogleId = newsList[0].GoogleID();
                         Debug.Log("App selected");
@@ -1097,7 +1097,7 @@ public class NewsManager : MonoBehaviour
                     {
                         if (newsList[curIndex].IsApp())
                         {
-                            haveSelectedApp = 1;
+                            parentalGateMode = 1;
                             selectedAppItunesId = newsList[curIndex].ItunesID();
                             selectedAppGoogleId = newsList[curIndex].GoogleID();
                         }

@@ -250,7 +250,7 @@ public class PuzzleGameController : MiniGame {
     pItem.valueText.text = pItem.myValue.ToString();
     
     if (gameLevel > 1 && type != -1) {
-      string myInt = null;
+      string digits = null;
       string clippedString = string.Empty;
       int split = 0;
       switch (gameLevel) {
@@ -279,12 +279,12 @@ public class PuzzleGameController : MiniGame {
       if (type != 1 || preplacing == 0) { //Not for middle tile if step 2, create tiles with varying digits
         if (UnityEngine.Random.Range(0,10) < 2 && gameLevel != 4) {                //step 3 -> Randomly when there is a range, take the integer from preplaced value and reorder its digits
           if (preplacing != 0)
-            myInt = preplacedVal[type].ToString();
+            digits = preplacedVal[type].ToString();
           else
-            myInt = prevNumbers[type].ToString();
+            digits = prevNumbers[type].ToString();
           
-          for (int i = myInt.Length - 1; i > -1; i--) {                    
-            clippedString += myInt[i];
+          for (int i = digits.Length - 1; i > -1; i--) {                    
+            clippedString += digits[i];
           }
           
           int.TryParse (clippedString, out pItem.myValue);

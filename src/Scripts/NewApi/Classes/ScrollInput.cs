@@ -54,14 +54,14 @@ public class ScrollInput
 	{
 		m_scrollStarted = false;
 		float amount;
-		int setp = 0;
+		int snappedY = 0;
 		if ( m_checkPoint > 0 ) 
 		{
 
 			amount =  m_position.y /  m_checkPoint;
 
-			setp = Mathf.RoundToInt( amount ) * m_checkPoint;
-			m_setPosition = setp;
+			snappedY = Mathf.RoundToInt( amount ) * m_checkPoint;
+			m_setPosition = snappedY;
 		}
 
 		float timeToStopScoll = m_checkPoint <= 0 ? 0 : 0.75f ;
@@ -79,7 +79,7 @@ public class ScrollInput
 		else 
 		{
 			if(m_checkPoint > 0 )
-				m_position.y = Mathf.Lerp(m_position.y, setp, Time.deltaTime * 15);
+				m_position.y = Mathf.Lerp(m_position.y, snappedY, Time.deltaTime * 15);
 			m_scrollDelta = 0;
 		}
 	}

@@ -95,8 +95,8 @@ public class HamsterSmashController : MiniGame{
 		if(StaticController.instance.gameType != GameType.Practice && !MissionManager.IsMissionMode())
 		SceneController.instance.ToggleRendererInHierarchy(SceneController.instance.currentNPC.gameObject,false);
 		else {
-			GameObject NPC = GameObject.Find("NPCHake");
-			SceneController.instance.ToggleRendererInHierarchy(NPC,false);
+			GameObject hake = GameObject.Find("NPCHake");
+			SceneController.instance.ToggleRendererInHierarchy(hake,false);
 		}
 	}
 	
@@ -373,8 +373,8 @@ public class HamsterSmashController : MiniGame{
 				int step = 0;
 				int rand = 0;
 				int stepMin = 0;
-				int tRand = 0;
-				int tempRand = 0;
+				int stepVariant = 0;
+				int randMax = 0;
 				
 				
 				myIphoneInfo = textManager.GetText("HAMSTERSMASH_INSTRUCTION_EVEN");
@@ -404,8 +404,8 @@ public class HamsterSmashController : MiniGame{
 					myIphoneInfo = textManager.GetText("HAMSTERSMASH_INSTRUCTION_STEPS_FOR");
 					steping = (Random.value>0.5f)?true:false;
 					step = (steping)?1:2;
-					tempRand = (step == 1)?14:8;
-					rand = Random.Range(1,tempRand);
+					randMax = (step == 1)?14:8;
+					rand = Random.Range(1,randMax);
 				}
 				if(gameLevel == 4){
 					// Eisblume
@@ -429,14 +429,14 @@ public class HamsterSmashController : MiniGame{
 					// Tintling
 					AudioController.instance.PlaySoundEffect("HamsterInfoLow");
 					myIphoneInfo = textManager.GetText("HAMSTERSMASH_INSTRUCTION_STEPS_FOR");
-					tRand = Random.Range(0,3);
-					if(tRand == 0){
+					stepVariant = Random.Range(0,3);
+					if(stepVariant == 0){
 						step = 5;
 						rand = Random.Range(0,7)*10;
-					}else if(tRand == 1){
+					}else if(stepVariant == 1){
 						step = 10;
 						rand = Random.Range(1,6)*10;
-					}else if(tRand == 2){
+					}else if(stepVariant == 2){
 						step = 20;
 						rand = 0;
 					}
@@ -446,17 +446,17 @@ public class HamsterSmashController : MiniGame{
 					// Tintling higher
 					AudioController.instance.PlaySoundEffect("HamsterInfoLow");
 					myIphoneInfo = textManager.GetText("HAMSTERSMASH_INSTRUCTION_STEPS_FOR");
-					tRand = Random.Range(0,4);
-					if(tRand == 0){
+					stepVariant = Random.Range(0,4);
+					if(stepVariant == 0){
 						step = 2;
 						rand = 0;
-					}else if(tRand == 1){
+					}else if(stepVariant == 1){
 						step = 3;
 						rand = 0;
-					}else if(tRand == 2){
+					}else if(stepVariant == 2){
 						step = 4;
 						rand = 0;
-					}else if(tRand == 3){
+					}else if(stepVariant == 3){
 						step = 5;
 						rand = 0;
 					}
@@ -466,14 +466,14 @@ public class HamsterSmashController : MiniGame{
 					// Alpenveilchen
 					AudioController.instance.PlaySoundEffect("HamsterInfoLow");
 					myIphoneInfo = textManager.GetText("HAMSTERSMASH_INSTRUCTION_STEPS_FOR");
-					tRand = Random.Range(0,3);
-					if(tRand == 0){
+					stepVariant = Random.Range(0,3);
+					if(stepVariant == 0){
 						step = 4;
 						rand = 0;
-					}else if(tRand == 1){
+					}else if(stepVariant == 1){
 						step = 5;
 						rand = 0;
-					}else if(tRand == 2){
+					}else if(stepVariant == 2){
 						step = 6;
 						rand = 0;
 					}
@@ -492,9 +492,9 @@ public class HamsterSmashController : MiniGame{
 					// Freischütz higher
 					myIphoneInfo = textManager.GetText("HAMSTERSMASH_INSTRUCTION_STEPS_FOR");
 					AudioController.instance.PlaySoundEffect("HamsterInfoLow");
-					tRand = Random.Range(0,2);
-					if(tRand == 0)step = 10;
-					if(tRand == 1)step = 10;
+					stepVariant = Random.Range(0,2);
+					if(stepVariant == 0)step = 10;
+					if(stepVariant == 1)step = 10;
 					rand = Random.Range(1,10)*100+Random.Range(1,6)*10;
 				}
 				
@@ -502,9 +502,9 @@ public class HamsterSmashController : MiniGame{
 					// Gänseblümchen
 					myIphoneInfo = textManager.GetText("HAMSTERSMASH_INSTRUCTION_STEPS_FOR");
 					AudioController.instance.PlaySoundEffect("HamsterInfoLow");
-					tRand = Random.Range(0,2);
-					if(tRand == 0)step = 15;
-					if(tRand == 1)step = 15;
+					stepVariant = Random.Range(0,2);
+					if(stepVariant == 0)step = 15;
+					if(stepVariant == 1)step = 15;
 					rand = Random.Range(0,4)*15;
 				}
 				
@@ -512,9 +512,9 @@ public class HamsterSmashController : MiniGame{
 					// Gänseblümchen Reverse
 					myIphoneInfo = textManager.GetText("HAMSTERSMASH_INSTRUCTION_STEPS_FOR");
 					AudioController.instance.PlaySoundEffect("HamsterInfoLow");
-					tRand = Random.Range(0,2);
-					if(tRand == 0)step = 11;
-					if(tRand == 1)step = 11;
+					stepVariant = Random.Range(0,2);
+					if(stepVariant == 0)step = 11;
+					if(stepVariant == 1)step = 11;
 					rand = Random.Range(0,4)*11;
 				}
 				
@@ -522,9 +522,9 @@ public class HamsterSmashController : MiniGame{
 					// Tausendschön
 					myIphoneInfo = textManager.GetText("HAMSTERSMASH_INSTRUCTION_STEPS_FOR");
 					AudioController.instance.PlaySoundEffect("HamsterInfoLow");
-					tRand = Random.Range(0,2);
-					if(tRand == 0)step = 1000;
-					if(tRand == 1)step = 1000;
+					stepVariant = Random.Range(0,2);
+					if(stepVariant == 0)step = 1000;
+					if(stepVariant == 1)step = 1000;
 					rand = Random.Range(1,4)*1000;
 				}
 				
@@ -532,11 +532,11 @@ public class HamsterSmashController : MiniGame{
 					// Siebenschläfer column
 					myIphoneInfo = textManager.GetText("HAMSTERSMASH_INSTRUCTION_STEPS_FOR");
 					AudioController.instance.PlaySoundEffect("HamsterInfoLow");
-					tRand = Random.Range(0,2);
-					if(tRand == 0){
+					stepVariant = Random.Range(0,2);
+					if(stepVariant == 0){
 						step = 7;
 						rand = Random.Range(0,5)*step;
-					}else if(tRand == 1){
+					}else if(stepVariant == 1){
 						step = 8;
 						rand = Random.Range(0,5)*step;
 					}
@@ -546,11 +546,11 @@ public class HamsterSmashController : MiniGame{
 					// Siebenschläfer row
 					myIphoneInfo = textManager.GetText("HAMSTERSMASH_INSTRUCTION_STEPS_FOR");
 					AudioController.instance.PlaySoundEffect("HamsterInfoLow");
-					tRand = Random.Range(0,2);
-					if(tRand == 0){
+					stepVariant = Random.Range(0,2);
+					if(stepVariant == 0){
 						step = 8;
 						rand = Random.Range(0,5)*step;
-					}else if(tRand == 1){
+					}else if(stepVariant == 1){
 						step = 9;
 						rand = Random.Range(0,5)*step;
 					}
@@ -560,11 +560,11 @@ public class HamsterSmashController : MiniGame{
 					// Sommerflieder column
 					AudioController.instance.PlaySoundEffect("HamsterInfoLow");
 					myIphoneInfo = textManager.GetText("HAMSTERSMASH_INSTRUCTION_STEPS_FOR");
-					tRand = Random.Range(0,4);
-					if(tRand == 0)step = 2;
-					if(tRand == 1)step = 3;
-					if(tRand == 2)step = 4;
-					if(tRand == 3)step = 5;
+					stepVariant = Random.Range(0,4);
+					if(stepVariant == 0)step = 2;
+					if(stepVariant == 1)step = 3;
+					if(stepVariant == 2)step = 4;
+					if(stepVariant == 3)step = 5;
 					rand = step*5;
 				}
 				
@@ -572,11 +572,11 @@ public class HamsterSmashController : MiniGame{
 					// Sommerflieder row
 					AudioController.instance.PlaySoundEffect("HamsterInfoLow");
 					myIphoneInfo = textManager.GetText("HAMSTERSMASH_INSTRUCTION_STEPS_FOR");
-					tRand = Random.Range(0,4);
-					if(tRand == 0)step = 6;
-					if(tRand == 1)step = 7;
-					if(tRand == 2)step = 8;
-					if(tRand == 3)step = 9;
+					stepVariant = Random.Range(0,4);
+					if(stepVariant == 0)step = 6;
+					if(stepVariant == 1)step = 7;
+					if(stepVariant == 2)step = 8;
+					if(stepVariant == 3)step = 9;
 					rand = step*5;
 				}
 				
@@ -604,44 +604,44 @@ public class HamsterSmashController : MiniGame{
 				
 				roundStarted = true;
 				
-				List<int> nr3List = new List<int>();
+				List<int> digits = new List<int>();
 				List<int> rList = new List<int>();
 				List<int> spawnNrs = new List<int>();
 				
 				int zeroStart = 0;
 				
-				nr3List = StaticController.UniqueNumberList(10);
+				digits = StaticController.UniqueNumberList(10);
 				
 				switch(gameLevel){
 					case 1:
-					nr3List = StaticController.UniqueNumberListAdvanced(0,5,6);
+					digits = StaticController.UniqueNumberListAdvanced(0,5,6);
 					for(int i=0;i<hamsterSpawns.Length;i+=2){
-						spawnNrs.Add(nr3List[i+1]*100+nr3List[i]*10);
-						spawnNrs.Add(nr3List[i]*100+nr3List[i+1]*10);
+						spawnNrs.Add(digits[i+1]*100+digits[i]*10);
+						spawnNrs.Add(digits[i]*100+digits[i+1]*10);
 					}
 					break;
 						
 					case 2:
-					nr3List = StaticController.UniqueNumberListAdvanced(1,9,6);
+					digits = StaticController.UniqueNumberListAdvanced(1,9,6);
 					for(int i=0;i<hamsterSpawns.Length;i+=2){
-						spawnNrs.Add(nr3List[i+1]*100+nr3List[i]*10);
-						spawnNrs.Add(nr3List[i]*100+nr3List[i+1]*10);
+						spawnNrs.Add(digits[i+1]*100+digits[i]*10);
+						spawnNrs.Add(digits[i]*100+digits[i+1]*10);
 					}
 					break;
 						
 					case 3:
-					nr3List = StaticController.UniqueNumberListAdvanced(1,9,6);
+					digits = StaticController.UniqueNumberListAdvanced(1,9,6);
 					for(int i=0;i<hamsterSpawns.Length;i+=2){
-						spawnNrs.Add(nr3List[i+1]*1000+nr3List[i+1]*100+nr3List[i]*10);
-						spawnNrs.Add(nr3List[i+1]*1000+nr3List[i]*100+nr3List[i+1]*10);
+						spawnNrs.Add(digits[i+1]*1000+digits[i+1]*100+digits[i]*10);
+						spawnNrs.Add(digits[i+1]*1000+digits[i]*100+digits[i+1]*10);
 					}
 					break;
 						
 					case 4:
-					nr3List = StaticController.UniqueNumberListAdvanced(1,9,6);
+					digits = StaticController.UniqueNumberListAdvanced(1,9,6);
 					for(int i=0;i<hamsterSpawns.Length;i+=2){
-						spawnNrs.Add(nr3List[i]*1000+nr3List[i+1]*100+nr3List[i]*10);
-						spawnNrs.Add(nr3List[i]*1000+nr3List[i]*100+nr3List[i+1]*10);
+						spawnNrs.Add(digits[i]*1000+digits[i+1]*100+digits[i]*10);
+						spawnNrs.Add(digits[i]*1000+digits[i]*100+digits[i+1]*10);
 					}
 					break;
 				}
@@ -709,8 +709,8 @@ public class HamsterSmashController : MiniGame{
 		if(StaticController.instance.gameType != GameType.Practice && !MissionManager.IsMissionMode())
 		SceneController.instance.ToggleRendererInHierarchy(SceneController.instance.currentNPC.gameObject,true);
 		else {
-			GameObject NPC = GameObject.Find("NPCHake");
-			SceneController.instance.ToggleRendererInHierarchy(NPC,true);
+			GameObject hake = GameObject.Find("NPCHake");
+			SceneController.instance.ToggleRendererInHierarchy(hake,true);
 		}
 		
 		cameraScript.SetCamera(CameraMode.Standard,SceneController.instance.player);
