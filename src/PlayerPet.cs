@@ -88,14 +88,14 @@ public class PlayerPet : MonoBehaviour
         //Move forwards at our current speed
         this.controller.SimpleMove(transform.TransformDirection(Vector3.forward) * speed);
         if (!IsInvoking("CheckMovement"))
-          Invoke("CheckMovement", (float)0.5);
+          Invoke("CheckMovement", 0.5f);
       }
 
       //Move To Object Code
       if (fetching && !(idleSpecial > 0)) {
         idling = false;
         //Stop when we are near the object
-        if (Vector3.Distance(transform.position, wantedPosition) < (float)1)
+        if (Vector3.Distance(transform.position, wantedPosition) < 1)
         {
           if (thingToFetch.transform.position.y < 1)
           {
@@ -226,7 +226,7 @@ public class PlayerPet : MonoBehaviour
     {
       var OldScale = transform.localScale.x;
       sizeDown = true;
-      while (transform.localScale.x >= (float)1 || transform.localScale.y < (float)1 - 0.1f)
+      while (transform.localScale.x >= 1 || transform.localScale.y < 1 - 0.1f)
       {
       transform.localScale = Vector3.Lerp(transform.localScale, new Vector3(0.95f, 0.95f, 0.95f), 2 * Time.deltaTime);
       yield return null;
@@ -241,7 +241,7 @@ public class PlayerPet : MonoBehaviour
   //Check if we are stuck, and stop if we are
   public virtual void CheckMovement()
   {
-    if (Vector3.Distance(this.lastMoveCheck, transform.position) < (float)0.1)
+    if (Vector3.Distance(this.lastMoveCheck, transform.position) < 0.1f)
     {
       move = false;
       var thingToFetch = GameObject.Find("FetchObject(Clone)");
@@ -268,28 +268,28 @@ public class PlayerPet : MonoBehaviour
       animator = GetComponent<Animation>();
 
     animator.GetComponent<Animation>()["standidle1"].clip.wrapMode = WrapMode.Loop;
-    animator.GetComponent<Animation>()["standidle1"].speed = (float)1;
-    animator.GetComponent<Animation>()["standidle1"].layer = (int)0;
+    animator.GetComponent<Animation>()["standidle1"].speed = 1;
+    animator.GetComponent<Animation>()["standidle1"].layer = 0;
     animator.GetComponent<Animation>()["standidle2"].clip.wrapMode = WrapMode.Loop;
-    animator.GetComponent<Animation>()["standidle2"].speed = (float)1;
-    animator.GetComponent<Animation>()["standidle2"].layer = (int)1;
+    animator.GetComponent<Animation>()["standidle2"].speed = 1;
+    animator.GetComponent<Animation>()["standidle2"].layer = 1;
     animator.GetComponent<Animation>()["standidle3"].clip.wrapMode = WrapMode.Loop;
-    animator.GetComponent<Animation>()["standidle3"].speed = (float)1;
-    animator.GetComponent<Animation>()["standidle3"].layer = (int)1;
+    animator.GetComponent<Animation>()["standidle3"].speed = 1;
+    animator.GetComponent<Animation>()["standidle3"].layer = 1;
     animator.GetComponent<Animation>()["standidle4"].clip.wrapMode = WrapMode.Loop;
-    animator.GetComponent<Animation>()["standidle4"].speed = (float)1;
-    animator.GetComponent<Animation>()["standidle4"].layer = (int)1;
+    animator.GetComponent<Animation>()["standidle4"].speed = 1;
+    animator.GetComponent<Animation>()["standidle4"].layer = 1;
     animator.GetComponent<Animation>()["standidle5"].clip.wrapMode = WrapMode.Loop;
-    animator.GetComponent<Animation>()["standidle5"].speed = (float)1;
-    animator.GetComponent<Animation>()["standidle5"].layer = (int)1;
+    animator.GetComponent<Animation>()["standidle5"].speed = 1;
+    animator.GetComponent<Animation>()["standidle5"].layer = 1;
     animator.GetComponent<Animation>()["standidle6"].clip.wrapMode = WrapMode.Loop;
-    animator.GetComponent<Animation>()["standidle6"].speed = (float)1;
-    animator.GetComponent<Animation>()["standidle6"].layer = (int)1;
+    animator.GetComponent<Animation>()["standidle6"].speed = 1;
+    animator.GetComponent<Animation>()["standidle6"].layer = 1;
     animator.GetComponent<Animation>()["standidle7"].clip.wrapMode = WrapMode.Loop;
-    animator.GetComponent<Animation>()["standidle7"].speed = (float)1;
-    animator.GetComponent<Animation>()["standidle7"].layer = (int)1;
+    animator.GetComponent<Animation>()["standidle7"].speed = 1;
+    animator.GetComponent<Animation>()["standidle7"].layer = 1;
     animator.GetComponent<Animation>()["run"].clip.wrapMode = WrapMode.Loop;
-    animator.GetComponent<Animation>()["run"].speed = (float)1;
-    animator.GetComponent<Animation>()["run"].layer = (int)0;
+    animator.GetComponent<Animation>()["run"].speed = 1;
+    animator.GetComponent<Animation>()["run"].layer = 0;
   }
 }

@@ -249,7 +249,7 @@ public partial class HakeCinematic : MonoBehaviour {
 
         for (int i = 0; i < 6; i++) {
             GameObject spawnedGhost = (GameObject)Instantiate(ghost, hamsterSpawns[i].position, Quaternion.identity);
-            GhostHamster ghostScript = (GhostHamster)spawnedGhost.GetComponent("GhostHamster") as GhostHamster;
+            GhostHamster ghostScript = spawnedGhost.GetComponent("GhostHamster") as GhostHamster;
             StartCoroutine(ghostScript.RiseFast());
             yield return new WaitForSeconds(Random.Range(0.2f, 0.5f));
         }

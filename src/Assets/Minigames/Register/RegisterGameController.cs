@@ -284,7 +284,7 @@ public class RegisterGameController : MiniGame {
 		int jj = 0;
 		for(int i=0; i<customerItems.Count;i++) {
 			ShopItemContainer item = customerItems[i];
-			GameObject itemObject = (GameObject)Instantiate(item.m_item,new Vector3(itemStart.transform.position.x,shopArea.y,itemStart.transform.position.z)+new Vector3(yy*0.8f,0,zz*0.8f), item.m_item.transform.rotation) as GameObject;
+			GameObject itemObject = (GameObject)Instantiate(item.m_item,new Vector3(itemStart.transform.position.x,shopArea.y,itemStart.transform.position.z)+new Vector3(yy*0.8f,0,zz*0.8f), item.m_item.transform.rotation);
 			if(itemObject.CompareTag("ShopCreator")) {
 				ShopCreator script = itemObject.GetComponent("ShopCreator") as ShopCreator;
 				script.itemValue = item.m_itemValue;
@@ -309,32 +309,32 @@ public class RegisterGameController : MiniGame {
 			ShopItemContainer change = changeItems[i]; 
 			int which = it;
 			if(which == 0) {
-				GameObject changeObject = (GameObject)Instantiate(change.m_item,new Vector3(changeStart.transform.position.x, compartArea.y+0.1f, changeStart.transform.position.z), changeStart.transform.rotation) as GameObject;
+				GameObject changeObject = (GameObject)Instantiate(change.m_item,new Vector3(changeStart.transform.position.x, compartArea.y+0.1f, changeStart.transform.position.z), changeStart.transform.rotation);
 				changeObject.transform.parent = compartment;
 				changeObject.transform.Translate(0,0,0);
 				changeObject.transform.rotation = change.m_item.transform.rotation;
 			}
 			else if(which	== 1) {
-				GameObject changeObject = (GameObject)Instantiate(change.m_item,new Vector3(changeStart.transform.position.x, compartArea.y+0.1f, changeStart.transform.position.z), changeStart.transform.rotation) as GameObject;
+				GameObject changeObject = (GameObject)Instantiate(change.m_item,new Vector3(changeStart.transform.position.x, compartArea.y+0.1f, changeStart.transform.position.z), changeStart.transform.rotation);
 				changeObject.transform.parent = compartment;
 				changeObject.transform.Translate(Vector3.right*0.5f);
 				changeObject.transform.rotation = change.m_item.transform.rotation;
 			}
 			else if(which	== 2) {
-				GameObject changeObject = (GameObject)Instantiate(change.m_item,new Vector3(changeStart.transform.position.x, compartArea.y+0.1f, changeStart.transform.position.z), changeStart.transform.rotation) as GameObject;
+				GameObject changeObject = (GameObject)Instantiate(change.m_item,new Vector3(changeStart.transform.position.x, compartArea.y+0.1f, changeStart.transform.position.z), changeStart.transform.rotation);
 				changeObject.transform.parent = compartment;
 				changeObject.transform.Translate(Vector3.right*1.0f);
 				changeObject.transform.rotation = change.m_item.transform.rotation;
 			}
 			else if(which	== 3) {
-				GameObject changeObject = (GameObject)Instantiate(change.m_item,new Vector3(changeStart.transform.position.x, compartArea.y+0.1f, changeStart.transform.position.z), changeStart.transform.rotation) as GameObject;
+				GameObject changeObject = (GameObject)Instantiate(change.m_item,new Vector3(changeStart.transform.position.x, compartArea.y+0.1f, changeStart.transform.position.z), changeStart.transform.rotation);
 				changeObject.transform.parent = compartment;
 				changeObject.transform.Translate(0,0,0);
 				changeObject.transform.Translate(Vector3.back*0.6f);
 				changeObject.transform.rotation = change.m_item.transform.rotation * Quaternion.Euler(0,90,0);
 			}
 			else if(which	== 4) {
-				GameObject changeObject = (GameObject)Instantiate(change.m_item,new Vector3(changeStart.transform.position.x, compartArea.y+0.1f, changeStart.transform.position.z), changeStart.transform.rotation) as GameObject;
+				GameObject changeObject = (GameObject)Instantiate(change.m_item,new Vector3(changeStart.transform.position.x, compartArea.y+0.1f, changeStart.transform.position.z), changeStart.transform.rotation);
 				changeObject.transform.parent = compartment;
 				changeObject.transform.Translate(Vector3.right*0.35f);
 				changeObject.transform.Translate(Vector3.back*0.6f);
@@ -342,7 +342,7 @@ public class RegisterGameController : MiniGame {
 				changeObject.transform.rotation = change.m_item.transform.rotation * Quaternion.Euler(0,90,0);
 			}
 			else if(which	== 5) {
-				GameObject changeObject = (GameObject)Instantiate(change.m_item,new Vector3(changeStart.transform.position.x, compartArea.y+0.1f, changeStart.transform.position.z), changeStart.transform.rotation) as GameObject;
+				GameObject changeObject = (GameObject)Instantiate(change.m_item,new Vector3(changeStart.transform.position.x, compartArea.y+0.1f, changeStart.transform.position.z), changeStart.transform.rotation);
 				changeObject.transform.parent = compartment;
 				changeObject.transform.Translate(Vector3.right*0.7f);
 				changeObject.transform.Translate(Vector3.back*0.6f);
@@ -350,7 +350,7 @@ public class RegisterGameController : MiniGame {
 				changeObject.transform.rotation = change.m_item.transform.rotation * Quaternion.Euler(0,90,0);
 			}
 			else if(which	== 6) {
-				GameObject changeObject = (GameObject)Instantiate(change.m_item,new Vector3(changeStart.transform.position.x, compartArea.y+0.1f, changeStart.transform.position.z), changeStart.transform.rotation) as GameObject;
+				GameObject changeObject = (GameObject)Instantiate(change.m_item,new Vector3(changeStart.transform.position.x, compartArea.y+0.1f, changeStart.transform.position.z), changeStart.transform.rotation);
 				changeObject.transform.parent = compartment;
 				changeObject.transform.Translate(Vector3.right*1.05f);
 				changeObject.transform.Translate(Vector3.back*0.6f);
@@ -367,7 +367,7 @@ public class RegisterGameController : MiniGame {
 		jj = 0;
 		for(int i=0;i<customerCoins.Count;i++) {
 			ShopItemContainer coinContainer = customerCoins[i];
-			GameObject coinObject = (GameObject)Instantiate(coinContainer.m_item,new Vector3(coinStart.transform.position.x, shopArea.y, coinStart.transform.position.z)+new Vector3(yy*0.9f,0,zz*0.5f), coinContainer.m_item.transform.rotation) as GameObject;
+			GameObject coinObject = (GameObject)Instantiate(coinContainer.m_item,new Vector3(coinStart.transform.position.x, shopArea.y, coinStart.transform.position.z)+new Vector3(yy*0.9f,0,zz*0.5f), coinContainer.m_item.transform.rotation);
 			if(coinObject.CompareTag("ShopCreator")) {
 				ShopCreator script = coinObject.GetComponent("ShopCreator") as ShopCreator;
 				script.itemValue = coinContainer.m_itemValue;

@@ -127,21 +127,21 @@ public class Reward {
 			StaticController.cinematicStage++;
 			SceneController.instance.progChartRewardSettings = false;
 			//Hakeblist
-			if (!fulHandlat) UnityEngine.Object.Instantiate(shopController.hakeCinematic, new Vector3((float)-40, (float)0, (float)8), Quaternion.identity);
+			if (!fulHandlat) UnityEngine.Object.Instantiate(shopController.hakeCinematic, new Vector3(-40, 0, 8), Quaternion.identity);
 		}
 
 		if (m_reward_position == 26) {
 			mainChar.AddHat();			
 			StaticController.cinematicStage = CinematicStage.Chapter2Final;
 			SceneController.instance.progChartRewardSettings = false;
-			if (!fulHandlat) UnityEngine.Object.Instantiate(shopController.hakeCinematic, new Vector3((float)-40, (float)0, (float)8), Quaternion.identity);
+			if (!fulHandlat) UnityEngine.Object.Instantiate(shopController.hakeCinematic, new Vector3(-40, 0, 8), Quaternion.identity);
 		}
 		
 		if (m_reward_position == 47) {
 			Transform respawn = GameObject.FindWithTag("Respawn").transform;
 			Vector3 respawnPos = respawn.transform.position;
 			GameObject playerPetInstance = (GameObject)UnityEngine.Object.Instantiate(SceneController.instance.myPlayerPet, respawnPos 
-				+ new Vector3((float)0, 0.5f, 1.5f), Quaternion.identity);
+				+ new Vector3(0, 0.5f, 1.5f), Quaternion.identity);
 			PlayerPet petScript = (PlayerPet) playerPetInstance.GetComponent("PlayerPet");
 			Transform newObject = playerObj.transform.Find("HamsterFollowCube(Clone)");
 			petScript.can_move = true;
@@ -158,7 +158,7 @@ public class Reward {
 		if (m_listNumber == 5 && StaticController.cinematicStage == CinematicStage.Chapter3) {
 			SceneController.instance.progChartRewardSettings = false;
 			if (!fulHandlat) {
-				temp = (Transform) UnityEngine.Object.Instantiate(shopController.hakeCinematic, new Vector3((float)-47, 0.1f, 16f), Quaternion.identity);
+				temp = (Transform) UnityEngine.Object.Instantiate(shopController.hakeCinematic, new Vector3(-47, 0.1f, 16f), Quaternion.identity);
       	    	hc = (HakeCinematic) temp.GetComponent("HakeCinematic");
 				hc.SetTransformState(2);
 				hc.chestState = 1;
@@ -168,7 +168,7 @@ public class Reward {
 		if (m_listNumber == 32 && StaticController.cinematicStage == CinematicStage.Chapter3) {
 			SceneController.instance.progChartRewardSettings = false;
 			if (!fulHandlat) {
-				temp = (Transform) UnityEngine.Object.Instantiate(shopController.hakeCinematic, new Vector3((float)-47, 0.1f, 16f), Quaternion.identity);
+				temp = (Transform) UnityEngine.Object.Instantiate(shopController.hakeCinematic, new Vector3(-47, 0.1f, 16f), Quaternion.identity);
       	    	hc = (HakeCinematic) temp.GetComponent("HakeCinematic");
 				hc.SetTransformState(0);
 				hc.chestState = 2;
@@ -178,7 +178,7 @@ public class Reward {
 		if (m_listNumber == 2 && StaticController.cinematicStage == CinematicStage.Chapter3) {
 			SceneController.instance.progChartRewardSettings = false;
 			if (!fulHandlat) {
-				temp = (Transform) UnityEngine.Object.Instantiate(shopController.hakeCinematic, new Vector3((float)-47, 0.1f, 16f), Quaternion.identity);
+				temp = (Transform) UnityEngine.Object.Instantiate(shopController.hakeCinematic, new Vector3(-47, 0.1f, 16f), Quaternion.identity);
       	    	hc = (HakeCinematic) temp.GetComponent("HakeCinematic");
 				hc.SetTransformState(3);
 				hc.chestState = 3;
@@ -188,7 +188,7 @@ public class Reward {
 		if (m_listNumber == 34 && StaticController.cinematicStage == CinematicStage.Chapter3) {
 			SceneController.instance.progChartRewardSettings = false;
 			if (!fulHandlat) {
-				temp = (Transform) UnityEngine.Object.Instantiate(shopController.hakeCinematic, new Vector3((float)-47, 0.1f, 16f), Quaternion.identity);
+				temp = (Transform) UnityEngine.Object.Instantiate(shopController.hakeCinematic, new Vector3(-47, 0.1f, 16f), Quaternion.identity);
       	    	hc = (HakeCinematic) temp.GetComponent("HakeCinematic");
 				hc.SetTransformState(5);
 				hc.chestState = 4;
@@ -198,7 +198,7 @@ public class Reward {
 		if (m_listNumber == 33 && StaticController.cinematicStage == CinematicStage.Chapter3) {
 			SceneController.instance.progChartRewardSettings = false;
 			if (!fulHandlat) {
-				temp = (Transform) UnityEngine.Object.Instantiate(shopController.hakeCinematic, new Vector3((float)-47, 0.1f, 16f), Quaternion.identity);
+				temp = (Transform) UnityEngine.Object.Instantiate(shopController.hakeCinematic, new Vector3(-47, 0.1f, 16f), Quaternion.identity);
       	    	hc = (HakeCinematic) temp.GetComponent("HakeCinematic");
 				hc.SetTransformState(4);
 				hc.chestState = 5;
@@ -208,7 +208,7 @@ public class Reward {
 		if (m_listNumber == 41 && StaticController.cinematicStage == CinematicStage.Chapter3) {
 			SceneController.instance.progChartRewardSettings = false;
 			if (!fulHandlat) {
-				temp = (Transform) UnityEngine.Object.Instantiate(shopController.hakeCinematic, new Vector3((float)-47, 0.1f, 16f), Quaternion.identity);
+				temp = (Transform) UnityEngine.Object.Instantiate(shopController.hakeCinematic, new Vector3(-47, 0.1f, 16f), Quaternion.identity);
       	    	hc = (HakeCinematic) temp.GetComponent("HakeCinematic");
 				hc.SetTransformState(1);
 				hc.chestState = 6;				
@@ -218,7 +218,7 @@ public class Reward {
 		if (m_listNumber == 40 && StaticController.cinematicStage == CinematicStage.Chapter3) {
 			SceneController.instance.progChartRewardSettings = false;
 			StaticController.cinematicStage++;
-			if (!fulHandlat) temp = (Transform) UnityEngine.Object.Instantiate(shopController.hakeCinematic, new Vector3((float)-45, 0.1f, 15f), Quaternion.identity);
+			if (!fulHandlat) temp = (Transform) UnityEngine.Object.Instantiate(shopController.hakeCinematic, new Vector3(-45, 0.1f, 15f), Quaternion.identity);
       	}
 		
 		if (StaticController.instance.shopVersion == "2") {
