@@ -225,8 +225,8 @@ public partial class FarmGameController : MonoBehaviour
 		if (progressionChart)
 		{
 			Rect stretchrect = new Rect(0,0, StaticController.Unscale(StaticController.ScreenWidth()), StaticController.Unscale(StaticController.ScreenHeight()));
-			stretchrect = GUI.Window(8, stretchrect, DoProgressionChart, string.Empty, GUI.skin.GetStyle("empty"));
-			StaticController.windows[8].SetRect(stretchrect);
+			stretchrect = GUI.Window((int)Windowtypes.ProgChart, stretchrect, DoProgressionChart, string.Empty, GUI.skin.GetStyle("empty"));
+			StaticController.windows[(int)Windowtypes.ProgChart].SetRect(stretchrect);
 		}
 		
 		if (setupGame)
@@ -335,7 +335,7 @@ public partial class FarmGameController : MonoBehaviour
 				if (quest_list[x].m_unlocked > 0)
 				{
 					SetDayCurrent(x);
-					if ((int)StaticController.tutorialStage == 0 && !practicing)
+					if (StaticController.tutorialStage == TutorialStage.Interact && !practicing)
 					NextTutorialStage(StaticController.tutorialStage + 1, true);
 					else if (StaticController.tutorialStage == TutorialStage.Quest2 && !practicing)
 					ResetTutorialStage();

@@ -218,7 +218,7 @@ public partial class FarmGameController : MonoBehaviour
 
                     controller.RemoveSceneStuff();
                     controller.showMissionResults = true;
-                    StaticController.instance.SetWindowJiggle(750, 500, 9);
+                    StaticController.instance.SetWindowJiggle(750, 500, (int)PopupTypes.MissionModeInfo);
                     yield break;
                 }
 
@@ -325,8 +325,8 @@ public partial class FarmGameController : MonoBehaviour
 
                     for (index = 0; index < 6; index++) {
                         clockIndex = UnityEngine.Random.Range(0, controller.quest_list[controller.progCurrentQuest].m_clocktype.Length);
-                        if (controller.quest_list[controller.progCurrentQuest].m_clocktype[clockIndex] == 8) {
-                            controller.bigClockMode[index] = (ClockType)UnityEngine.Random.Range(0, 8);
+                        if (controller.quest_list[controller.progCurrentQuest].m_clocktype[clockIndex] == (int)ClockType.Random) {
+                            controller.bigClockMode[index] = (ClockType)UnityEngine.Random.Range(0, (int)ClockType.Random);
                         } else {
                             controller.bigClockMode[index] = (ClockType)controller.quest_list[controller.progCurrentQuest].m_clocktype[clockIndex];
                         }

@@ -351,7 +351,7 @@ public partial class SceneController : MonoBehaviour
 					
 			progChartIconID = iconID;
 					
-			StaticController.instance.SetWindowJiggle(400, 550, 2);
+			StaticController.instance.SetWindowJiggle(400, 550, (int)PopupTypes.ProgChartSettings);
         }
 	}
 
@@ -373,7 +373,7 @@ public partial class SceneController : MonoBehaviour
 			
             changesMade = false;
 			
-			StaticController.instance.SetWindowJiggle(500, 590, 3);
+			StaticController.instance.SetWindowJiggle(500, 590, (int)PopupTypes.ProgChartRewardSettings);
         }
 	}
 	
@@ -381,7 +381,7 @@ public partial class SceneController : MonoBehaviour
 	{
 		StaticController.windows[windowID].SetActive();
 		
-		int type = 2;
+		int type = (int)PopupTypes.ProgChartSettings;
 		int windowWidth = (int)StaticController.instance.GetPopupWindowWidth(type); 
 		int windowHeight = (int)StaticController.instance.GetPopupWindowHeight(type);
 	
@@ -496,7 +496,7 @@ public partial class SceneController : MonoBehaviour
 
 		StaticController.windows[windowID].SetActive();
 		
-        int type = 3;
+        int type = (int)PopupTypes.ProgChartRewardSettings;
 		int windowWidth = (int)StaticController.instance.GetPopupWindowWidth(type);
 		int windowHeight = (int)StaticController.instance.GetPopupWindowHeight(type);
 		
@@ -676,7 +676,7 @@ public partial class SceneController : MonoBehaviour
         // Perform an external window coroutine if reward is other then a star based reward
         if (progChartRewardSelected != starRewardID)
         {
-            yield return StartCoroutine(StaticController.instance.DisplayQuestion(textManager.GetText("QUESTION_BUY_STUFF"), 2));
+            yield return StartCoroutine(StaticController.instance.DisplayQuestion(textManager.GetText("QUESTION_BUY_STUFF"), (int)Windowtypes.DialogueMenu));
             StartCoroutine(AudioController.instance.PlayRegularAudio("button_press"));
         }
 

@@ -452,12 +452,12 @@ public class ShelfGameController : MiniGame {
             if (!usingNumbers) {
                 StartCoroutine(AudioController.instance.PlayRegularAudio("shelf_start"));
                 myIphoneInfo = textManager.GetText("SHELF_INSTRUCTION_PATTERN");
-                StaticController.instance.SetWindowJiggle(320, 128, 8);
+                StaticController.instance.SetWindowJiggle(320, 128, (int)PopupTypes.MiniGameInstructions);
             }
             else {
                 StartCoroutine(AudioController.instance.PlayRegularAudio("shelf_continue"));  
                 myIphoneInfo = textManager.GetText("SHELF_INSTRUCTION_PATTERN_CONTINUE");
-                StaticController.instance.SetWindowJiggle(320, 128, 8);
+                StaticController.instance.SetWindowJiggle(320, 128, (int)PopupTypes.MiniGameInstructions);
             }
         }
         else {

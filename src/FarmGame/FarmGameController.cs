@@ -76,7 +76,7 @@ public partial class FarmGameController : MonoBehaviour
     {
         StartCoroutine(PlayInstructionAudio("buy"));
         yield return StartCoroutine(
-            (StaticController.instance as StaticController).DisplayQuestion(textManager.GetText("FARM_CONFIRM_ADD"), 2));
+            (StaticController.instance as StaticController).DisplayQuestion(textManager.GetText("FARM_CONFIRM_ADD"), (int)Windowtypes.DialogueMenu));
         if (StaticController.instance.returnMsg == 1){
             if (dataPenAmount[shopSelectionAnimal] == 0)
             {
@@ -95,7 +95,7 @@ public partial class FarmGameController : MonoBehaviour
     {
         StartCoroutine(PlayInstructionAudio("buy"));
         yield return StartCoroutine(
-            (StaticController.instance as StaticController).DisplayQuestion(textManager.GetText("FARM_CONFIRM_ADD"), 2));
+            (StaticController.instance as StaticController).DisplayQuestion(textManager.GetText("FARM_CONFIRM_ADD"), (int)Windowtypes.DialogueMenu));
         if (StaticController.instance.returnMsg == 1){
             AddZen(-shopPrices[shopSelectionAnimal][0][dataPenAmount[shopSelectionAnimal]]);
             coinsToPrint -= shopPrices[shopSelectionAnimal][0][dataPenAmount[shopSelectionAnimal]];
@@ -116,7 +116,7 @@ public partial class FarmGameController : MonoBehaviour
     {
         StartCoroutine(PlayInstructionAudio("buy"));
         yield return StartCoroutine(
-            (StaticController.instance as StaticController).DisplayQuestion(textManager.GetText("FARM_CONFIRM_UPGRADE"), 2));
+            (StaticController.instance as StaticController).DisplayQuestion(textManager.GetText("FARM_CONFIRM_UPGRADE"), (int)Windowtypes.DialogueMenu));
         if (StaticController.instance.returnMsg == 1){
             StartCoroutine(PlayInstructionAudio("upgrade"));
             AddZen(-shopPrices[shopSelectionAnimal][1][dataPenLevel[shopSelectionAnimal]]);

@@ -517,7 +517,7 @@ public partial class FarmGameController : MonoBehaviour
             }
             RemoveSceneStuff();
             showMissionResults = true;
-            StaticController.instance.SetWindowJiggle(750, 500, 9);
+            StaticController.instance.SetWindowJiggle(750, 500, (int)PopupTypes.MissionModeInfo);
         }else{
             int maxRounds = 5;
             if(correctAnswers >= maxRounds || missionAttempts >= 3){
@@ -641,7 +641,7 @@ public partial class FarmGameController : MonoBehaviour
 			if(quest_list[progCurrentQuest].m_duration == -1) startTime = (int)Mathf.Repeat(current_time_hrs + 1, 24);
             for(int i = 0; i < 6; i++) {
 				int rnd = Random.Range(0, quest_list[progCurrentQuest].m_clocktype.Length);
-				if(quest_list[progCurrentQuest].m_clocktype[rnd] == 8) bigClockMode[i] = (ClockType)Random.Range(0, 8);
+				if(quest_list[progCurrentQuest].m_clocktype[rnd] == (int)ClockType.Random) bigClockMode[i] = (ClockType)Random.Range(0, (int)ClockType.Random);
                 else bigClockMode[i] = (ClockType)quest_list[progCurrentQuest].m_clocktype[rnd];
 			}
 			Debug.Log("Running from restart game");

@@ -690,7 +690,7 @@ public partial class DigController : MonoBehaviour {
 			
 			showingResults = true;
 			
-			StaticController.instance.SetWindowJiggle(750, 500, 9);
+			StaticController.instance.SetWindowJiggle(750, 500, (int)PopupTypes.MissionModeInfo);
 
 			MissionManager.MissionWasCompleted();
 			

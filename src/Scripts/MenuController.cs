@@ -393,7 +393,7 @@ public class MenuController : MonoBehaviour {
 
 	public virtual IEnumerator LogoutCheck()
 		{
-			yield return (StartCoroutine(StaticController.instance.DisplayQuestion(textManager.GetText("STARTMENU_LOGOUT_CHECK"), 2)) as Coroutine);
+			yield return (StartCoroutine(StaticController.instance.DisplayQuestion(textManager.GetText("STARTMENU_LOGOUT_CHECK"), (int)Windowtypes.DialogueMenu)) as Coroutine);
 			if (StaticController.instance.returnMsg == 1)
 			{
 				StaticController.instance.LogOut();
@@ -1385,7 +1385,7 @@ public class MenuController : MonoBehaviour {
 
 	public virtual IEnumerator ConfirmExit()
 		{
-			yield return (StartCoroutine(StaticController.instance.DisplayQuestion(textManager.GetText("MENU_EXIT"), 2)) as Coroutine);
+			yield return (StartCoroutine(StaticController.instance.DisplayQuestion(textManager.GetText("MENU_EXIT"), (int)Windowtypes.DialogueMenu)) as Coroutine);
 			if (StaticController.instance.returnMsg == 1)
 			{
 				Debug.Log("close application");
@@ -1395,7 +1395,7 @@ public class MenuController : MonoBehaviour {
 
 	public virtual IEnumerator ConfirmClearData()
 		{
-			yield return (StartCoroutine(StaticController.instance.DisplayQuestion(textManager.GetText("MENU_CLEAR_DATA"), 2)) as Coroutine);
+			yield return (StartCoroutine(StaticController.instance.DisplayQuestion(textManager.GetText("MENU_CLEAR_DATA"), (int)Windowtypes.DialogueMenu)) as Coroutine);
 			if (StaticController.instance.returnMsg == 1)
 			{
 				Debug.Log("Clear data");

@@ -458,7 +458,7 @@ public class MissionManager : MonoBehaviour
 	{
 		StaticController.windows[windowID].SetActive();
 	
-		int popupType = 9;
+		int popupType = (int)PopupTypes.MissionModeInfo;
 		int width = (int)StaticController.instance.GetPopupWindowWidth(popupType);
 		int height = (int)StaticController.instance.GetPopupWindowHeight(popupType);
 	

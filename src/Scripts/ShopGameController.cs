@@ -1315,7 +1315,7 @@ public class ShopGameController : UnityEngine.MonoBehaviour
 	public virtual void DinoSettings(CinematicStage setStage)
 	{
 		//If we are just at the intro, hide the hamsters
-		if ((int)setStage < 5)
+		if (setStage < CinematicStage.Chapter2End)
 		{
 			UnityEngine.GameObject[] hamsters = UnityEngine.GameObject.FindGameObjectsWithTag("DinoStuffPost");
 			

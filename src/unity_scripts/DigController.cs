@@ -862,7 +862,7 @@ public partial class DigController : MonoBehaviour {
 			StartCoroutine( musicScript.FadeOut( true ) );
 			PlayRegularAudio( "FinishLevel" + Random.Range( 1, 6 ), false );
 			showingResults = true;
-			StaticController.instance.SetWindowJiggle( 750, 500, 9 );
+			StaticController.instance.SetWindowJiggle( 750, 500, (int)PopupTypes.MissionModeInfo );
 			MissionManager.MissionWasCompleted();
 			//Store segment result
 			GameDataManager.AddSegmentResult( currentMission.segmentTag, missionCorrects, missionAttempts, currentMission.id );
@@ -952,7 +952,7 @@ public partial class DigController : MonoBehaviour {
 	public IEnumerator ExitConfirm()
 	{
 		PlayRegularAudio( "PressButtonMenu", false, 1f );
-		yield return StartCoroutine( StaticController.instance.DisplayQuestion( textManager.GetText( "MENU_EXIT" ), 2 ) );
+		yield return StartCoroutine( StaticController.instance.DisplayQuestion( textManager.GetText( "MENU_EXIT" ), (int)Windowtypes.DialogueMenu ) );
 		if ( StaticController.instance.returnMsg == 1 ) {
 			StartCoroutine( musicScript.FadeOut( true ) );
 

@@ -602,14 +602,14 @@ public class MiniGame : MonoBehaviour
 	
 	public virtual IEnumerator CloseIphoneInfo()
 	{
-		float height = StaticController.instance.GetPopupWindowHeight(8);
+		float height = StaticController.instance.GetPopupWindowHeight((int)PopupTypes.MiniGameInstructions);
 		float newHeight = 0;
 		
 		while(height > 1 && !roundStarted)
 		{
-			height = StaticController.instance.GetPopupWindowHeight(8);
+			height = StaticController.instance.GetPopupWindowHeight((int)PopupTypes.MiniGameInstructions);
 			newHeight = Mathf.Lerp(height, 0, Time.deltaTime*20); 
-			StaticController.instance.SetPopupWindowHeight(8, newHeight);
+			StaticController.instance.SetPopupWindowHeight((int)PopupTypes.MiniGameInstructions, newHeight);
 			yield return null;
 		}
 	}
@@ -631,15 +631,15 @@ public class MiniGame : MonoBehaviour
 		if(tutImageShow)
 		{
 			Rect menu1 = new Rect(0,0, screenWidth, screenHeight);
-			menu1 = GUI.Window(11, menu1, DoTutorial, string.Empty, GUI.skin.GetStyle("empty"));
-			StaticController.windows[11].SetRect(menu1);
+			menu1 = GUI.Window((int)Windowtypes.TutorialWindow, menu1, DoTutorial, string.Empty, GUI.skin.GetStyle("empty"));
+			StaticController.windows[(int)Windowtypes.TutorialWindow].SetRect(menu1);
 		}
 		
 		
 		// Draw additional infos on help button press
 		if(myIphoneInfo != string.Empty)
 		{
-			int popupType = 8;			
+			int popupType = (int)PopupTypes.MiniGameInstructions;			
 			
 			int width = (int)StaticController.instance.GetPopupWindowWidth(popupType);
 			int height = (int)StaticController.instance.GetPopupWindowHeight(popupType);
@@ -842,14 +842,14 @@ public class MiniGame : MonoBehaviour
 		if (round == 0)
 	    {
 	      Rect menu1 = new Rect(0,0, screenWidth, screenHeight);
-	      menu1 = GUI.Window(4, menu1, DoSettings, string.Empty, GUI.skin.GetStyle("empty"));
-	      StaticController.windows[4].SetRect(menu1);
+	      menu1 = GUI.Window((int)Windowtypes.MiniGameSettings, menu1, DoSettings, string.Empty, GUI.skin.GetStyle("empty"));
+	      StaticController.windows[(int)Windowtypes.MiniGameSettings].SetRect(menu1);
 	    }
 		else if(showResults)
 		{
 			Rect menu1 = new Rect(0,0, screenWidth, screenHeight);
-	      	menu1 = GUI.Window(5, menu1, DoResults, string.Empty, GUI.skin.GetStyle("empty"));
-		    StaticController.windows[5].SetRect(menu1);
+	      	menu1 = GUI.Window((int)Windowtypes.MiniGameResults, menu1, DoResults, string.Empty, GUI.skin.GetStyle("empty"));
+		    StaticController.windows[(int)Windowtypes.MiniGameResults].SetRect(menu1);
 		}
 	  
 		if(gameObject.transform.name == "RegisterGame Controller(Clone)")
@@ -880,7 +880,7 @@ public class MiniGame : MonoBehaviour
 		showResults = true;
 		if(gameObject.transform.name == "RegisterGame Controller(Clone)")
 				Zoom(0);
-		StaticController.instance.SetWindowJiggle(400,500,4);
+		StaticController.instance.SetWindowJiggle(400,500,(int)PopupTypes.MinigameResults);
 	}
 	
 	public virtual void DoTutorial(int windowID)
@@ -998,7 +998,7 @@ public class MiniGame : MonoBehaviour
 	{
 		StaticController.windows[windowID].SetActive();
 		
-		int popupType = 7;			
+		int popupType = (int)PopupTypes.PracticeMode;			
 		
 		int width = (int)StaticController.instance.GetPopupWindowWidth(popupType);
 		int height = (int)StaticController.instance.GetPopupWindowHeight(popupType);
@@ -1251,7 +1251,7 @@ public class MiniGame : MonoBehaviour
 	{
 		StaticController.windows[windowID].SetActive();
 
-		int popupType = 4;			
+		int popupType = (int)PopupTypes.MinigameResults;			
 		
 		int width = (int)StaticController.instance.GetPopupWindowWidth(popupType);
 		int height = (int)StaticController.instance.GetPopupWindowHeight(popupType);
@@ -1370,7 +1370,7 @@ public class MiniGame : MonoBehaviour
 		{
 			if(StaticController.tutorialStage == TutorialStage.TasksToComplete)
 				SceneController.instance.NextTutorialStage((TutorialStage)((int)(StaticController.tutorialStage+(int)1)), true);
-			else if((int)(StaticController.tutorialStage) > 7)
+			else if((int)(StaticController.tutorialStage) > (int)TutorialStage.Quest2)
 				SceneController.instance.displayGameTutorial = false;
 		}
 		else

@@ -678,8 +678,8 @@ public class LoginManager : MonoBehaviour
       if (schoolName != cashedSchoolInput)
         matchingSchoolsList = GetListOfMatchingSchools(schools);
 
-      schoolScrollRect = GUI.Window(16, schoolScrollRect, DoSchoolScroll, string.Empty, GUI.skin.GetStyle("loginSelectionArea"));
-      StaticController.windows[16].SetRectNoScale(schoolScrollRect);
+      schoolScrollRect = GUI.Window((int)Windowtypes.SchoolScroll, schoolScrollRect, DoSchoolScroll, string.Empty, GUI.skin.GetStyle("loginSelectionArea"));
+      StaticController.windows[(int)Windowtypes.SchoolScroll].SetRectNoScale(schoolScrollRect);
     }
 
     // Class scroll
@@ -701,8 +701,8 @@ public class LoginManager : MonoBehaviour
       if (className != cashedClassInput)
         matchingClassList = GetListOfMatchingClasses(classes);
 
-      classScrollRect = GUI.Window(17, classScrollRect, DoClassScroll, string.Empty, GUI.skin.GetStyle("loginSelectionArea"));
-      StaticController.windows[17].SetRectNoScale(classScrollRect);
+      classScrollRect = GUI.Window((int)Windowtypes.ClassScroll, classScrollRect, DoClassScroll, string.Empty, GUI.skin.GetStyle("loginSelectionArea"));
+      StaticController.windows[(int)Windowtypes.ClassScroll].SetRectNoScale(classScrollRect);
 
     }
     GUI.EndGroup();
@@ -765,8 +765,8 @@ public class LoginManager : MonoBehaviour
 
       if (students.Count > 0)
       {
-        studentScrollRect = GUI.Window(20, studentScrollRect, DoStudentScroll, string.Empty, GUI.skin.GetStyle("loginScrollBackgroundGreen"));
-        StaticController.windows[20].SetRectNoScale(studentScrollRect);
+        studentScrollRect = GUI.Window((int)Windowtypes.StudentScroll, studentScrollRect, DoStudentScroll, string.Empty, GUI.skin.GetStyle("loginScrollBackgroundGreen"));
+        StaticController.windows[(int)Windowtypes.StudentScroll].SetRectNoScale(studentScrollRect);
       }
       else
       {
@@ -1221,7 +1221,7 @@ public class LoginManager : MonoBehaviour
   public virtual IEnumerator ConfirmExit()
   {
     yield return StartCoroutine(StaticController.instance.DisplayQuestion(
-      textManager.GetText("MENU_EXIT"), 2));
+      textManager.GetText("MENU_EXIT"), (int)Windowtypes.DialogueMenu));
     if (StaticController.instance.returnMsg == 1)
       Application.Quit();
   }

@@ -268,17 +268,17 @@ DrawSmallClock();
 
 if(showMissionResults){
 	Rect resultsWindowRect = new Rect(0,0,StaticController.Unscale(StaticController.ScreenWidth()), StaticController.Unscale(StaticController.ScreenHeight()));
-	resultsWindowRect = GUI.Window(5, resultsWindowRect, DoMissionResults, "", GUI.skin.GetStyle("empty"));
-	StaticController.windows[5].SetRect(resultsWindowRect);
+	resultsWindowRect = GUI.Window((int)Windowtypes.MiniGameResults, resultsWindowRect, DoMissionResults, "", GUI.skin.GetStyle("empty"));
+	StaticController.windows[(int)Windowtypes.MiniGameResults].SetRect(resultsWindowRect);
 }
 
 if(StaticController.tutorialStage != TutorialStage.Inactive) DoTutorialStage(StaticController.tutorialStage);
 
 if(GUITransitionState > 0){
 	Rect transitionRect = new Rect(0,0,StaticController.Unscale(StaticController.ScreenWidth()), StaticController.Unscale(StaticController.ScreenHeight()));
-	transitionRect = GUI.Window(12, transitionRect, DoTransitionGUI, "", GUI.skin.GetStyle("empty"));
-	StaticController.windows[12].SetRect(transitionRect);
-	StaticController.windows[12].alwaysFront = true;
+	transitionRect = GUI.Window((int)Windowtypes.TransitionChart, transitionRect, DoTransitionGUI, "", GUI.skin.GetStyle("empty"));
+	StaticController.windows[(int)Windowtypes.TransitionChart].SetRect(transitionRect);
+	StaticController.windows[(int)Windowtypes.TransitionChart].alwaysFront = true;
 }
 
 StaticController.DrawLetterBoxRects();

@@ -106,7 +106,7 @@ public class DigChest : MonoBehaviour
         Transform openFX = Instantiate(this.openEffect, this.transform.position + new Vector3(0, 0.5f, 0), this.transform.rotation);
         float targetScale;
         float pivotOffset = 0f;
-        if (tool == 102)
+        if (tool == (int)DigLevelContent.Treasure)
         {
             this.reward = Instantiate(this.treasure, this.myTransform.position + new Vector3(0, 0.3f, 0), Quaternion.Euler(0, 0, 0));
             this.reward.localScale = new Vector3(0.5f, 0.5f, 0.5f);
@@ -147,7 +147,7 @@ public class DigChest : MonoBehaviour
             yield return null;
         }
 
-        if (tool == 102)
+        if (tool == (int)DigLevelContent.Treasure)
         {
             yield return new WaitForSeconds(2);
             int rewardValue = 500;

@@ -16,7 +16,7 @@ public partial class DigController : MonoBehaviour
 
 		public virtual IEnumerator ExitGameButton() {
 			this.PlayRegularAudio ("PressButtonMenu", false, 1f);
-			yield return StartCoroutine(StaticController.instance.DisplayQuestion(textManager.GetText("MENU_EXIT"), 2));
+			yield return StartCoroutine(StaticController.instance.DisplayQuestion(textManager.GetText("MENU_EXIT"), (int)Windowtypes.DialogueMenu));
 			if (StaticController.instance.returnMsg == 1)
 			{
 				StartCoroutine(musicScript.FadeOut(true));
@@ -426,7 +426,7 @@ public partial class DigController : MonoBehaviour
 	public virtual void DoTutorialStage(TutorialStage stage) {
         int index;
         index = default(int);
-	    int popupType = 1;
+	    int popupType = (int)PopupTypes.TutorialMessage;
 	    string message = null;
 		float tutWindowWidth = StaticController.instance.GetPopupWindowWidth(popupType);
 		float tutWindowHeight = StaticController.instance.GetPopupWindowHeight(popupType);
@@ -631,7 +631,7 @@ public partial class DigController : MonoBehaviour
 	            break;
 	    }
 
-		StaticController.instance.SetWindowJiggle (TUT_WIDTH, TUT_HEIGHT, 1);
+		StaticController.instance.SetWindowJiggle (TUT_WIDTH, TUT_HEIGHT, (int)PopupTypes.TutorialMessage);
 	}
 	public virtual IEnumerator WaitForCloseButton() {
 	    yield return new WaitForSeconds(2);

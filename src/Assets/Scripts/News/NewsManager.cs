@@ -699,7 +699,7 @@ public class NewsManager : MonoBehaviour
         {
             Rect rect = new Rect((width / 2) - (width / 2), headerHeight, width, height - headerHeight); //Scrollview
             newsScroll.SetRect(rect);
-            rect = GUI.Window(18, rect, NewsScrollArea, string.Empty, GUI.skin.GetStyle("Empty"));
+            rect = GUI.Window((int)Windowtypes.NewsScroll, rect, NewsScrollArea, string.Empty, GUI.skin.GetStyle("Empty"));
             StaticController.windows[14].SetRect(rect);
 
         }

@@ -87,8 +87,8 @@ public partial class DigController : MonoBehaviour
 				{
 					scrollRect = new Rect(0, StaticController.Unscale(StaticController.ScreenHeight())-768, StaticController.Unscale(StaticController.ScreenWidth())/2+20, 768);
 					shopScroll.SetRect(scrollRect);
-					scrollRect = GUI.Window (14, scrollRect, DoShopScroll, string.Empty, GUI.skin.GetStyle("Empty"));
-					StaticController.windows[14].SetRect(scrollRect);
+					scrollRect = GUI.Window ((int)Windowtypes.DigShopScroll, scrollRect, DoShopScroll, string.Empty, GUI.skin.GetStyle("Empty"));
+					StaticController.windows[(int)Windowtypes.DigShopScroll].SetRect(scrollRect);
 				}
 				
 				if(currentItemClicked != -1)
@@ -363,8 +363,8 @@ public partial class DigController : MonoBehaviour
 				if(showingResults)
 				{
 					scrollRect = new Rect(0, 0, StaticController.Unscale(StaticController.ScreenWidth()), StaticController.Unscale(StaticController.ScreenHeight()));
-					scrollRect = GUI.Window (5, scrollRect, DoMissionResults, string.Empty, GUI.skin.GetStyle("empty"));
-					StaticController.windows[5].SetRect(scrollRect);
+					scrollRect = GUI.Window ((int)Windowtypes.MiniGameResults, scrollRect, DoMissionResults, string.Empty, GUI.skin.GetStyle("empty"));
+					StaticController.windows[(int)Windowtypes.MiniGameResults].SetRect(scrollRect);
 				}
 				break;
 			}

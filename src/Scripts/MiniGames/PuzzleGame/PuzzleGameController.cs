@@ -361,11 +361,11 @@ public class PuzzleGameController : MiniGame {
       
       if (preplacing != 0) {
         myIphoneInfo = textManager.GetText ("PUZZLE_INSTRUCTION_NEIGHBOURS");
-        StaticController.instance.SetWindowJiggle(320, 128, 8);
+        StaticController.instance.SetWindowJiggle(320, 128, (int)PopupTypes.MiniGameInstructions);
       }
       else {
         myIphoneInfo = textManager.GetText ("PUZZLE_INSTRUCTION_SORT");
-        StaticController.instance.SetWindowJiggle(320, 128, 8);
+        StaticController.instance.SetWindowJiggle(320, 128, (int)PopupTypes.MiniGameInstructions);
       }
       
       int tempSlump = 0;

@@ -360,7 +360,7 @@ public partial class FarmGameController : MonoBehaviour {
 		float hVal = 0;
 		float minVal = 0;
 		
-		if( (int)StaticController.tutorialStage > 4) StartCoroutine (PlayRegularAudio ("correct", false));		// Doesn't need to do this in the tutorial
+		if( StaticController.tutorialStage > TutorialStage.TasksToComplete) StartCoroutine (PlayRegularAudio ("correct", false));		// Doesn't need to do this in the tutorial
 		
 		canInteract = true;
 		StartCoroutine (ToggleClock (false));

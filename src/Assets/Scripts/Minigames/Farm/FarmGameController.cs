@@ -314,7 +314,7 @@ public partial class FarmGameController : MonoBehaviour
     {
         canInteract = false;
         StartCoroutine(PlayInstructionAudio("quit"));
-        yield return StartCoroutine(StaticController.instance.DisplayQuestion(textManager.GetText("MENU_EXIT"), 2));
+        yield return StartCoroutine(StaticController.instance.DisplayQuestion(textManager.GetText("MENU_EXIT"), (int)Windowtypes.DialogueMenu));
 
         if(StaticController.instance.returnMsg == 1)
         {
@@ -348,7 +348,7 @@ public partial class FarmGameController : MonoBehaviour
 
     public void DoTutorialStage(TutorialStage stage)
     {
-        int popupType = 1;
+        int popupType = (int)PopupTypes.TutorialMessage;
         string tutText = null;
         float w = StaticController.instance.GetPopupWindowWidth(popupType);
         float h = StaticController.instance.GetPopupWindowHeight(popupType);
@@ -669,7 +669,7 @@ public partial class FarmGameController : MonoBehaviour
         if( StaticController.iPhoneCheck )
             height += 32;
         
-        StaticController.instance.SetWindowJiggle(width,height,1);
+        StaticController.instance.SetWindowJiggle(width,height,(int)PopupTypes.TutorialMessage);
 
     }
 

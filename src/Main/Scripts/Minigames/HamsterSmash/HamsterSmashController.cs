@@ -350,12 +350,12 @@ public class HamsterSmashController : MiniGame{
 				if(hittingEven){
 					AudioController.instance.PlaySoundEffect("HamsterInfoEven");
 					myIphoneInfo = textManager.GetText("HAMSTERSMASH_INSTRUCTION_EVEN");
-					StaticController.instance.SetWindowJiggle(320,128,8);
+					StaticController.instance.SetWindowJiggle(320,128,(int)PopupTypes.MiniGameInstructions);
 					instructionText.text = string.Empty;
 				}else{
 					AudioController.instance.PlaySoundEffect("HamsterInfoOdd");
 					myIphoneInfo = textManager.GetText("HAMSTERSMASH_INSTRUCTION_ODD");
-					StaticController.instance.SetWindowJiggle(320,128,8);
+					StaticController.instance.SetWindowJiggle(320,128,(int)PopupTypes.MiniGameInstructions);
 					instructionText.text = string.Empty;
 				}
 				
@@ -379,7 +379,7 @@ public class HamsterSmashController : MiniGame{
 				
 				myIphoneInfo = textManager.GetText("HAMSTERSMASH_INSTRUCTION_EVEN");
 				myAdditionalInfo = textManager.GetText("HAMSTERSMASH_INSTRUCTION_STEPS_"+gameLevel);
-				StaticController.instance.SetWindowJiggle(320,128,8);
+				StaticController.instance.SetWindowJiggle(320,128,(int)PopupTypes.MiniGameInstructions);
 				instructionText.text = string.Empty;
 				
 				if(gameLevel == 1){
@@ -599,7 +599,7 @@ public class HamsterSmashController : MiniGame{
 				case MiniGameMode.PositionSystem:
 				AudioController.instance.PlaySoundEffect("HamsterInfoLow");
 				myIphoneInfo = textManager.GetText("HAMSTERSMASH_INSTRUCTION_POSITIONSYSTEM");
-				StaticController.instance.SetWindowJiggle(320,128,8);
+				StaticController.instance.SetWindowJiggle(320,128,(int)PopupTypes.MiniGameInstructions);
 				instructionText.text = string.Empty;
 				
 				roundStarted = true;
