@@ -445,44 +445,44 @@ public class MenuController : MonoBehaviour {
 		{
 			while (logoYpos > 1)
 			{
-				titleWidth = Mathf.Lerp(titleWidth, (float)(400), 2 * Time.deltaTime);
-				titleHeight = Mathf.Lerp(titleHeight, (float)(450), 2 * Time.deltaTime);
+				titleWidth = Mathf.Lerp(titleWidth, 400, 2 * Time.deltaTime);
+				titleHeight = Mathf.Lerp(titleHeight, 450, 2 * Time.deltaTime);
 				yield return null;
 			}
-			while (titleWidth < (float)(760))
+			while (titleWidth < 760)
 			{
-				titleWidth = Mathf.Lerp(titleWidth, (float)(780), 8 * Time.deltaTime);
-				titleHeight = Mathf.Lerp(titleHeight, (float)(275), 8 * Time.deltaTime);
+				titleWidth = Mathf.Lerp(titleWidth, 780, 8 * Time.deltaTime);
+				titleHeight = Mathf.Lerp(titleHeight, 275, 8 * Time.deltaTime);
 				yield return null;
 			}
-			while (titleWidth > (float)(702))
+			while (titleWidth > 702)
 			{
-				titleWidth = Mathf.Lerp(titleWidth, (float)(700), 5 * Time.deltaTime);
-				titleHeight = Mathf.Lerp(titleHeight, (float)(353), 5 * Time.deltaTime);
+				titleWidth = Mathf.Lerp(titleWidth, 700, 5 * Time.deltaTime);
+				titleHeight = Mathf.Lerp(titleHeight, 353, 5 * Time.deltaTime);
 				yield return null;
 			}
-			while (titleWidth < (float)(715))
+			while (titleWidth < 715)
 			{
-				titleWidth = Mathf.Lerp(titleWidth, (float)(716), 8 * Time.deltaTime);
-				titleHeight = Mathf.Lerp(titleHeight, (float)(340), 8 * Time.deltaTime);
+				titleWidth = Mathf.Lerp(titleWidth, 716, 8 * Time.deltaTime);
+				titleHeight = Mathf.Lerp(titleHeight, 340, 8 * Time.deltaTime);
 				yield return null;
 			}
-			while (titleWidth > (float)(701) && titleHeight < (float)(352))
+			while (titleWidth > 701 && titleHeight < 352)
 			{
-				titleWidth = Mathf.Lerp(titleWidth, (float)(700), 7 * Time.deltaTime);
-				titleHeight = Mathf.Lerp(titleHeight, (float)(353), 7 * Time.deltaTime);
+				titleWidth = Mathf.Lerp(titleWidth, 700, 7 * Time.deltaTime);
+				titleHeight = Mathf.Lerp(titleHeight, 353, 7 * Time.deltaTime);
 				yield return null;
 			}
-			while (titleWidth < (float)(710))
+			while (titleWidth < 710)
 			{
-				titleWidth = Mathf.Lerp(titleWidth, (float)(711), 8 * Time.deltaTime);
-				titleHeight = Mathf.Lerp(titleHeight, (float)(345), 8 * Time.deltaTime);
+				titleWidth = Mathf.Lerp(titleWidth, 711, 8 * Time.deltaTime);
+				titleHeight = Mathf.Lerp(titleHeight, 345, 8 * Time.deltaTime);
 				yield return null;
 			}
-			while (titleWidth > (float)(701) && titleHeight < (float)(352))
+			while (titleWidth > 701 && titleHeight < 352)
 			{
-				titleWidth = Mathf.Lerp(titleWidth, (float)(700), 7 * Time.deltaTime);
-				titleHeight = Mathf.Lerp(titleHeight, (float)(353), 7 * Time.deltaTime);
+				titleWidth = Mathf.Lerp(titleWidth, 700, 7 * Time.deltaTime);
+				titleHeight = Mathf.Lerp(titleHeight, 353, 7 * Time.deltaTime);
 				yield return null;
 			}
 			titleWidth = 700;
@@ -494,16 +494,16 @@ public class MenuController : MonoBehaviour {
 			bool jiggle = true;
 			while (jiggle)
 			{
-				while (titleWidth < (float)(725))
+				while (titleWidth < 725)
 				{
-					titleWidth = Mathf.Lerp(titleWidth, (float)(728), 6 * Time.deltaTime);
-					titleHeight = Mathf.Lerp(titleHeight, (float)(345), 6 * Time.deltaTime);
+					titleWidth = Mathf.Lerp(titleWidth, 728, 6 * Time.deltaTime);
+					titleHeight = Mathf.Lerp(titleHeight, 345, 6 * Time.deltaTime);
 					yield return null;
 				}
-				while (titleWidth > (float)(701) && titleHeight < (float)(352))
+				while (titleWidth > 701 && titleHeight < 352)
 				{
-					titleWidth = Mathf.Lerp(titleWidth, (float)(700), 5 * Time.deltaTime);
-					titleHeight = Mathf.Lerp(titleHeight, (float)(353), 5 * Time.deltaTime);
+					titleWidth = Mathf.Lerp(titleWidth, 700, 5 * Time.deltaTime);
+					titleHeight = Mathf.Lerp(titleHeight, 353, 5 * Time.deltaTime);
 					yield return null;
 				}
 				titleWidth = 700;
@@ -516,16 +516,16 @@ public class MenuController : MonoBehaviour {
 			bool jiggle = true;
 			while (jiggle)
 			{
-				while (hamsterHeight < (float)(270))
+				while (hamsterHeight < 270)
 				{
-					hamsterWidth = Mathf.Lerp(hamsterWidth, (float)(240), 5 * Time.deltaTime);
-					hamsterHeight = Mathf.Lerp(hamsterHeight, (float)(272), 5 * Time.deltaTime);
+					hamsterWidth = Mathf.Lerp(hamsterWidth, 240, 5 * Time.deltaTime);
+					hamsterHeight = Mathf.Lerp(hamsterHeight, 272, 5 * Time.deltaTime);
 					yield return null;
 				}
-				while (hamsterHeight > (float)(257))
+				while (hamsterHeight > 257)
 				{
-					hamsterWidth = Mathf.Lerp(hamsterWidth, (float)(256), 4 * Time.deltaTime);
-					hamsterHeight = Mathf.Lerp(hamsterHeight, (float)(256), 4 * Time.deltaTime);
+					hamsterWidth = Mathf.Lerp(hamsterWidth, 256, 4 * Time.deltaTime);
+					hamsterHeight = Mathf.Lerp(hamsterHeight, 256, 4 * Time.deltaTime);
 					yield return null;
 				}
 				hamsterWidth = 256;
@@ -1159,19 +1159,19 @@ public class MenuController : MonoBehaviour {
 			float dialogWidth = 530f;
 			int yOffset = -50;
 			int helpOffsetY = -16;
-			float dialogHeight = (float)(280);
+			float dialogHeight = 280;
 			if (currentMenu == MenuType.NewUser)
 			{
-				dialogHeight = (float)(360);
+				dialogHeight = 360;
 			}
 			if (StaticController.iPhoneCheck)
 			{
 				yOffset = 0;
 				helpOffsetY = 0;
-				dialogHeight = (float)(400);
+				dialogHeight = 400;
 				if (currentMenu == MenuType.NewUser)
 				{
-					dialogHeight = (float)(490);
+					dialogHeight = 490;
 				}
 			}
 			yesButton = new Rect(dialogWidth / 2 + 80f, dialogHeight - 80, 140, 60);

@@ -114,7 +114,7 @@ public class Pen
 	public virtual void AddFence(GameObject fence, bool front)
 	{
 		m_fence_list.Add(fence);
-		Fence f = (Fence)(fence.GetComponent("Fence") as Fence);
+		Fence f = fence.GetComponent("Fence") as Fence;
 		f.SetFront(front);
 	}
 
@@ -148,7 +148,7 @@ public class Pen
 					UnityEngine.Random.Range(0, 360), 
 					0));
 			a.AddComponent<FarmAnimal>();
-			FarmAnimal script = (FarmAnimal)(a.GetComponent("FarmAnimal") as FarmAnimal);
+			FarmAnimal script = a.GetComponent("FarmAnimal") as FarmAnimal;
 			script.SetArea(m_width, m_height, m_startPos);
 			script.master = this;
 			script.SetSpeed(spd);
@@ -184,21 +184,21 @@ public class Pen
 	public virtual void AddBonfire(GameObject fire, Vector3 pos)
 	{
 		m_bonfire = UnityEngine.Object.Instantiate(fire, pos, Quaternion.identity);
-		m_fireScript = (Bonfire)(m_bonfire.GetComponent("Bonfire") as Bonfire);
+		m_fireScript = m_bonfire.GetComponent("Bonfire") as Bonfire;
 		m_fireScript.myPen = this;
 	}
 
 	public virtual void AddGrammofon(GameObject grammofon, Vector3 pos)
 	{
 		m_grammofon = UnityEngine.Object.Instantiate(grammofon, pos, Quaternion.identity);
-		m_grammofonScript = (Grammofon)(m_grammofon.GetComponent("Grammofon") as Grammofon);
+		m_grammofonScript = m_grammofon.GetComponent("Grammofon") as Grammofon;
 		m_grammofonScript.myPen = this;
 	}
 
 	public virtual void AddZoomObject(GameObject obj)
 	{
 		zoomObject = UnityEngine.Object.Instantiate(obj, m_startPos + new Vector3(m_width / 2, 4, -m_height * 0.65f), Quaternion.identity);
-		zScript = (PenZoomer)(zoomObject.GetComponent("PenZoomer") as PenZoomer);
+		zScript = zoomObject.GetComponent("PenZoomer") as PenZoomer;
 		zScript.SetPen(this);
 	}
 
@@ -227,7 +227,7 @@ public class Pen
 		for (int i = 0; i < m_fence_list.Count; i++)
 		{
 			fence = m_fence_list[i];
-			Fence fenceScript = (Fence)(fence.GetComponent("Fence") as Fence);
+			Fence fenceScript = fence.GetComponent("Fence") as Fence;
 			fenceScript.Hide(state);
 		}
 	}
@@ -238,7 +238,7 @@ public class Pen
 		GameObject animal = NearestAnimal(pos, true);
 		if (animal != null)
 		{
-			FarmAnimal script = (FarmAnimal)(animal.GetComponent("FarmAnimal") as FarmAnimal);
+			FarmAnimal script = animal.GetComponent("FarmAnimal") as FarmAnimal;
 			pos.y = 0;
 			script.GotFood(pos, currentFood, feedTime);
 		}
@@ -332,7 +332,7 @@ public class Pen
 		{
 			Vector3 p = new Vector3(m_startPos.x + UnityEngine.Random.Range(2, m_width - 2), 0, m_startPos.z - UnityEngine.Random.Range(m_height / 4, m_height * 0.7f));
 			GameObject pooObject = UnityEngine.Object.Instantiate(poo, p, Quaternion.identity);
-			Poo p2 = (Poo)(pooObject.GetComponent("Poo") as Poo);
+			Poo p2 = pooObject.GetComponent("Poo") as Poo;
 			p2.SetModel(m_animal_type);
 			p2.SetMaster(this);
 			p2.SetTimer(10);
@@ -351,7 +351,7 @@ public class Pen
 	{
 		Vector3 pos = new Vector3(m_startPos.x + (m_width / 2), 0, m_startPos.z - m_height + 2);
 		GameObject animal = NearestAnimal(pos, false);
-		FarmAnimal script = (FarmAnimal)(animal.GetComponent("FarmAnimal") as FarmAnimal);
+		FarmAnimal script = animal.GetComponent("FarmAnimal") as FarmAnimal;
 		script.GotAttracted(pos);
 	}
 
@@ -504,7 +504,7 @@ public class Pen
 		for (int i = 0; i < m_animal_list.Count; i++)
 		{
 			FarmAnimal ani = m_animal_list[i];
-			FarmAnimal s = (FarmAnimal)(((Component)ani).GetComponent("FarmAnimal") as FarmAnimal);
+			FarmAnimal s = ((Component)ani).GetComponent("FarmAnimal") as FarmAnimal;
 			s.RemoveFood();
 			s.DelayedDestroy();
 		}

@@ -351,14 +351,14 @@ public class Quest
 				GameObject go = triggers[k];
 				if (go.name == "VisibleTrigger(Clone)")
 				{
-					TriggerScript s = (TriggerScript)(go.GetComponent("TriggerScript") as TriggerScript);
+					TriggerScript s = go.GetComponent("TriggerScript") as TriggerScript;
 					s.OnDestroy();
 				}
 			}
 			spawnPos = t.Find("triggerSpawn");
 			m_trigger = UnityEngine.Object.Instantiate(StaticController.instance.visibleTriggerPrefab, spawnPos.position, spawnPos.rotation);
 			m_trigger.parent = t;
-			TriggerScript trigScript = (TriggerScript)(m_trigger.GetComponent("TriggerScript") as TriggerScript);
+			TriggerScript trigScript = m_trigger.GetComponent("TriggerScript") as TriggerScript;
 			trigScript.MiniGameSettings(GameEvent.MiniGame, m_game, m_gameMode, m_gameLevel, m_max_rounds, this);
 			Transform effect = UnityEngine.Object.Instantiate(m_questGiverScript.triggerEffect, spawnPos.position, spawnPos.rotation);
 			effect.parent = trigScript.transform;
@@ -384,7 +384,7 @@ public class Quest
 			m_unlocked = 2;
 			GameObject radio = null;
 			radio = GameObject.FindGameObjectWithTag("Radio");
-			Radio radioScript = (Radio)(radio.GetComponent("Radio") as Radio);
+			Radio radioScript = radio.GetComponent("Radio") as Radio;
 			if (radioScript && !radioScript.songPlaying && !radioScript.shaking)
 			{
 				radioScript.DoShake();

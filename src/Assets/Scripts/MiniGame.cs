@@ -746,7 +746,7 @@ public class MiniGame : MonoBehaviour
 						CreateStar();
 						currentStars++;
 						if(StaticController.tutorialStage == TutorialStage.HighscoreMode)
-							SceneController.instance.NextTutorialStage((TutorialStage)((int)(StaticController.tutorialStage+(int)1)), true);
+							SceneController.instance.NextTutorialStage(StaticController.tutorialStage + 1, true);
 					}
 					
 					GUI.Label(starRect1, SceneController.instance.progIconStar[1]);
@@ -1369,7 +1369,7 @@ public class MiniGame : MonoBehaviour
 		if(gameType == GameType.Adventure && !StaticController.instance.adventureHighscore)
 		{
 			if(StaticController.tutorialStage == TutorialStage.TasksToComplete)
-				SceneController.instance.NextTutorialStage((TutorialStage)((int)(StaticController.tutorialStage+(int)1)), true);
+				SceneController.instance.NextTutorialStage(StaticController.tutorialStage + 1, true);
 			else if((int)(StaticController.tutorialStage) > (int)TutorialStage.Quest2)
 				SceneController.instance.displayGameTutorial = false;
 		}
