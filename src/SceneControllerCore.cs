@@ -98,7 +98,7 @@ public partial class SceneController : MonoBehaviour
 	{
 		instance = this;
 		textManager = StaticController.instance.textManager;
-		animationManager = gameObject.AddComponent<GUIAnimations>() as GUIAnimations;
+		animationManager = gameObject.AddComponent<GUIAnimations>();
 	}
 
 	// Sets the shop up: quests, saved progress, the chart, the player and the story

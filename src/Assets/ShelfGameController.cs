@@ -99,12 +99,12 @@ public class ShelfGameController : MiniGame {
     public virtual TextMesh Add3DText(Vector3 pos) {
         GameObject go = new GameObject();
         go.transform.position = pos;
-        TextMesh text = go.AddComponent<TextMesh>() as TextMesh;
+        TextMesh text = go.AddComponent<TextMesh>();
 
         MeshRenderer textRenderer = null;
         textRenderer = go.GetComponent("MeshRenderer") as MeshRenderer;
-        if (textRenderer == null) textRenderer = go.AddComponent<MeshRenderer>() as MeshRenderer;
-        LookAt lookat = go.AddComponent<LookAt>() as LookAt;
+        if (textRenderer == null) textRenderer = go.AddComponent<MeshRenderer>();
+        LookAt lookat = go.AddComponent<LookAt>();
 
         text.font = StaticController.instance.fontLarge;
         text.characterSize = 0.13f;

@@ -417,13 +417,13 @@ public partial class DigController : MonoBehaviour {
 		GameObject myObj = new GameObject();
 		myObj.transform.position = pos;
 		
-		TextMesh textMesh = myObj.AddComponent<TextMesh>() as TextMesh;
+		TextMesh textMesh = myObj.AddComponent<TextMesh>();
 		MeshRenderer myRenderer = null;
 		myRenderer = myObj.GetComponent("MeshRenderer") as MeshRenderer;
 		if(myRenderer == null) {
-			myRenderer = myObj.AddComponent<MeshRenderer>() as MeshRenderer;
+			myRenderer = myObj.AddComponent<MeshRenderer>();
 		}
-		LookAt myLook = myObj.AddComponent<LookAt>() as LookAt;
+		LookAt myLook = myObj.AddComponent<LookAt>();
 		
 		textMesh.font = fontLarge;
 		textMesh.characterSize = 0.06f;

@@ -105,7 +105,7 @@ public class MenuController : MonoBehaviour {
 			}
 			else
 			{
-				animationManager = (gameObject.AddComponent<GUIAnimations>() as GUIAnimations);
+				animationManager = (gameObject.AddComponent<GUIAnimations>());
 			}
 			GameObject warmupText = Add3DText();
 			Destroy(warmupText);
@@ -1425,12 +1425,12 @@ public class MenuController : MonoBehaviour {
 		{
 			GameObject gameObject = new GameObject();
 			gameObject.transform.position = new Vector3(100, 100, 100);
-			TextMesh textMesh3D = (gameObject.AddComponent<TextMesh>() as TextMesh);
+			TextMesh textMesh3D = (gameObject.AddComponent<TextMesh>());
 			MeshRenderer meshR = null;
 			meshR = (gameObject.GetComponent("MeshRenderer") as MeshRenderer);
 			if (meshR == null)
 			{
-				meshR = (gameObject.AddComponent<MeshRenderer>() as MeshRenderer);
+				meshR = (gameObject.AddComponent<MeshRenderer>());
 			}
 			textMesh3D.font = StaticController.instance.fontLarge;
 			textMesh3D.characterSize = 0.05f;

@@ -391,7 +391,7 @@ public class Quest
 			}
 			if (StaticController.tutorialStage == TutorialStage.Reward)
 			{
-				SceneController.instance.NextTutorialStage((TutorialStage)((int)StaticController.tutorialStage + 1), true);
+				SceneController.instance.NextTutorialStage(StaticController.tutorialStage + 1, true);
 			}
 		}
 		if (state == QuestState.Available || state == QuestState.Completed || state == QuestState.Rewarded)

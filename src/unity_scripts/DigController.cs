@@ -343,7 +343,7 @@ public partial class DigController : MonoBehaviour {
 	public virtual void BuyItem (List<HamsterItem> list, int nr) {
 		
 		if (StaticController.tutorialStage == TutorialStage.Reward ) {
-			NextTutorialStage( (TutorialStage)((int)StaticController.tutorialStage + 1), true );
+			NextTutorialStage( StaticController.tutorialStage + 1, true );
 		}
 		
 		foreach(HamsterItem i in list) i.m_equiped = false;

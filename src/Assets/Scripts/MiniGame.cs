@@ -91,7 +91,7 @@ public class MiniGame : MonoBehaviour
 		textManager = StaticController.instance.textManager;
 		
 		
-		animationManager = gameObject.AddComponent<GUIAnimations>() as GUIAnimations;
+		animationManager = gameObject.AddComponent<GUIAnimations>();
 		cameraScript = (Camera.main.GetComponent("CameraControl")) as CameraControl;
 
 		if(StaticController.instance.shopVersion == string.Empty)

@@ -323,7 +323,7 @@ public partial class DigController : MonoBehaviour {
 		if (this.gameObject.GetComponent("GUIAnimations"))
 			animationManager = this.gameObject.GetComponent("GUIAnimations") as GUIAnimations;
 		else
-			animationManager = this.gameObject.AddComponent<GUIAnimations>() as GUIAnimations;
+			animationManager = this.gameObject.AddComponent<GUIAnimations>();
 
 		digMaterial = DigMaterial.Sand;
 

@@ -95,11 +95,11 @@ public class PuzzleItem : MonoBehaviour
 		go.transform.rotation =	transform.rotation * Quaternion.Euler(0, 180, 0);
 		go.transform.parent	 =	transform;
 		
-		TextMesh textMesh =	go.AddComponent<TextMesh>() as TextMesh;
+		TextMesh textMesh =	go.AddComponent<TextMesh>();
 		MeshRenderer meshRenderer = null;
 		meshRenderer = go.GetComponent("MeshRenderer") as MeshRenderer;
 		if(meshRenderer == null)
-			meshRenderer = go.AddComponent<MeshRenderer>() as MeshRenderer;
+			meshRenderer = go.AddComponent<MeshRenderer>();
 		
 		textMesh.font =	StaticController.instance.fontLarge;
 		

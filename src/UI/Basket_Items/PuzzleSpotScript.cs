@@ -33,11 +33,11 @@ public class PuzzleSpotScript : MonoBehaviour
 		go.transform.position =	pos;
 		go.transform.parent	 =	transform;
 		
-		TextMesh textMesh =	go.AddComponent<TextMesh>() as TextMesh;
+		TextMesh textMesh =	go.AddComponent<TextMesh>();
 		MeshRenderer meshRenderer = null;
 		meshRenderer = go.GetComponent("MeshRenderer") as MeshRenderer;
 		if(meshRenderer == null)
-			meshRenderer = go.AddComponent<MeshRenderer>() as MeshRenderer;
+			meshRenderer = go.AddComponent<MeshRenderer>();
 		
 		textMesh.font =	StaticController.instance.fontLarge;
 		textMesh.characterSize =	0.25f;

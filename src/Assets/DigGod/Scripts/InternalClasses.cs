@@ -153,7 +153,7 @@ public class DigChest : MonoBehaviour
             int rewardValue = 500;
             Transform deathEffect = Instantiate(this.treasurePickUpEffect, this.transform.position + new Vector3(0, 0.2f, 0), this.transform.rotation);
             Transform newTextObject = Instantiate((Transform)this.textObject, this.transform.position, Quaternion.identity);
-            DigCoinText scr = newTextObject.gameObject.AddComponent<DigCoinText>() as DigCoinText;
+            DigCoinText scr = newTextObject.gameObject.AddComponent<DigCoinText>();
             scr.Setup(rewardValue, Camera.main.WorldToScreenPoint(this.transform.position), controller);
             controller.AddZen(rewardValue);
             Destroy(this.reward.gameObject);

@@ -109,7 +109,7 @@ public partial class DigController : MonoBehaviour
 
 			if (StaticController.tutorialStage == TutorialStage.TasksToComplete)
 			{
-				NextTutorialStage((TutorialStage)((int)StaticController.tutorialStage+1), true);           
+				NextTutorialStage(StaticController.tutorialStage + 1, true);           
 			}
 
 	        Vector2 shopButtonSize = new Vector2(128, 128);

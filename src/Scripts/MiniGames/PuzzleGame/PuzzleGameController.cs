@@ -102,12 +102,12 @@ public class PuzzleGameController : MiniGame {
   public virtual TextMesh Add3DText (Vector3 pos) {
     GameObject go = new GameObject();
     go.transform.position = pos;
-    TextMesh t = go.AddComponent<TextMesh>() as TextMesh;
+    TextMesh t = go.AddComponent<TextMesh>();
     MeshRenderer mr = null;
     mr = go.GetComponent("MeshRenderer") as MeshRenderer;
     if (mr == null)
-      mr = go.AddComponent<MeshRenderer>() as MeshRenderer;
-    LookAt look = go.AddComponent<LookAt>() as LookAt;
+      mr = go.AddComponent<MeshRenderer>();
+    LookAt look = go.AddComponent<LookAt>();
     t.font = StaticController.instance.fontLarge;
     t.characterSize = 0.13f;
     t.anchor = TextAnchor.MiddleCenter;

@@ -104,13 +104,13 @@ public class HamsterSmashController : MiniGame{
 		GameObject newText = new GameObject();
 		newText.transform.position = pos;
 		
-		TextMesh textMesh = newText.AddComponent<TextMesh>() as TextMesh;
+		TextMesh textMesh = newText.AddComponent<TextMesh>();
 		MeshRenderer meshRenderer = null;
 		meshRenderer = newText.GetComponent("MeshRenderer") as MeshRenderer;
-		if(meshRenderer == null)meshRenderer = newText.AddComponent<MeshRenderer>() as MeshRenderer;
+		if(meshRenderer == null)meshRenderer = newText.AddComponent<MeshRenderer>();
 		
 		//add billboard script
-		LookAt lookAt = newText.AddComponent<LookAt>() as LookAt;
+		LookAt lookAt = newText.AddComponent<LookAt>();
 		//set textMesh stuff
 		textMesh.font = StaticController.instance.fontLarge;
 		textMesh.characterSize = 0.06f;
