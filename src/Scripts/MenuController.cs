@@ -922,12 +922,12 @@ public class MenuController : MonoBehaviour {
 			{
 				Rect nameBar = new Rect(StaticController.Unscale((float)StaticController.ScreenWidth()) - 342, 10, 300, 64);
 				GUI.Label(nameBar, StaticController.instance.GetUserFirstName(), GUI.skin.GetStyle("newsWhiteBoxSlice"));
-				Rect loginButton = new Rect(nameBar.xMax - 32, nameBar.y, 64, 64);
+				Rect logoutButton = new Rect(nameBar.xMax - 32, nameBar.y, 64, 64);
 				if (StaticController.iPhoneCheck)
 				{
-					loginButton = StaticController.RescaleButton(loginButton, AnchorPoint.CenterCenter);
+					logoutButton = StaticController.RescaleButton(logoutButton, AnchorPoint.CenterCenter);
 				}
-				if (GUI.Button(loginButton, "X", GUI.skin.GetStyle("updatedRedButtonRound")) && !StaticController.WindowOverlap())
+				if (GUI.Button(logoutButton, "X", GUI.skin.GetStyle("updatedRedButtonRound")) && !StaticController.WindowOverlap())
 				{
 					StartCoroutine(PlayRegularAudio(soundPressButton));
 					StartCoroutine(LogoutCheck());

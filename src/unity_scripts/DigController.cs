@@ -4,7 +4,7 @@ using UnityEngine;
 
 public partial class DigController : MonoBehaviour {
 
-	//Master function to send DigQuest events to Appflyer. Should be called function with level is just achieved, this might be through the game or through server loading
+	//Master function to send DigQuest events to AppsFlyer. Should be called function with level is just achieved, this might be through the game or through server loading
 	public virtual void TrackingOnLevelCompleted(int level, float score) {
 		
 		Dictionary<string, string> dictionary = new Dictionary<string, string>();
