@@ -419,19 +419,19 @@ public partial class FarmGameController : MonoBehaviour
             {
                 if (useTime == 0) {
                     controller.current_time_hrs = (int)UnityEngine.Mathf.Repeat(controller.startTime + UnityEngine.Mathf.Floor(controller.cameraScript.GetPassedMinutes() / 60f), 24);
-                    controller.current_time_mins = controller.cameraScript.GetPassedMinutes() - (int)UnityEngine.Mathf.Floor(controller.cameraScript.GetPassedMinutes() / 60f) * 60;
+                    controller.current_time_mins = (int)UnityEngine.Mathf.Repeat(controller.cameraScript.GetPassedMinutes(), 60);
                 } else {
                     shownMinutes = useTime;
                     targetMinutes = controller.cameraScript.GetPassedMinutes();
                     while (shownMinutes < targetMinutes) {
                         controller.current_time_hrs = (int)UnityEngine.Mathf.Repeat(controller.startTime + UnityEngine.Mathf.Floor(shownMinutes / 60f), 24);
-                        controller.current_time_mins = (int)(shownMinutes - UnityEngine.Mathf.Floor(shownMinutes / 60f) * 60);
+                        controller.current_time_mins = (int)UnityEngine.Mathf.Repeat(shownMinutes, 60);
                         shownMinutes = UnityEngine.Mathf.Lerp(shownMinutes, targetMinutes + 15, UnityEngine.Time.deltaTime * 5f);
                         yield return null;
                     }
 
                     controller.current_time_hrs = (int)UnityEngine.Mathf.Repeat(controller.startTime + UnityEngine.Mathf.Floor(controller.cameraScript.GetPassedMinutes() / 60f), 24);
-                    controller.current_time_mins = controller.cameraScript.GetPassedMinutes() - (int)UnityEngine.Mathf.Floor(controller.cameraScript.GetPassedMinutes() / 60f) * 60;
+                    controller.current_time_mins = (int)UnityEngine.Mathf.Repeat(controller.cameraScript.GetPassedMinutes(), 60);
                 }
 
                 controller.StartCoroutine(controller.SetDaytime(controller.current_time_hrs >= controller.timeMorning && controller.current_time_hrs < controller.timeEvening, false));

@@ -67,8 +67,9 @@ public class GUIAnim
 		float newWidth = 1.0f/maxDivX;
 		float newHeight = 1.0f/maxDivY;
 		
-		float tileX = ((m_frame - m_usedFrames) - Mathf.Floor ((m_frame - m_usedFrames)/maxDivX) * maxDivX) * newWidth; // calculate position for frame, basically a modulus
-		float tileY =  1.0f - newHeight - (Mathf.Floor ((m_frame - m_usedFrames)/maxDivX) * newHeight); //row, 0 is bottom row
+		int frameOnMap = m_frame - m_usedFrames;
+		float tileX = (frameOnMap - Mathf.Floor (frameOnMap/maxDivX) * maxDivX) * newWidth; // calculate position for frame, basically a modulus
+		float tileY =  1.0f - newHeight - (Mathf.Floor (frameOnMap/maxDivX) * newHeight); //row, 0 is bottom row
 		
 		return new Rect (tileX, tileY, newWidth, newHeight); // position, size, in uv space (0-1)
 	}
